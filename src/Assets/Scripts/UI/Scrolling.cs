@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Scrolling : MonoBehaviour
+{
+    public abstract void ScrollContents(Transform contents);
+}

@@ -1,0 +1,97 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class SceneManager : Singleton<SceneManager>
+{
+    private string m_SceneName;
+    public bool m_InputGuard = true;
+    public bool m_isActiveTitle = true;
+    public TitleManager m_TitleManager;
+
+    public void LoadScene(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)
+    {
+        StartCoroutine(Fading(scene, shouldFadeOut, shouldFadeIn, beforeSceneLoad));
+    }
+
+    public void LoadSceneAdditive(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)
+    {
+        m_SceneName = scene;
+
+        if (m_TitleManager != null)
+            m_TitleManager.gameObject.SetActive(false);
+
+        StartCoroutine(FadingAdditive(scene, shouldFadeOut, shouldFadeIn, beforeSceneLoad));
+    }
+
+    IEnumerator Fading(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)
+    {
+        if (shouldFadeOut)
+        {
+            FadeManager.Instance.FadeOut(9.0f);
+            yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
+        }
+
+        beforeSceneLoad?.Invoke();
+
+        var startTime = Time.realtimeSinceStartup;
+
+        var ao = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scene);
+        yield return new WaitUntil(() => ao.isDone);
+
+        if (shouldFadeIn)
+        {
+            FadeManager.Instance.FadeIn(9.0f);
+        }
+    }
+
+    IEnumerator FadingAdditive(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)
+    {
+        if (shouldFadeOut)
+        {
+            FadeManager.Instance.FadeOut(9.0f);
+            yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
+        }
+
+        beforeSceneLoad?.Invoke();
+
+        var startTime = Time.realtimeSinceStartup;
+
+        var ao = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
+        yield return new WaitUntil(() => ao.isDone);
+
+        if (shouldFadeIn)
+        {
+            FadeManager.Instance.FadeIn(9.0f);
+        }
+    }
+
+    public void UnloadAdditiveScene()
+    {
+        StartCoroutine(FadingUnload());
+    }
+
+    public void UnloadAdditiveScene(string scene)
+    {
+        m_SceneName = scene;
+        StartCoroutine(FadingUnload());
+    }
+
+    IEnumerator FadingUnload()
+    {
+        FadeManager.Instance.FadeOut(9.0f);
+        yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
+
+        var startTime = Time.realtimeSinceStartup;
+
+        var ao = UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(m_SceneName);
+        yield return new WaitUntil(() => ao.isDone);
+
+        FadeManager.Instance.FadeIn(9.0f);
+        AudioManager.Instance.StopBgm();
+
+        if (m_TitleManager != null)
+            m_TitleManager.gameObject.SetActive(true);
+    }
+}
