@@ -246,7 +246,7 @@ public class ScenarioManager : MonoBehaviour
     /// </summary>
     /// <param name="scenarioId">再生したいシナリオの番号。</param>
     /// <param name="isReplay">同じIDのシナリオの再生を許可するか。</param>
-    public void Load(int scenarioId, bool isReplay)
+    public void Load(int scenarioId, bool isReplay = false)
     {
         //再生済みのデータの再再生を防ぐ。isReplayでリプレイ再生を許可可能。
         if (scenarioId == prevScenarioID || scenarioId == 0)

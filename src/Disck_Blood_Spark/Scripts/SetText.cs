@@ -28,7 +28,7 @@ public class SetText : MonoBehaviour
             configData.language = 0;
         }
 
-        if (category != TextManager.Category.NONE && key != "")
+        if (category != TextManager.Category.None && key != "")
         {
             PrintText(category, key);
         }

@@ -10,9 +10,14 @@ public class SceneManager : Singleton<SceneManager>
     public bool m_isActiveTitle = true;
     public TitleManager m_TitleManager;
 
-    public void LoadScene(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)
+    public void LoadScene(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null,
+        bool initializeSoundEnvironment = false, System.Action onUpdating = null, bool isBgmFadeOut = false, bool isSceneFadeOut = true)
     {
-        StartCoroutine(Fading(scene, shouldFadeOut, shouldFadeIn, beforeSceneLoad));
+        if (isBgmFadeOut)
+            AudioManager.Instance.ChangeBgmVolume(0f);
+        if (initializeSoundEnvironment)
+            beforeSceneLoad += () => { AudioManager.Instance.StopBgm(); AudioManager.Instance.StopVoice(); };
+        StartCoroutine(Fading(scene, shouldFadeOut && isSceneFadeOut, shouldFadeIn, beforeSceneLoad + onUpdating));
     }
 
     public void LoadSceneAdditive(string scene, bool shouldFadeOut = true, bool shouldFadeIn = true, System.Action beforeSceneLoad = null)

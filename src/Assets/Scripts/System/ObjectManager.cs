@@ -54,7 +54,7 @@ public class ObjectManager : Singleton<ObjectManager>
         }
     }
 
-    public KoumajouObject GetKoumajouObject(string name, Vector3 pos, bool isFacingRight, int motionIndex, int limit, bool install, int partner,KoumajouObject parent)
+    public KoumajouObject GetKoumajouObject(string name, Vector3 pos, bool isFacingRight, int motionIndex, int limit = 0, bool install = false, int partner = -1, KoumajouObject parent = null)
     {
         KoumajouCreationData data = new KoumajouCreationData
         {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Scriptable Objects/Pool/AudioObject Pool")]
+public class AudioObjectPoolSO : ComponentPoolSO<AudioObject>
+{
+}

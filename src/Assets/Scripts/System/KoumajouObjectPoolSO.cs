@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Scriptable Objects/Pool/KoumajouObject Pool")]
+public class KoumajouObjectPoolSO : ComponentPoolSO<KoumajouObject>
+{
+}

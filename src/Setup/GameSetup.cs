@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using SceneLoader = UnityEngine.SceneManagement.SceneManager;
+
+/// <summary>
+/// ゲームの起動 (Unity のエディタが作るシーン・プレハブ・アセットの代わり)。
+/// 共有アセットは一度だけ作って各シーンに渡す。シーンは読み込む名前で登録する (ビルド設定の代わり)。
+/// </summary>
+public static partial class GameSetup
+{
+    public const string BootSceneName = "Boot";
+
+    #region Shared Assets
+    public static ConfigData ConfigData { get; private set; }
+    public static StringVariable NextMapName { get; private set; }
+    public static Achievement Achievement { get; private set; }
+    public static InputActionAsset InputActions { get; private set; }
+    public static AudioMixer Mixer { get; private set; }
+    #endregion
+
+    /// <summary>共有アセットを作り、シーンを登録して起動シーンを読み込む</summary>
+    public static void Boot()
+    {
+        CreateSharedAssets();
+        SceneLoader.Register(BootSceneName, BuildBootScene);
+        SceneLoader.Register("Opening", BuildOpeningScene);
+        SceneLoader.Register("Title", BuildTitleScene);
+        RegisterMoreScenes?.Invoke();
+        SceneLoader.LoadSceneAsync(BootSceneName);
+    }
+
+    /// <summary>他のファイルのシーン登録 (静的コンストラクタで足す)</summary>
+    static Action RegisterMoreScenes;
+
+    static void CreateSharedAssets()
+    {
+        ConfigData = Asset<ConfigData>("ConfigData");
+        NextMapName = Asset<StringVariable>("NextMapName");
+        Achievement = Asset<Achievement>("Achievement");
+        InputActions = new PlayerControls().asset;
+        Mixer = Asset<AudioMixer>("AudioMixer");
+    }
+
+    #region Helpers
+    public static T Asset<T>(string name) where T : ScriptableObject
+    {
+        var asset = ScriptableObject.CreateInstance<T>();
+        asset.name = name;
+        return asset;
+    }
+
+    public static GameObject Node(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    public static GameObject UINode(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+    {
+        var go = typeof(Graphic).IsAssignableFrom(typeof(T)) || typeof(Selectable).IsAssignableFrom(typeof(T))
+            || typeof(TMPro.TMP_Text).IsAssignableFrom(typeof(T)) ? UINode(name, parent, active) : Node(name, parent, active);
+        return go.AddComponent<T>();
+    }
+
+    public static Image Image(string name, Transform parent, string sprite = null, bool active = true)
+    {
+        var image = Add<Image>(name, parent, active);
+        if (sprite != null) image.sprite = Sprite.Blank(sprite);
+        return image;
+    }
+
+    public static TMPro.TextMeshProUGUI Text(string name, Transform parent, string text = "", bool active = true)
+    {
+        var label = Add<TMPro.TextMeshProUGUI>(name, parent, active);
+        label.text = text;
+        return label;
+    }
+
+    public static Button Button(string name, Transform parent, UnityAction onClick, bool active = true)
+    {
+        var button = Add<Button>(name, parent, active);
+        button.gameObject.AddComponent<Image>().sprite = Sprite.Blank(name);
+        if (onClick != null) button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    public static AudioClip Clip(string name, float length = 1f) => AudioClip.Blank(name, length);
+
+    public static Sprite[] Sprites(string prefix, int count)
+    {
+        var sprites = new Sprite[count];
+        for (int i = 0; i < count; i++) sprites[i] = Sprite.Blank(prefix + i);
+        return sprites;
+    }
+    #endregion
+}

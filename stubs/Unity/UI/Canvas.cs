@@ -1,0 +1,23 @@
+// Stand-in for Unity's UnityEngine.Canvas and CanvasGroup (they hold their state).
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        [SerializeField] private Camera m_Camera;
+        [SerializeField] private float m_PlaneDistance = 100f;
+
+        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
+        public float planeDistance { get => m_PlaneDistance; set => m_PlaneDistance = value; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
+    }
+}
