@@ -21,6 +21,18 @@ public static partial class GameSetup
     public static Achievement Achievement { get; private set; }
     public static InputActionAsset InputActions { get; private set; }
     public static AudioMixer Mixer { get; private set; }
+
+    // イベントチャンネル (受け手は自分の OnEnable/OnDisable で購読する)
+    public static ScenarioEventChannelSO ScenarioChannel { get; private set; }
+    public static JumpPointEventChannelSO JumpMapChannel { get; private set; }
+    public static InGameInterfaceEventChannelSO InterfaceChannel { get; private set; }
+    public static BoolEventChannelSO PauseChannel { get; private set; }
+    public static BoolEventChannelSO PlayerDieChannel { get; private set; }
+    public static BoolEventChannelSO LockPlayerControlChannel { get; private set; }
+    public static BoolEventChannelSO PlayerInvisibleChannel { get; private set; }
+    public static IntEventChannelSO SlowMagicChannel { get; private set; }
+    public static VoidEventChannelSO StageClearChannel { get; private set; }
+    public static BackgroundMusicEventChannelSO BgmChannel { get; private set; }
     #endregion
 
     /// <summary>共有アセットを作り、シーンを登録して起動シーンを読み込む</summary>
@@ -30,12 +42,8 @@ public static partial class GameSetup
         SceneLoader.Register(BootSceneName, BuildBootScene);
         SceneLoader.Register("Opening", BuildOpeningScene);
         SceneLoader.Register("Title", BuildTitleScene);
-        RegisterMoreScenes?.Invoke();
         SceneLoader.LoadSceneAsync(BootSceneName);
     }
-
-    /// <summary>他のファイルのシーン登録 (静的コンストラクタで足す)</summary>
-    static Action RegisterMoreScenes;
 
     static void CreateSharedAssets()
     {
@@ -44,6 +52,17 @@ public static partial class GameSetup
         Achievement = Asset<Achievement>("Achievement");
         InputActions = new PlayerControls().asset;
         Mixer = Asset<AudioMixer>("AudioMixer");
+
+        ScenarioChannel = Asset<ScenarioEventChannelSO>("ScenarioChannel");
+        JumpMapChannel = Asset<JumpPointEventChannelSO>("JumpMapChannel");
+        InterfaceChannel = Asset<InGameInterfaceEventChannelSO>("InGameInterfaceChannel");
+        PauseChannel = Asset<BoolEventChannelSO>("PauseChannel");
+        PlayerDieChannel = Asset<BoolEventChannelSO>("PlayerDieChannel");
+        LockPlayerControlChannel = Asset<BoolEventChannelSO>("LockPlayerControlChannel");
+        PlayerInvisibleChannel = Asset<BoolEventChannelSO>("PlayerInvisibleChannel");
+        SlowMagicChannel = Asset<IntEventChannelSO>("SlowMagicChannel");
+        StageClearChannel = Asset<VoidEventChannelSO>("StageClearChannel");
+        BgmChannel = Asset<BackgroundMusicEventChannelSO>("BgmChannel");
     }
 
     #region Helpers

@@ -13,8 +13,4 @@ public static partial class GameSetup
             .SetField("audioMixer", Mixer);
     }
 
-    static WindowUI BuildChallengeWindow(Transform canvas) => null;
-    static WindowUI BuildOmakeWindow(Transform canvas) => null;
-    static WindowUI BuildCollectionSelectUI(Transform canvas) => null;
-    static WindowUI BuildBossRushWindow(Transform canvas) => null;
 }

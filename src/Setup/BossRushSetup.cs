@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static partial class GameSetup
+{
+    static WindowUI BuildBossRushWindow(Transform canvas) => null;
+}
