@@ -53,6 +53,7 @@ public static partial class GameSetup
             .SetField("bgmConfiguration", Asset<AudioConfigurationSO>("BGMConfiguration"))
             .SetField("audioMixer", Mixer)
             .SetField("configData", ConfigData)
+            .SetField("bgmChannel", BgmChannel)
             .SetField("soundEffects", SoundEffects());
     }
 

@@ -3,16 +3,18 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-/// <summary>Starts the game afresh through the host (as the README's start does), with its own save folder.</summary>
+/// <summary>Starts the game afresh through the host (as the README's start does), with an empty save folder.</summary>
 public sealed class TestGame : IDisposable
 {
+    // Define reads the save folder once per process: every game of the test run shares it, emptied per new game.
+    public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "koumajou-tests-" + Environment.ProcessId);
+    public static string SaveDir => Define.SAVE_FILE_DIRECTORY_PATH;
     public readonly StringWriter Log = new StringWriter();
-    public readonly string DataDir;
     public GameHost Host { get; private set; }
 
-    public TestGame(string dataDir = null)
+    public TestGame()
     {
-        DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "koumajou-test-" + Guid.NewGuid().ToString("N"));
+        if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
         Restart();
     }
 
@@ -36,8 +38,5 @@ public sealed class TestGame : IDisposable
 
     public string Screen => Host.Screen();
 
-    public void Dispose()
-    {
-        try { Directory.Delete(DataDir, true); } catch (IOException) { }
-    }
+    public void Dispose() { }
 }

@@ -208,7 +208,8 @@ namespace UnityEngine
                 return copy;
             }
             if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute), false) || value is Delegate) return value;
-            var obj = Activator.CreateInstance(type, true);
+            // As Unity does, without a constructor (a [Serializable] class may have none without parameters); every field is set below.
+            var obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                     f.SetValue(obj, IsSerialized(f) || t.Assembly == typeof(Object).Assembly ? CopyValue(f.GetValue(value), map, depth + 1) : f.GetValue(value));

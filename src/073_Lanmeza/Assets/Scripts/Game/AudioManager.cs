@@ -28,6 +28,9 @@ public class AudioManager : Singleton<AudioManager>
     [SerializeField]
     private ConfigData configData;
 
+    [SerializeField]
+    private BackgroundMusicEventChannelSO bgmChannel;
+
     private Dictionary<AudioClip, AudioObject> soundEffectsOnPlaying = new Dictionary<AudioClip, AudioObject>();
 
     [Header("SEs")]
@@ -46,6 +49,28 @@ public class AudioManager : Singleton<AudioManager>
             pool.Prewarm(initialSize);
             pool.SetParent(transform);
         }
+    }
+
+    private void OnEnable()
+    {
+        bgmChannel.OnPlay += PlayBGM;
+        bgmChannel.OnChangeVolume += ChangeBgmVolume;
+        bgmChannel.OnPause += PauseBgm;
+        bgmChannel.OnUnPause += UnPauseBgm;
+        bgmChannel.OnStop += StopBgm;
+        bgmChannel.OnGetVolume += GetBgmVolume;
+        bgmChannel.OnGetPlayingID += GetPlayingBgmID;
+    }
+
+    private void OnDisable()
+    {
+        bgmChannel.OnPlay -= PlayBGM;
+        bgmChannel.OnChangeVolume -= ChangeBgmVolume;
+        bgmChannel.OnPause -= PauseBgm;
+        bgmChannel.OnUnPause -= UnPauseBgm;
+        bgmChannel.OnStop -= StopBgm;
+        bgmChannel.OnGetVolume -= GetBgmVolume;
+        bgmChannel.OnGetPlayingID -= GetPlayingBgmID;
     }
 
     private void Start()
@@ -124,6 +149,8 @@ public class AudioManager : Singleton<AudioManager>
     {
         BgmPlayer.Play(index, volume, configData.bgm * 0.01f, bgmConfiguration);
     }
+
+    private void PlayBGM(int index) => PlayBGM(index, 255f);
 
     public void SetBGMLoop(bool value)
     {
