@@ -10,7 +10,7 @@ static class ScreenPrinter
     {
         if (!t.gameObject.activeInHierarchy) return;
         var text = t.GetComponent<TMPro.TMP_Text>();
-        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine($"  [{t.name}] \"{text.text}\"");
+        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine($"  [{t.name}] \"{text.text}\"{(text.colorGradientPreset != null ? $" ({text.colorGradientPreset.name})" : "")}");
         var legacy = t.GetComponent<Text>();
         if (legacy != null && legacy.enabled && !string.IsNullOrEmpty(legacy.text)) sb.AppendLine($"  [{t.name}] \"{legacy.text}\"");
         var image = t.GetComponent<Image>();
@@ -26,7 +26,27 @@ static class ScreenPrinter
             sb.AppendLine($"sound: {source.clip.name}{(source.GetComponent<BGMPlayer>() != null ? $" (BGM {source.GetComponent<BGMPlayer>().GetPlayingID()})" : "")} at {source.time:0.0}s");
     }
 
+    // In play: the map, the camera, the player, the HUD's values and each active KoumajouObject.
     public static void PrintPlay(StringBuilder sb)
     {
+        var player = Object.FindObjectOfType<Player>();
+        if (player == null) return;
+        string Pos(Transform t) => $"({t.position.x:0.0}, {t.position.y:0.0})";
+        var map = Object.FindObjectOfType<StageManager>()?.CurrentMapInstance;
+        if (map != null) sb.AppendLine("map: " + map.name.Replace("(Clone)", ""));
+        sb.AppendLine("camera: " + Pos(Object.FindObjectOfType<CameraManager>().transform));
+        int motion = (int)player.GetField("motionIndex");
+        sb.AppendLine($"player: {Pos(player.transform)} {(player is Sakuya ? ((SakuyaMotion)motion).ToString() : motion.ToString())}" +
+            $" life {player.Life} soul {player.Soul} stock {player.Stock}");
+        var hud = Object.FindObjectOfType<InGameInterface>();
+        if (hud != null && ((GameObject)hud.GetField("interfaceGameObejct")).activeInHierarchy)
+        {
+            float Bar(string field) => ((Image)hud.GetField(field)).fillAmount;
+            int Digits(string field) => ((ImageDigits)hud.GetField(field)).Number;
+            sb.AppendLine($"hud: life {Bar("HPBar") * 100:0} sub {Bar("subGaugeBar") * 1000:0} stock {Digits("stockDigit")} soul {Digits("soulDigit")}" +
+                $" score {Digits("scoreDigit")} high score {Digits("highScoreDigit")}");
+        }
+        foreach (var obj in Object.FindObjectsOfType<KoumajouObject>())
+            sb.AppendLine($"object: {obj.name} {Pos(obj.transform)} motion {obj.motionIndex} life {obj.Life}");
     }
 }

@@ -6,10 +6,9 @@ using SceneLoader = UnityEngine.SceneManagement.SceneManager;
 
 public static partial class GameSetup
 {
-    /// <summary>起動シーン: ロゴ動画 (LogoManager) と、常駐するオーディオ (AudioManager)</summary>
+    /// <summary>起動シーン: ロゴ動画 (LogoManager)</summary>
     static void BuildBootScene()
     {
-        BuildAudioManager();
         Node("EventSystem").AddComponent<EventSystem>();
 
         var canvas = UINode("Canvas");
@@ -31,7 +30,10 @@ public static partial class GameSetup
             .SetField("m_Loading", loading);
     }
 
-    /// <summary>AudioManager (+BGMPlayer, 効果音のプール、ミキサー)。Awake で DontDestroyOnLoad になる</summary>
+    /// <summary>
+    /// AudioManager (+BGMPlayer, 効果音のプール、ミキサー)。タイトルに置く (設定を読んだ後の Start でミキサーを合わせる)。
+    /// Awake で DontDestroyOnLoad になり、二つ目は Singleton が消す
+    /// </summary>
     static void BuildAudioManager()
     {
         var audioObject = SceneLoader.CreatePrefab("AudioObject", go => go.AddComponent<AudioObject>());

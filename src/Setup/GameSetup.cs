@@ -42,6 +42,8 @@ public static partial class GameSetup
         SceneLoader.Register(BootSceneName, BuildBootScene);
         SceneLoader.Register("Opening", BuildOpeningScene);
         SceneLoader.Register("Title", BuildTitleScene);
+        SceneLoader.Register("InGame", BuildInGameScene);
+        SceneLoader.Register("Special", BuildInGameScene);
         SceneLoader.LoadSceneAsync(BootSceneName);
     }
 
@@ -49,7 +51,7 @@ public static partial class GameSetup
     {
         ConfigData = Asset<ConfigData>("ConfigData");
         NextMapName = Asset<StringVariable>("NextMapName");
-        Achievement = Asset<Achievement>("Achievement");
+        Achievement = Asset<Achievement>("Achievement").SetField("goals", AchievementGoals);
         InputActions = new PlayerControls().asset;
         Mixer = Asset<AudioMixer>("AudioMixer");
 

@@ -9,11 +9,13 @@ public static partial class GameSetup
     /// </summary>
     static void BuildTitleScene()
     {
+        BuildAudioManager();
         var canvas = UINode("TitleCanvas");
         canvas.AddComponent<Canvas>();
         Image("Background", canvas.transform, "title_bg");
 
         var titleObject = Node("TitleManager");
+        canvas.transform.SetParent(titleObject.transform, false);  // 追加シーン (動画) の間は TitleManager ごと隠れる
         var title = titleObject.AddComponent<TitleManager>();
         var holder = UINode("TitleButtons", canvas.transform);
 

@@ -152,7 +152,7 @@ public class PartsTests
     public void BgmChannel_DrivesTheGamesAudioManager()
     {
         using var game = new TestGame();
-        game.Run("wait 5");
+        game.Run("wait 700", "press x", "wait 30");
         var bgm = GameSetup.BgmChannel;
         bgm.Play(1);
         Assert.Contains("(BGM 1)", game.Screen);

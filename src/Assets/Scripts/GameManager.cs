@@ -48,6 +48,8 @@ public class GameManager : MonoBehaviour
     [Header("Events")]
     [SerializeField]
     private ScenarioEventChannelSO scenarioEventChannel;
+    [SerializeField]
+    private JumpPointEventChannelSO jumpMapEventChannel;
 
     [Space]
     [SerializeField]
@@ -70,6 +72,7 @@ public class GameManager : MonoBehaviour
 
         scenarioEventChannel.OnLoad += LoadScenarioData;
         scenarioEventChannel.OnPlay += PlayScenario;
+        jumpMapEventChannel.OnEventRised += LoadNextStage;
     }
 
     private void OnDisable()
@@ -78,6 +81,7 @@ public class GameManager : MonoBehaviour
 
         scenarioEventChannel.OnLoad -= LoadScenarioData;
         scenarioEventChannel.OnPlay -= PlayScenario;
+        jumpMapEventChannel.OnEventRised -= LoadNextStage;
     }
 
     private void Start()

@@ -121,6 +121,12 @@ public abstract class Player : MonoBehaviour
     [SerializeField]
     protected BoolEventChannelSO playerDieEventChannel;
 
+    [SerializeField]
+    protected BoolEventChannelSO lockPlayerControlEventChannel;
+
+    [SerializeField]
+    protected BoolEventChannelSO playerInvisibleEventChannel;
+
     #endregion inspector
 
     protected PlayerStatus playerStatus;
@@ -502,11 +508,15 @@ public abstract class Player : MonoBehaviour
     protected void OnEnable()
     {
         LockControl(false);
+        lockPlayerControlEventChannel.OnEventRised += LockControl;
+        playerInvisibleEventChannel.OnEventRised += SetInvisible;
     }
 
     protected void OnDisable()
     {
         LockControl(true);
+        lockPlayerControlEventChannel.OnEventRised -= LockControl;
+        playerInvisibleEventChannel.OnEventRised -= SetInvisible;
     }
 
     public bool IsInvincibility { get; set; }

@@ -698,7 +698,7 @@ public class ScenarioManager : MonoBehaviour
                 case "playsound":
                     int soundId = int.Parse(commandBlocks[1].Split('.')[0]);
                     int soundChannelId = int.Parse(commandBlocks[2]);
-                    Singleton<AudioManager>.Instance.PlaySoundEffect(soundId, soundChannelId);
+                    Singleton<AudioManager>.Instance.PlaySoundEffect(soundId);
                     break;
 
                 //ボイスの再生
@@ -708,7 +708,7 @@ public class ScenarioManager : MonoBehaviour
                     AudioClip voicetest = voices.Where(voice => voice.name == fileName).FirstOrDefault();
                     int voiceChannelId = int.Parse(commandBlocks[2]);
 
-                    Singleton<AudioManager>.Instance.PlayVoice(voicetest, voiceChannelId);
+                    Singleton<AudioManager>.Instance.PlayVoice(voicetest);
                     break;
 
                 //ステージオブジェクトのモーション指定

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// 実績の進行度。番号は AchivementName の順。目標に届くと AchievementManager で解除する。
-/// achievement.data に Init 形式で保存する
+/// achievement.data に Init 形式で保存し、読み込むと届いている実績を解除し直す
 /// </summary>
 [CreateAssetMenu(menuName = "Scriptable Objects/Achievement")]
 public class Achievement : ScriptableObject
@@ -55,6 +55,8 @@ public class Achievement : ScriptableObject
         {
             counts[i] = init.GetInt(SECTION, $"count{i}");
             slots[i] = init.GetInt(SECTION, $"slots{i}");
+            if (IsReached(i))
+                AchievementManager.TryUnlock(i);  // 前回までに届いた実績 (Steam に未送信の分も)
         }
     }
 

@@ -310,6 +310,7 @@ namespace UnityEngine
             deferDepth = 0; QuitRequested = false;
             SceneManager.Reset();
             Time.Reset();
+            InputSystem.InputSystem.Reset();
         }
     }
 

@@ -37,6 +37,14 @@ namespace UnityEngine.InputSystem
             onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
         }
 
+        // Stand-in only (Engine.Reset): every key and button up, no gamepad, no rebind waiting.
+        internal static void Reset()
+        {
+            foreach (var pad in Gamepad.list.ToArray()) RemoveDevice(pad);
+            foreach (var b in keyboard.buttons) b.pending = b.current = b.previous = false;
+            rebinds.Clear();
+        }
+
         // Called by the Engine at the start of every frame, before any script runs: commits what the host pressed
         // and released, then runs interactive rebinds and brings every enabled action up to date.
         internal static void Update()

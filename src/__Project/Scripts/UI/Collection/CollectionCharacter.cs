@@ -49,13 +49,13 @@ public class CollectionCharacter : WindowUI
 
             if (requireStage[i] > numStage)
             {
-                m_Description[i].GetComponentsInChildren<SetText>()[0].enabled = false;
-                m_Description[i].GetComponentsInChildren<SetText>()[1].enabled = false;
+                m_Description[i].GetComponentsInChildren<SetText>(true)[0].enabled = false;
+                m_Description[i].GetComponentsInChildren<SetText>(true)[1].enabled = false;
             }
             else
             {
-                m_Description[i].GetComponentsInChildren<SetText>()[0].enabled = true;
-                m_Description[i].GetComponentsInChildren<SetText>()[1].enabled = true;
+                m_Description[i].GetComponentsInChildren<SetText>(true)[0].enabled = true;
+                m_Description[i].GetComponentsInChildren<SetText>(true)[1].enabled = true;
             }
         }
     }
@@ -132,8 +132,8 @@ public class CollectionCharacter : WindowUI
                 }
 
                 m_Portrait[i].color = Color.black;
-                m_Description[i].GetComponentsInChildren<TextMeshProUGUI>()[0].text = "?????";
-                m_Description[i].GetComponentsInChildren<TextMeshProUGUI>()[1].text = "?????";
+                m_Description[i].GetComponentsInChildren<TextMeshProUGUI>(true)[0].text = "?????";
+                m_Description[i].GetComponentsInChildren<TextMeshProUGUI>(true)[1].text = "?????";
             }
         }
     }

@@ -32,12 +32,13 @@ public class ConfigData : ScriptableObject
         resolution = 0;
     }
 
-    /// <summary>ファイルがなければ初期値</summary>
+    /// <summary>ファイルがなければ初期値 (言語は SetText と同じく 0)</summary>
     public void LoadConfigData()
     {
         if (!File.Exists(FilePath))
         {
             SetDeafult();
+            language = 0;
             return;
         }
 

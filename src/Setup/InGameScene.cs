@@ -1,0 +1,270 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using SceneLoader = UnityEngine.SceneManagement.SceneManager;
+
+public static partial class GameSetup
+{
+    /// <summary>
+    /// ステージ: GameManager とマネージャー、StageManager (+MapMaker)、カメラ、ObjectManager (+プール)、HUD、
+    /// プレイヤー (咲夜) と、リザルト・武器選択・ポーズ・ゲームオーバー・チュートリアルのウィンドウ
+    /// </summary>
+    static void BuildInGameScene()
+    {
+        LayerMask.SetLayerName(8, "Player");
+        LayerMask.SetLayerName(9, "Enemy");
+        LayerMask.SetLayerName(10, "Platform");
+        LayerMask.SetLayerName(11, "Invisible");
+
+        var canvas = UINode("InGameCanvas");
+        canvas.AddComponent<Canvas>();
+        var subWeapons = SubWeapons();
+
+        var cameraObject = Node("CameraManager");
+        var camera = cameraObject.AddComponent<CameraManager>()
+            .SetField("cameras", new[] { cameraObject.AddComponent<Camera>() })
+            .SetField("cameraPresets", CameraPresets());
+
+        var stageObject = Node("StageManager");
+        stageObject.AddComponent<MapMaker>();
+        var stage = stageObject.AddComponent<StageManager>()
+            .SetField("mapData", Maps())
+            .SetField("directionalLight", Node("DirectionalLight").AddComponent<Light>())
+            .SetField("optionData", ConfigData)
+            .SetField("scenarioEventChannelSO", ScenarioChannel)
+            .SetField("jumpMapEventChannelForMapJumper", JumpMapChannel)
+            .SetField("interfaceEventChannel", InterfaceChannel)
+            .SetField("m_Camera", camera)
+            .SetField("m_MapRoot", Node("MapRoot").transform)
+            .SetField("m_Block", Enumerable.Range(0, 6).Select(i => Node("Block_" + i, stageObject.transform, false)));
+
+        BuildObjectManager();
+        Node("FPSManager").AddComponent<FPSManager>();
+
+        var gameObject = Node("GameManager");
+        var game = gameObject.AddComponent<GameManager>();
+        var pause = BuildPauseWindow(canvas.transform, game);
+        var tutorial = Node("TutorialManager", null, false).AddComponent<TutorialManager>()
+            .SetField("inputActionAsset", InputActions)
+            .SetField("m_GameManager", game)
+            .SetField("m_Pause", pause);
+        BuildSakuya(subWeapons, tutorial);
+
+        // ScenarioManager は GameManager の子 (親の GameManager を読む)
+        var scenario = BuildScenarioManager(canvas.transform);
+        scenario.transform.SetParent(gameObject.transform);
+
+        game.SetField("m_Camera", camera)
+            .SetField("currentStageName", NextMapName)
+            .SetField("stageManager", stage)
+            .SetField("scenarioManager", scenario)
+            .SetField("resultManager", BuildResultWindow(canvas.transform))
+            .SetField("subWeaponManager", BuildWeaponSelection(canvas.transform, subWeapons))
+            .SetField("inGameInterface", BuildInterface(canvas.transform, subWeapons))
+            .SetField("pauseWindow", pause)
+            .SetField("gameOverManager", UINode("GameOver", canvas.transform, false).AddComponent<GameOverManager>())
+            .SetField("pauseActionRef", InputActionReference.Create(InputActions.FindAction("InGame/Pause")))
+            .SetField("scenarioEventChannel", ScenarioChannel)
+            .SetField("jumpMapEventChannel", JumpMapChannel)
+            .SetField("configData", ConfigData)
+            .SetField("achievement", Achievement);
+    }
+
+    /// <summary>選んだサブウェポン3つ (武器選択で選び、HUD とプレイヤーが読む)</summary>
+    static SubWeaponContainer SubWeapons()
+    {
+        var all = new[] { SubWeaponData.Type.Knife, SubWeaponData.Type.PrivateSquare, SubWeaponData.Type.Meiling }.Select(type =>
+        {
+            var data = Asset<SubWeaponData>(type.ToString());
+            data.type = type;
+            data.sprite = Sprite.Blank("subweapon_" + type);
+            return data;
+        });
+        return Asset<SubWeaponContainer>("SelectedSubWeapons")
+            .SetField("subWeapons", new SubWeaponData[3])
+            .SetField("allSubWeapons", all);
+    }
+
+    /// <summary>ObjectManager (常駐) と KoumajouObject のプール</summary>
+    static void BuildObjectManager()
+    {
+        var prefab = SceneLoader.CreatePrefab("KoumajouObject", go =>
+        {
+            go.layer = LayerMask.NameToLayer("Enemy");
+            go.AddComponent<SpriteRenderer>();
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<KoumajouObject>()
+                .SetField("scenarioEventChannel", ScenarioChannel)
+                .SetField("stageClearEventChannel", StageClearChannel);
+        });
+        Node("ObjectManager").AddComponent<ObjectManager>()
+            .SetField("pool", Asset<KoumajouObjectPoolSO>("KoumajouObjectPool").SetField("prefab", prefab.GetComponent<KoumajouObject>()))
+            .SetField("objectData", new[] { WaterEffect() })
+            .SetField("materials", Enumerable.Range(0, 4).Select(i => new Material { name = "effect_" + i }))
+            .SetField("whiteMaterial", new Material { name = "white" })
+            .SetField("achievement", Achievement);
+    }
+
+    /// <summary>水に入る・出るときのしぶき (モーション 6・7、20フレームで消える)</summary>
+    static ObjectData WaterEffect()
+    {
+        var data = Asset<ObjectData>("ef99990");
+        data.sprites = new[] { Sprite.Blank("ef99990") };
+        data.motions = Enumerable.Range(0, 8).Select(i => new MotionData { anime = new[] { 0 }, anime_total = 1, anime_interval = 20, loop_state = 9 }).ToArray();
+        return data;
+    }
+
+    /// <summary>咲夜: 足元が原点、子の Model に絵、AfterImage に残像</summary>
+    static void BuildSakuya(SubWeaponContainer subWeapons, TutorialManager tutorial)
+    {
+        var go = Node("Sakuya");
+        go.layer = LayerMask.NameToLayer("Player");
+        var model = Node("Model", go.transform);
+        var renderer = model.AddComponent<SpriteRenderer>();
+        renderer.material = new Material { name = "sprite" };
+        var voice = go.AddComponent<VoicePlayer>();
+        foreach (var field in typeof(VoicePlayer).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Where(f => f.FieldType == typeof(AudioClip[])))
+            field.SetValue(voice, new[] { Clip("sakuya_" + field.Name) });
+
+        var sprites = System.Enum.GetNames(typeof(SakuyaMotion)).SelectMany(m => new[] { "sakuya_" + m + "_0", "sakuya_" + m + "_1" });
+        go.AddComponent<Sakuya>()
+            .SetField("selectedSubWeapons", subWeapons)
+            .SetField("playerActionAsset", InputActions)
+            .SetField("materialForFlickering", new Material { name = "flickering" })
+            .SetField("model", model.transform)
+            .SetField("characterSpriteRenderers", new[] { renderer })
+            .SetField("characterSprites", sprites.Select(name => Sprite.Blank(name)))
+            .SetField("platformLayerMask", (LayerMask)LayerMask.GetMask("Platform"))
+            .SetField("enemyLayerMask", (LayerMask)LayerMask.GetMask("Enemy"))
+            .SetField("afterImageEffect", Node("AfterImage", go.transform).AddComponent<AfterImageEffect>())
+            .SetField("characterCollider", go.AddComponent<BoxCollider2D>())
+            .SetField("voicePlayer", voice)
+            .SetField("soundEffects", new[] { Clip("damage"), Clip("fire1"), Clip("pl_down") })
+            .SetField("optionData", ConfigData)
+            .SetField("achievement", Achievement)
+            .SetField("inGameInterfaceEvent", InterfaceChannel)
+            .SetField("slowMagicEventChannel", SlowMagicChannel)
+            .SetField("playerDieEventChannel", PlayerDieChannel)
+            .SetField("lockPlayerControlEventChannel", LockPlayerControlChannel)
+            .SetField("playerInvisibleEventChannel", PlayerInvisibleChannel)
+            .SetField("m_Tutorial", tutorial);
+    }
+
+    /// <summary>HUD: 体力・サブゲージのバー、残機・ソウル・スコア・ハイスコアの数字、サブウェポンの輪、ボスの体力</summary>
+    static InGameInterface BuildInterface(Transform canvas, SubWeaponContainer subWeapons)
+    {
+        var go = UINode("InGameInterface", canvas);
+        var hud = UINode("PlayerInterface", go.transform);
+        var boss = UINode("BossInterface", go.transform, false);
+        ImageDigits Digits(string name, int count)
+        {
+            var holder = UINode(name, hud.transform);
+            return holder.AddComponent<ImageDigits>()
+                .SetField("digitSprites", Sprites("num_", 10))
+                .SetField("digitImages", Enumerable.Range(0, count).Select(i => Image(name, holder.transform)));
+        }
+        var slots = Enumerable.Range(0, 4).Select(i =>
+        {
+            var slot = UINode("SubWeaponSlot", hud.transform);
+            return slot.AddComponent<SubWeaponSlot>().SetField("icon", Image("SubWeaponIcon", slot.transform));
+        }).ToArray();
+
+        return go.AddComponent<InGameInterface>()
+            .SetField("interfaceGameObejct", hud)
+            .SetField("HPRedBar", Image("HPRedBar", hud.transform, "HPRedBar"))
+            .SetField("HPBar", Image("HPBar", hud.transform, "HPBar"))
+            .SetField("subGaugeBar", Image("SubGaugeBar", hud.transform, "SubGaugeBar"))
+            .SetField("bossInterfaceGameObject", boss)
+            .SetField("bossPortaitImage", Image("BossPortrait", boss.transform))
+            .SetField("bossHpBar", Image("BossHPBar", boss.transform, "BossHPBar"))
+            .SetField("bossPortraiSprites", Sprites("boss_", 10))
+            .SetField("subweapons", subWeapons)
+            .SetField("subWeaponSlots", slots)
+            .SetField("stockDigit", Digits("Stock", 2))
+            .SetField("soulDigit", Digits("Soul", 3))
+            .SetField("scoreDigit", Digits("Score", 9))
+            .SetField("highScoreDigit", Digits("HighScore", 9))
+            .SetField("subweaponChangeSound", Clip("subweapon_change"))
+            .SetField("inGameInterfaceEvent", InterfaceChannel);
+    }
+
+    /// <summary>リザルト (数字は画像なしの ImageDigits)</summary>
+    static ResultManager BuildResultWindow(Transform canvas)
+    {
+        var go = UINode("Result", canvas, false);
+        var result = go.AddComponent<ResultManager>()
+            .SetField("canvasGroup", go.AddComponent<CanvasGroup>())
+            .SetField("difficultyImage", Image("Difficulty", go.transform))
+            .SetField("difficultySprites", Sprites("difficulty_", 4));
+        foreach (var field in new[] { "timeScore", "soulScore", "lifeScore", "noDeathBonusScore", "stageScroe", "totalScroe", "stageImage",
+            "timeResult0h", "timeResult0m", "timeResult0s", "timeResult1h", "timeResult1m", "timeResult1s" })
+            result.SetField(field, UINode(field, go.transform).AddComponent<ImageDigits>());
+        return result;
+    }
+
+    /// <summary>ポーズ: 再開、最初のマップからやり直し、タイトルへ</summary>
+    static PauseWindow BuildPauseWindow(Transform canvas, GameManager game)
+    {
+        var go = UINode("PauseWindow", canvas, false);
+        var contents = UINode("Contents", go.transform, false);
+        var pause = go.AddComponent<PauseWindow>();
+        return pause.SetField("buttons", new[]
+            {
+                Button("Resume", contents.transform, pause.HideWindow),
+                Button("Retry", contents.transform, game.LoadFirstStageInThisLevel),
+                Button("BackToTitle", contents.transform, game.LoadTitle),
+            })
+            .SetField("contentsHolder", contents)
+            .SetField("decideSound", Clip("decide"))
+            .SetField("cancelSound", Clip("cancel"))
+            .SetField("cursorSound", Clip("cursor"))
+            .SetField("pauseEvent", PauseChannel);
+    }
+
+    /// <summary>ステージ前の武器選択: 下段のアイコン (ナイフ、プライベートスクウェア、美鈴、ゲーム開始) から選ぶ</summary>
+    static WeaponSelectionManager BuildWeaponSelection(Transform canvas, SubWeaponContainer subWeapons)
+    {
+        var go = UINode("WeaponSelection", canvas, false);
+        var t = go.transform;
+        RectTransform Rect(string name) => (RectTransform)UINode(name, t, false).transform;
+        SubWeaponSelection Icon(string name, SubWeaponData.Type type)
+        {
+            var icon = Image(name, t, name).gameObject;
+            return icon.AddComponent<SubWeaponSelection>()
+                .SetField("subweaponType", type)
+                .SetField("focusFrame", Image(name + "Focus", icon.transform, "focus", false).gameObject);
+        }
+        return go.AddComponent<WeaponSelectionManager>()
+            .SetField("subWeaponContainer", subWeapons)
+            .SetField("remiliaIconButton", Icon("Remilia", SubWeaponData.Type.Knife))
+            .SetField("subWeaponIconImagesTop", Enumerable.Range(0, 3).Select(i => Image("Selected", t, null, false)))
+            .SetField("subWeaponIconSelectImageForTop", Image("SelectedCursor", t, "cursor"))
+            .SetField("topLetterBox", Rect("TopLetterBox"))
+            .SetField("bottomLetterBox", Rect("BottomLetterBox"))
+            .SetField("topSelectedUI", Rect("TopSelectedUI"))
+            .SetField("subWaeponSelectionUI", Rect("SubWeaponSelectionUI"))
+            .SetField("guideIcons", new[] { Rect("GuideSelect"), Rect("GuideStart") })
+            .SetField("castleBackgroundImage", Image("Castle", t, "castle"))
+            .SetField("stageSpotImage", Image("StageSpot", t, "stage_spot"))
+            .SetField("stageThumnailImage", Image("StageThumbnail", t))
+            .SetField("stageNameBackgroundImage", Image("StageNameBackground", t, "stage_name_bg"))
+            .SetField("stageHeaderImage", Image("StageHeader", t))
+            .SetField("stageNameText", Label("StageName", t, TextTables(t), "", TextManager.Category.StageName))
+            .SetField("petalImages", new Image[0])
+            .SetField("stageThumbnailSprites", Sprites("stage_thumbnail_", 9))
+            .SetField("stageHeaderSprites", Sprites("stage_header_", 9))
+            .SetField("stageNameKey", Enumerable.Range(1, 9).Select(i => "NAME_0" + i))
+            .SetField("focusSound", Clip("cursor"))
+            .SetField("selectSound", Clip("decide"))
+            .SetField("cancelSound", Clip("cancel"))
+            .SetField("subWeaponIconsBottom", new[]
+            {
+                Icon("Knife", SubWeaponData.Type.Knife),
+                Icon("PrivateSquare", SubWeaponData.Type.PrivateSquare),
+                Icon("Meiling", SubWeaponData.Type.Meiling),
+                Icon("GameStart", SubWeaponData.Type.Knife),
+            });
+    }
+}
