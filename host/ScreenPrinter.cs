@@ -36,7 +36,7 @@ static class ScreenPrinter
         if (map != null) sb.AppendLine("map: " + map.name.Replace("(Clone)", ""));
         sb.AppendLine("camera: " + Pos(Object.FindObjectOfType<CameraManager>().transform));
         int motion = (int)player.GetField("motionIndex");
-        sb.AppendLine($"player: {Pos(player.transform)} {(player is Sakuya ? ((SakuyaMotion)motion).ToString() : motion.ToString())}" +
+        sb.AppendLine($"player: {Pos(player.transform)} {(player is Sakuya ? ((SakuyaMotion)motion).ToString() : ((ReimuMotion)motion).ToString())}" +
             $" life {player.Life} soul {player.Soul} stock {player.Stock}");
         var hud = Object.FindObjectOfType<InGameInterface>();
         if (hud != null && ((GameObject)hud.GetField("interfaceGameObejct")).activeInHierarchy)
@@ -45,6 +45,8 @@ static class ScreenPrinter
             int Digits(string field) => ((ImageDigits)hud.GetField(field)).Number;
             sb.AppendLine($"hud: life {Bar("HPBar") * 100:0} sub {Bar("subGaugeBar") * 1000:0} stock {Digits("stockDigit")} soul {Digits("soulDigit")}" +
                 $" score {Digits("scoreDigit")} high score {Digits("highScoreDigit")}");
+            var wheel = ((SubWeaponSlot[])hud.GetField("subWeaponSlots")).Select(slot => ((Image)slot.GetField("icon")).sprite?.name ?? "-").ToArray();
+            sb.AppendLine($"sub-weapons: {wheel[0]} [{wheel[1]}] {wheel[2]}");
         }
         foreach (var obj in Object.FindObjectsOfType<KoumajouObject>())
             sb.AppendLine($"object: {obj.name} {Pos(obj.transform)} motion {obj.motionIndex} life {obj.Life}");

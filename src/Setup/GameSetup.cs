@@ -42,8 +42,10 @@ public static partial class GameSetup
         SceneLoader.Register(BootSceneName, BuildBootScene);
         SceneLoader.Register("Opening", BuildOpeningScene);
         SceneLoader.Register("Title", BuildTitleScene);
+        SceneLoader.Register("Movie", BuildMovieScene);
         SceneLoader.Register("InGame", BuildInGameScene);
-        SceneLoader.Register("Special", BuildInGameScene);
+        SceneLoader.Register("Special", BuildSpecialScene);
+        SceneLoader.Register("BossRush", BuildBossRushScene);
         SceneLoader.LoadSceneAsync(BootSceneName);
     }
 
@@ -65,6 +67,7 @@ public static partial class GameSetup
         SlowMagicChannel = Asset<IntEventChannelSO>("SlowMagicChannel");
         StageClearChannel = Asset<VoidEventChannelSO>("StageClearChannel");
         BgmChannel = Asset<BackgroundMusicEventChannelSO>("BgmChannel");
+        CreateSubWeapons();
     }
 
     #region Helpers

@@ -19,7 +19,7 @@ public static partial class GameSetup
 
         var canvas = UINode("InGameCanvas");
         canvas.AddComponent<Canvas>();
-        var subWeapons = SubWeapons();
+        var subWeapons = SubWeapons;
 
         var cameraObject = Node("CameraManager");
         var camera = cameraObject.AddComponent<CameraManager>()
@@ -29,7 +29,7 @@ public static partial class GameSetup
         var stageObject = Node("StageManager");
         stageObject.AddComponent<MapMaker>();
         var stage = stageObject.AddComponent<StageManager>()
-            .SetField("mapData", Maps())
+            .SetField("mapData", Maps().Concat(ModeMaps()))
             .SetField("directionalLight", Node("DirectionalLight").AddComponent<Light>())
             .SetField("optionData", ConfigData)
             .SetField("scenarioEventChannelSO", ScenarioChannel)
@@ -45,15 +45,13 @@ public static partial class GameSetup
         var gameObject = Node("GameManager");
         var game = gameObject.AddComponent<GameManager>();
         var pause = BuildPauseWindow(canvas.transform, game);
-        var tutorial = Node("TutorialManager", null, false).AddComponent<TutorialManager>()
-            .SetField("inputActionAsset", InputActions)
-            .SetField("m_GameManager", game)
-            .SetField("m_Pause", pause);
+        var tutorial = BuildTutorial(canvas.transform, game, pause);
         BuildSakuya(subWeapons, tutorial);
 
         // ScenarioManager は GameManager の子 (親の GameManager を読む)
         var scenario = BuildScenarioManager(canvas.transform);
         scenario.transform.SetParent(gameObject.transform);
+        scenario.m_Camera = camera;
 
         game.SetField("m_Camera", camera)
             .SetField("currentStageName", NextMapName)
@@ -71,21 +69,6 @@ public static partial class GameSetup
             .SetField("achievement", Achievement);
     }
 
-    /// <summary>選んだサブウェポン3つ (武器選択で選び、HUD とプレイヤーが読む)</summary>
-    static SubWeaponContainer SubWeapons()
-    {
-        var all = new[] { SubWeaponData.Type.Knife, SubWeaponData.Type.PrivateSquare, SubWeaponData.Type.Meiling }.Select(type =>
-        {
-            var data = Asset<SubWeaponData>(type.ToString());
-            data.type = type;
-            data.sprite = Sprite.Blank("subweapon_" + type);
-            return data;
-        });
-        return Asset<SubWeaponContainer>("SelectedSubWeapons")
-            .SetField("subWeapons", new SubWeaponData[3])
-            .SetField("allSubWeapons", all);
-    }
-
     /// <summary>ObjectManager (常駐) と KoumajouObject のプール</summary>
     static void BuildObjectManager()
     {
@@ -100,7 +83,8 @@ public static partial class GameSetup
         });
         Node("ObjectManager").AddComponent<ObjectManager>()
             .SetField("pool", Asset<KoumajouObjectPoolSO>("KoumajouObjectPool").SetField("prefab", prefab.GetComponent<KoumajouObject>()))
-            .SetField("objectData", new[] { WaterEffect() })
+            .SetField("objectData", new[] { WaterEffect() }.Concat(SubWeaponObjects()).Append(TutorialItem()))
+            .SetField("slowMagicEventChannel", SlowMagicChannel)
             .SetField("materials", Enumerable.Range(0, 4).Select(i => new Material { name = "effect_" + i }))
             .SetField("whiteMaterial", new Material { name = "white" })
             .SetField("achievement", Achievement);
@@ -221,50 +205,5 @@ public static partial class GameSetup
             .SetField("cancelSound", Clip("cancel"))
             .SetField("cursorSound", Clip("cursor"))
             .SetField("pauseEvent", PauseChannel);
-    }
-
-    /// <summary>ステージ前の武器選択: 下段のアイコン (ナイフ、プライベートスクウェア、美鈴、ゲーム開始) から選ぶ</summary>
-    static WeaponSelectionManager BuildWeaponSelection(Transform canvas, SubWeaponContainer subWeapons)
-    {
-        var go = UINode("WeaponSelection", canvas, false);
-        var t = go.transform;
-        RectTransform Rect(string name) => (RectTransform)UINode(name, t, false).transform;
-        SubWeaponSelection Icon(string name, SubWeaponData.Type type)
-        {
-            var icon = Image(name, t, name).gameObject;
-            return icon.AddComponent<SubWeaponSelection>()
-                .SetField("subweaponType", type)
-                .SetField("focusFrame", Image(name + "Focus", icon.transform, "focus", false).gameObject);
-        }
-        return go.AddComponent<WeaponSelectionManager>()
-            .SetField("subWeaponContainer", subWeapons)
-            .SetField("remiliaIconButton", Icon("Remilia", SubWeaponData.Type.Knife))
-            .SetField("subWeaponIconImagesTop", Enumerable.Range(0, 3).Select(i => Image("Selected", t, null, false)))
-            .SetField("subWeaponIconSelectImageForTop", Image("SelectedCursor", t, "cursor"))
-            .SetField("topLetterBox", Rect("TopLetterBox"))
-            .SetField("bottomLetterBox", Rect("BottomLetterBox"))
-            .SetField("topSelectedUI", Rect("TopSelectedUI"))
-            .SetField("subWaeponSelectionUI", Rect("SubWeaponSelectionUI"))
-            .SetField("guideIcons", new[] { Rect("GuideSelect"), Rect("GuideStart") })
-            .SetField("castleBackgroundImage", Image("Castle", t, "castle"))
-            .SetField("stageSpotImage", Image("StageSpot", t, "stage_spot"))
-            .SetField("stageThumnailImage", Image("StageThumbnail", t))
-            .SetField("stageNameBackgroundImage", Image("StageNameBackground", t, "stage_name_bg"))
-            .SetField("stageHeaderImage", Image("StageHeader", t))
-            .SetField("stageNameText", Label("StageName", t, TextTables(t), "", TextManager.Category.StageName))
-            .SetField("petalImages", new Image[0])
-            .SetField("stageThumbnailSprites", Sprites("stage_thumbnail_", 9))
-            .SetField("stageHeaderSprites", Sprites("stage_header_", 9))
-            .SetField("stageNameKey", Enumerable.Range(1, 9).Select(i => "NAME_0" + i))
-            .SetField("focusSound", Clip("cursor"))
-            .SetField("selectSound", Clip("decide"))
-            .SetField("cancelSound", Clip("cancel"))
-            .SetField("subWeaponIconsBottom", new[]
-            {
-                Icon("Knife", SubWeaponData.Type.Knife),
-                Icon("PrivateSquare", SubWeaponData.Type.PrivateSquare),
-                Icon("Meiling", SubWeaponData.Type.Meiling),
-                Icon("GameStart", SubWeaponData.Type.Knife),
-            });
     }
 }

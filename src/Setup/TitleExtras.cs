@@ -25,13 +25,22 @@ public static partial class GameSetup
         "PATCHOULI", "MARISA", "ALICE", "SUIKA", "FLANDRE", "REMILIA", "REIMU",
     };
 
-    /// <summary>動画ギャラリーのボタン 30 個: 動画のシーン名か、シナリオを再生するマップ名</summary>
+    /// <summary>動画ギャラリーのボタン 30 個 (2 行 × 15): 動画のシーン名か、シナリオを再生するマップ名</summary>
     static readonly string[] MovieGallery =
     {
-        "Opening", "mp01001", "mp01001", "mp03001", "mp03001", "mp03001", "mp05001", "mp05001", "mp06001", "mp08001",
-        "mp08001", "EndingA", "mp09001", "mp09001", "EndingB", "mp01001", "mp02001", "mp02001", "mp04001", "mp04001",
-        "mp04001", "mp06001", "mp07001", "mp07001", "mp08001", "mp08001", "mp09001", "mp09001", "mp09001", "mp09001",
+        "Opening", "mp00000a", "mp01002", "mp03001", "mp03002", "mp02001", "mp05001", "mp05002",
+        "mp06001", "mp08001", "mp08002", "EndingA", "mp09001", "mp09002", "EndingB",
+        "mp01001", "mp02001", "mp02002", "mp04001", "mp04002", "mp03002", "mp06001", "mp07001",
+        "mp07002", "mp08001", "mp08002", "mp09001", "mp09002", "mp06002", "mp05002",
     };
+
+    /// <summary>動画ギャラリーのシナリオ再生: InGame と同じ作りで、GameManager と StageManager を動画モードに</summary>
+    static void BuildMovieScene()
+    {
+        BuildInGameScene();
+        UnityEngine.Object.FindObjectOfType<GameManager>().m_isPlayingMovie = true;
+        UnityEngine.Object.FindObjectOfType<StageManager>().m_isPlayingMovie = true;
+    }
 
     /// <summary>チャレンジ: 実績の名前と解除済みかどうか</summary>
     static WindowUI BuildChallengeWindow(Transform canvas)

@@ -15,6 +15,9 @@ public class Sakuya : Player
     private const float BACKSTEP_SPEED = 0.35f;
     private const float BACKSTEP_JUMP = 0.3f;
 
+    // サブウェポンの消費サブゲージ (SubWeaponData.Type 順、声の VoiceType.Knife~Alice も同じ順: ナイフ、プライベートスクウェア、美鈴、パチュリー、フラン、霊夢、レミリア、アリス)
+    private static readonly int[] subWeaponCosts = { 100, 300, 250, 200, 300, 200, 400, 200 };
+
     // モーションごとに2コマ (characterSprites はモーション順に2枚ずつ)、6フレーム間隔
     private static readonly int[][] animations = Enumerable.Range(0, 39).Select(i => new[] { i * 2, i * 2 + 1 }).ToArray();
     private static readonly int[] intervals = Enumerable.Repeat(6, 39).ToArray();
@@ -171,6 +174,16 @@ public class Sakuya : Player
         if (attackCount > 0 && --attackCount == 0)
             currentMeleeAttackHitBoxInfo = null;
 
+        // 時計が消えたらプライベートスクウェアも終わる
+        if (clockObject != null && !clockObject.gameObject.activeSelf)
+            SetPrivateSquare(false);
+
+        if (m_ChangeSWAction)
+        {
+            selectedSubWeapons.ChangeSubWeapon();
+            inGameInterfaceEvent.UpdateUI(InGameInterface.Type.SubWeaponFrame, 0);
+        }
+
         if (damageCount > 0 || playerStatus.IsOn(S.Lock))
             return;
 
@@ -214,11 +227,30 @@ public class Sakuya : Player
         }
         else
         {
+            UseSubWeapon(isOnGround);
             return;
         }
 
         currentAttackPower = currentMeleeAttackHitBoxInfo.power;
         attackedEnemyColliders.Clear();
+    }
+
+    /// <summary>サブウェポン: 選択中 (枠1) の武器をサブゲージで出す。プライベートスクウェアは時計が消えるまで時間を止める</summary>
+    private void UseSubWeapon(bool isOnGround)
+    {
+        var weapon = selectedSubWeapons[1];
+        if (!m_UseSWAction || weapon == null || isPrivateSquare && weapon.type == SubWeaponData.Type.PrivateSquare || !UseSubGauge(subWeaponCosts[(int)weapon.type]))
+            return;
+
+        attackCount = ATTACK_FRAME;
+        bool isCrouching = isOnGround && Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction).y < -0.4f;
+        SetMotion((int)(isCrouching ? M.ThrowingKnivesOnCrouch : M.ThrowingKnives));
+        var obj = UseSubweapon(transform.position + Vector3.up * (isCrouching ? 1.5f : 2.5f), VoiceType.Knife + (int)weapon.type);
+        if (weapon.type == SubWeaponData.Type.PrivateSquare)
+        {
+            clockObject = obj;
+            SetPrivateSquare(true);
+        }
     }
 
     protected override void UpdatePlayerCollision()
@@ -277,7 +309,7 @@ public class Sakuya : Player
         transform.position = pos;
 
         // しゃがむと当たり判定が低くなる
-        float height = (M)motionIndex is M.Crouch or M.AttackOnCrouch ? CROUCH_HEIGHT : HEIGHT;
+        float height = (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.ThrowingKnivesOnCrouch ? CROUCH_HEIGHT : HEIGHT;
         characterCollider.size = new Vector2(HALF_WIDTH * 2f, height);
         characterCollider.offset = new Vector2(0, height / 2f);
     }
@@ -311,13 +343,13 @@ public class Sakuya : Player
             case M.DashStart:
                 SetMotion((int)M.Dash);
                 break;
-            case M.AttackOnCrouch:
+            case M.AttackOnCrouch or M.ThrowingKnivesOnCrouch:
                 SetMotion((int)M.Crouch);
                 break;
             case M.AttackOnAir or M.DownAttackOnAir:
                 SetMotion((int)M.Falling);
                 break;
-            case M.DashBreak or M.Flip or M.Standing or M.Landing or M.BackstpLanding or M.HurtLanding or M.AttackOnStanding or M.MultipleSlashEnd:
+            case M.DashBreak or M.Flip or M.Standing or M.Landing or M.BackstpLanding or M.HurtLanding or M.AttackOnStanding or M.ThrowingKnives or M.MultipleSlashEnd:
                 SetMotion((int)M.Idle);
                 break;
             case M.Idle or M.Dash or M.Falling or M.ForwardFalling or M.Flying or M.ForwardFlying or M.BackwardFlying or M.MultipleSlash:

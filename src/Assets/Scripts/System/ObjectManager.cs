@@ -29,6 +29,9 @@ public class ObjectManager : Singleton<ObjectManager>
     [SerializeField] private Material[] materials;
     [SerializeField] private Material whiteMaterial;
 
+    [Header("Event Listeners")]
+    [SerializeField] private IntEventChannelSO slowMagicEventChannel;
+
     public CameraManager m_Camera;
     private int slowMagicState = 0;
     public StageManager stageManager;
@@ -52,6 +55,16 @@ public class ObjectManager : Singleton<ObjectManager>
             pool.Prewarm(initialPoolSize);
             pool.SetParent(transform);
         }
+    }
+
+    private void OnEnable()
+    {
+        slowMagicEventChannel.OnEventRised += SetSlowMagicEffect;
+    }
+
+    private void OnDisable()
+    {
+        slowMagicEventChannel.OnEventRised -= SetSlowMagicEffect;
     }
 
     public KoumajouObject GetKoumajouObject(string name, Vector3 pos, bool isFacingRight, int motionIndex, int limit = 0, bool install = false, int partner = -1, KoumajouObject parent = null)
