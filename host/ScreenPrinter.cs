@@ -48,6 +48,17 @@ static class ScreenPrinter
             var wheel = ((SubWeaponSlot[])hud.GetField("subWeaponSlots")).Select(slot => ((Image)slot.GetField("icon")).sprite?.name ?? "-").ToArray();
             sb.AppendLine($"sub-weapons: {wheel[0]} [{wheel[1]}] {wheel[2]}");
         }
+        var result = Object.FindObjectOfType<ResultManager>();
+        if (result != null)
+        {
+            int N(string field) => ((ImageDigits)result.GetField(field)).Number;
+            sb.AppendLine($"result: stage {N("stageImage")} time {N("timeScore")} soul {N("soulScore")} life {N("lifeScore")} no death {N("noDeathBonusScore")}" +
+                $" stage score {N("stageScroe")} total {N("totalScroe")} clear {N("timeResult0h")}:{N("timeResult0m"):00}:{N("timeResult0s"):00}" +
+                $" total time {N("timeResult1h")}:{N("timeResult1m"):00}:{N("timeResult1s"):00}");
+        }
+        var pad = UnityEngine.InputSystem.Gamepad.current;
+        if (pad != null && pad.lowFrequencyMotorSpeed + pad.highFrequencyMotorSpeed > 0f)
+            sb.AppendLine($"pad: rumble {pad.lowFrequencyMotorSpeed:0.00} {pad.highFrequencyMotorSpeed:0.00}");
         foreach (var obj in Object.FindObjectsOfType<KoumajouObject>())
             sb.AppendLine($"object: {obj.name} {Pos(obj.transform)} motion {obj.motionIndex} life {obj.Life}");
     }

@@ -44,6 +44,8 @@ public static partial class GameSetup
         SceneLoader.Register("Title", BuildTitleScene);
         SceneLoader.Register("Movie", BuildMovieScene);
         SceneLoader.Register("InGame", BuildInGameScene);
+        SceneLoader.Register("EndingA", () => BuildEndingScene(99));
+        SceneLoader.Register("EndingB", () => BuildEndingScene(200));
         SceneLoader.Register("Special", BuildSpecialScene);
         SceneLoader.Register("BossRush", BuildBossRushScene);
         SceneLoader.LoadSceneAsync(BootSceneName);

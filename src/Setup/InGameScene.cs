@@ -29,7 +29,7 @@ public static partial class GameSetup
         var stageObject = Node("StageManager");
         stageObject.AddComponent<MapMaker>();
         var stage = stageObject.AddComponent<StageManager>()
-            .SetField("mapData", Maps().Concat(ModeMaps()))
+            .SetField("mapData", StageEndMaps(Maps()).Concat(ModeMaps()))
             .SetField("directionalLight", Node("DirectionalLight").AddComponent<Light>())
             .SetField("optionData", ConfigData)
             .SetField("scenarioEventChannelSO", ScenarioChannel)
@@ -61,10 +61,12 @@ public static partial class GameSetup
             .SetField("subWeaponManager", BuildWeaponSelection(canvas.transform, subWeapons))
             .SetField("inGameInterface", BuildInterface(canvas.transform, subWeapons))
             .SetField("pauseWindow", pause)
-            .SetField("gameOverManager", UINode("GameOver", canvas.transform, false).AddComponent<GameOverManager>())
+            .SetField("gameOverManager", BuildGameOver(canvas.transform))
             .SetField("pauseActionRef", InputActionReference.Create(InputActions.FindAction("InGame/Pause")))
             .SetField("scenarioEventChannel", ScenarioChannel)
             .SetField("jumpMapEventChannel", JumpMapChannel)
+            .SetField("playerDieEventChannel", PlayerDieChannel)
+            .SetField("stageClearEventChannel", StageClearChannel)
             .SetField("configData", ConfigData)
             .SetField("achievement", Achievement);
     }
@@ -83,20 +85,13 @@ public static partial class GameSetup
         });
         Node("ObjectManager").AddComponent<ObjectManager>()
             .SetField("pool", Asset<KoumajouObjectPoolSO>("KoumajouObjectPool").SetField("prefab", prefab.GetComponent<KoumajouObject>()))
-            .SetField("objectData", new[] { WaterEffect() }.Concat(SubWeaponObjects()).Append(TutorialItem()))
+            .SetField("objectData", StageObjects().Concat(SubWeaponObjects()).Append(TutorialItem()).Append(StageBoss()))
             .SetField("slowMagicEventChannel", SlowMagicChannel)
+            .SetField("pauseEventChannel", PauseChannel)
             .SetField("materials", Enumerable.Range(0, 4).Select(i => new Material { name = "effect_" + i }))
             .SetField("whiteMaterial", new Material { name = "white" })
+            .SetField("SpecialHit", Clip("special_hit"))
             .SetField("achievement", Achievement);
-    }
-
-    /// <summary>水に入る・出るときのしぶき (モーション 6・7、20フレームで消える)</summary>
-    static ObjectData WaterEffect()
-    {
-        var data = Asset<ObjectData>("ef99990");
-        data.sprites = new[] { Sprite.Blank("ef99990") };
-        data.motions = Enumerable.Range(0, 8).Select(i => new MotionData { anime = new[] { 0 }, anime_total = 1, anime_interval = 20, loop_state = 9 }).ToArray();
-        return data;
     }
 
     /// <summary>咲夜: 足元が原点、子の Model に絵、AfterImage に残像</summary>
@@ -131,6 +126,7 @@ public static partial class GameSetup
             .SetField("inGameInterfaceEvent", InterfaceChannel)
             .SetField("slowMagicEventChannel", SlowMagicChannel)
             .SetField("playerDieEventChannel", PlayerDieChannel)
+            .SetField("pauseEventChannel", PauseChannel)
             .SetField("lockPlayerControlEventChannel", LockPlayerControlChannel)
             .SetField("playerInvisibleEventChannel", PlayerInvisibleChannel)
             .SetField("m_Tutorial", tutorial);
@@ -172,38 +168,5 @@ public static partial class GameSetup
             .SetField("highScoreDigit", Digits("HighScore", 9))
             .SetField("subweaponChangeSound", Clip("subweapon_change"))
             .SetField("inGameInterfaceEvent", InterfaceChannel);
-    }
-
-    /// <summary>リザルト (数字は画像なしの ImageDigits)</summary>
-    static ResultManager BuildResultWindow(Transform canvas)
-    {
-        var go = UINode("Result", canvas, false);
-        var result = go.AddComponent<ResultManager>()
-            .SetField("canvasGroup", go.AddComponent<CanvasGroup>())
-            .SetField("difficultyImage", Image("Difficulty", go.transform))
-            .SetField("difficultySprites", Sprites("difficulty_", 4));
-        foreach (var field in new[] { "timeScore", "soulScore", "lifeScore", "noDeathBonusScore", "stageScroe", "totalScroe", "stageImage",
-            "timeResult0h", "timeResult0m", "timeResult0s", "timeResult1h", "timeResult1m", "timeResult1s" })
-            result.SetField(field, UINode(field, go.transform).AddComponent<ImageDigits>());
-        return result;
-    }
-
-    /// <summary>ポーズ: 再開、最初のマップからやり直し、タイトルへ</summary>
-    static PauseWindow BuildPauseWindow(Transform canvas, GameManager game)
-    {
-        var go = UINode("PauseWindow", canvas, false);
-        var contents = UINode("Contents", go.transform, false);
-        var pause = go.AddComponent<PauseWindow>();
-        return pause.SetField("buttons", new[]
-            {
-                Button("Resume", contents.transform, pause.HideWindow),
-                Button("Retry", contents.transform, game.LoadFirstStageInThisLevel),
-                Button("BackToTitle", contents.transform, game.LoadTitle),
-            })
-            .SetField("contentsHolder", contents)
-            .SetField("decideSound", Clip("decide"))
-            .SetField("cancelSound", Clip("cancel"))
-            .SetField("cursorSound", Clip("cursor"))
-            .SetField("pauseEvent", PauseChannel);
     }
 }

@@ -5,18 +5,20 @@ public static partial class GameSetup
 {
     /// <summary>
     /// マップ: 新しいゲームのプロローグ mp00000a (→ mp01001) と、各ステージ N の mp0N001 (→ mp0N002)、mp0N002。
-    /// シナリオ: mp00000a は 1 (会話)、mp01001 は 2 (ステージ名)、mp01002 は 3 (会話のあと jump_map で mp02001)。
+    /// シナリオ: mp00000a は 1 (会話)、mp01001 は 2 (ステージ名)、mp01002 は 3 (会話のあと jump_map でボス部屋 mp01003、StageEndSetup)。
     /// どれも同じ形: 幅120の床、両端の壁、足場 (x 25~35, 高さ6)、水場 (x 60~75)、右端に次のマップへのジャンプ地点
     /// </summary>
     static MapData[] Maps()
     {
         var maps = new MapData[19];
         maps[0] = Map("mp00000a", 1, "mp01001", 1);
+        maps[0].appearPointOnNormalMode = maps[0].appearPointOnHardMode = TutorialItems((1, 50, 8));  // 跳んで取る説明アイテム (移動とジャンプ)
         for (int stage = 1; stage <= 9; stage++)
         {
             maps[stage * 2 - 1] = Map($"mp0{stage}001", stage, $"mp0{stage}002", stage == 1 ? 2 : 0);
             maps[stage * 2] = Map($"mp0{stage}002", stage, null, stage == 1 ? 3 : 0);
         }
+        maps[1].appearPointOnNormalMode = maps[1].appearPointOnHardMode = StageOneObjects();  // 敵、体力のアイテム、即死点
         return maps;
     }
 

@@ -16,12 +16,12 @@ public static partial class GameSetup
     {
         var window = UINode("TutorialWindow", canvas, false).transform;
         var texts = TextTables(window);
-        ConfigKey Key(Transform parent)
+        ConfigKey Key(Transform parent, string name = "Key")
         {
-            var key = UINode("Key", parent).AddComponent<ConfigKey>();
-            return key.SetField("keyImg", Image("KeyImage", key.transform)).SetField("keyTxt", Text("KeyText", key.transform));
+            var key = UINode(name, parent).AddComponent<ConfigKey>();
+            return key.SetField("keyImg", Image(name, key.transform)).SetField("keyTxt", Text(name, key.transform));
         }
-        var keys = new List<ConfigKey> { Key(window) };
+        var keys = new List<ConfigKey> { Key(window, "NextKey") };
         var pages = Enumerable.Range(1, 12).Select(page =>
         {
             var go = UINode("Page" + page, window, false);
@@ -51,15 +51,21 @@ public static partial class GameSetup
     static MapData[] ModeMaps()
     {
         var tutorial = Map("mp99999", 1, "mp99999", 0);
-        var items = new AppearPoint(TutorialItemPages.Length);
+        tutorial.appearPointOnNormalMode = tutorial.appearPointOnHardMode = TutorialItems(TutorialItemPages.Select((page, i) => (page, 12f + i * 14, 0f)).ToArray());
+        return BossRushMaps().Prepend(tutorial).ToArray();
+    }
+
+    /// <summary>説明アイテムの出現点 (ページ、位置)</summary>
+    static AppearPoint TutorialItems(params (int page, float x, float y)[] items)
+    {
+        var points = new AppearPoint(items.Length);
         for (int i = 0; i < items.Length; i++)
         {
-            items[i].objectName = "tutorial";
-            items[i].motionIndex = TutorialItemPages[i] - 1;
-            items[i].pos = new Vector3(12 + i * 14, 0, 0);
+            points[i].objectName = "tutorial";
+            points[i].motionIndex = items[i].page - 1;
+            points[i].pos = new Vector3(items[i].x, items[i].y, 0);
         }
-        tutorial.appearPointOnNormalMode = tutorial.appearPointOnHardMode = items;
-        return BossRushMaps().Prepend(tutorial).ToArray();
+        return points;
     }
 
     /// <summary>説明アイテム: モーション i (0~11) に触れるとページ i+1 を開き (item_effect 1, 101+i)、モーション 12 で消える</summary>

@@ -50,6 +50,10 @@ public class GameManager : MonoBehaviour
     private ScenarioEventChannelSO scenarioEventChannel;
     [SerializeField]
     private JumpPointEventChannelSO jumpMapEventChannel;
+    [SerializeField]
+    private BoolEventChannelSO playerDieEventChannel;
+    [SerializeField]
+    private VoidEventChannelSO stageClearEventChannel;
 
     [Space]
     [SerializeField]
@@ -73,6 +77,8 @@ public class GameManager : MonoBehaviour
         scenarioEventChannel.OnLoad += LoadScenarioData;
         scenarioEventChannel.OnPlay += PlayScenario;
         jumpMapEventChannel.OnEventRised += LoadNextStage;
+        playerDieEventChannel.OnEventRised += OnPlayerDied;
+        stageClearEventChannel.OnEventRised += ClearStage;
     }
 
     private void OnDisable()
@@ -82,6 +88,8 @@ public class GameManager : MonoBehaviour
         scenarioEventChannel.OnLoad -= LoadScenarioData;
         scenarioEventChannel.OnPlay -= PlayScenario;
         jumpMapEventChannel.OnEventRised -= LoadNextStage;
+        playerDieEventChannel.OnEventRised -= OnPlayerDied;
+        stageClearEventChannel.OnEventRised -= ClearStage;
     }
 
     private void Start()

@@ -131,5 +131,14 @@ public class InputManager : Singleton<InputManager>
 
     public void ActiveVibration(float amplitudeHigh, float amplitudeLow, float duration)
     {
+        if (Gamepad.current != null)
+            StartCoroutine(Vibrate(Gamepad.current, amplitudeHigh, amplitudeLow, duration));
+    }
+
+    private System.Collections.IEnumerator Vibrate(Gamepad pad, float amplitudeHigh, float amplitudeLow, float duration)
+    {
+        pad.SetMotorSpeeds(amplitudeLow, amplitudeHigh);
+        yield return new WaitForSeconds(duration);
+        pad.ResetHaptics();
     }
 }

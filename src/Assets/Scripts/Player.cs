@@ -122,6 +122,9 @@ public abstract class Player : MonoBehaviour
     protected BoolEventChannelSO playerDieEventChannel;
 
     [SerializeField]
+    protected BoolEventChannelSO pauseEventChannel;
+
+    [SerializeField]
     protected BoolEventChannelSO lockPlayerControlEventChannel;
 
     [SerializeField]
@@ -392,6 +395,8 @@ public abstract class Player : MonoBehaviour
 
     protected void Awake()
     {
+        // Pause は自分を無効にするので OnEnable/OnDisable ではなく Awake/OnDestroy で購読する
+        pauseEventChannel.OnEventRised += Pause;
         #region zero
 
         inGameActionMap = playerActionAsset.FindActionMap("InGame");
@@ -736,6 +741,11 @@ public abstract class Player : MonoBehaviour
     public void Pause(bool enable)
     {
         this.enabled = !enable;
+    }
+
+    private void OnDestroy()
+    {
+        pauseEventChannel.OnEventRised -= Pause;
     }
 
     protected void MoveOnDied()

@@ -98,7 +98,7 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) { yield return go; continue; }
                 foreach (var comp in go.components)
-                    if (type.IsInstanceOfType(comp) && !comp.destroyed && (includeInactive || !(comp is Behaviour b) || b.enabled)) yield return comp;
+                    if (type.IsInstanceOfType(comp) && !comp.destroyed) yield return comp;
             }
         }
         #endregion

@@ -169,6 +169,12 @@ namespace UnityEngine.InputSystem
         public DpadControl dpad { get; }
         public StickControl leftStick { get; }
         public StickControl rightStick { get; }
+
+        // Rumble: the motor speeds last set (beyond Unity: readable, for the host's screen)
+        public float lowFrequencyMotorSpeed { get; private set; }
+        public float highFrequencyMotorSpeed { get; private set; }
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency) => (lowFrequencyMotorSpeed, highFrequencyMotorSpeed) = (lowFrequency, highFrequency);
+        public void ResetHaptics() => SetMotorSpeeds(0f, 0f);
     }
 
     public enum InputDeviceChange

@@ -31,6 +31,7 @@ public class ObjectManager : Singleton<ObjectManager>
 
     [Header("Event Listeners")]
     [SerializeField] private IntEventChannelSO slowMagicEventChannel;
+    [SerializeField] private BoolEventChannelSO pauseEventChannel;
 
     public CameraManager m_Camera;
     private int slowMagicState = 0;
@@ -60,11 +61,13 @@ public class ObjectManager : Singleton<ObjectManager>
     private void OnEnable()
     {
         slowMagicEventChannel.OnEventRised += SetSlowMagicEffect;
+        pauseEventChannel.OnEventRised += Pause;
     }
 
     private void OnDisable()
     {
         slowMagicEventChannel.OnEventRised -= SetSlowMagicEffect;
+        pauseEventChannel.OnEventRised -= Pause;
     }
 
     public KoumajouObject GetKoumajouObject(string name, Vector3 pos, bool isFacingRight, int motionIndex, int limit = 0, bool install = false, int partner = -1, KoumajouObject parent = null)

@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+
+public static partial class GameSetup
+{
+    /// <summary>リザルト (数字は画像なしの ImageDigits)</summary>
+    static ResultManager BuildResultWindow(Transform canvas)
+    {
+        var go = UINode("Result", canvas, false);
+        var result = go.AddComponent<ResultManager>()
+            .SetField("canvasGroup", go.AddComponent<CanvasGroup>())
+            .SetField("difficultyImage", Image("Difficulty", go.transform))
+            .SetField("difficultySprites", Sprites("difficulty_", 4));
+        foreach (var field in new[] { "timeScore", "soulScore", "lifeScore", "noDeathBonusScore", "stageScroe", "totalScroe", "stageImage",
+            "timeResult0h", "timeResult0m", "timeResult0s", "timeResult1h", "timeResult1m", "timeResult1s" })
+            result.SetField(field, UINode(field, go.transform).AddComponent<ImageDigits>());
+        return result;
+    }
+
+    /// <summary>ポーズ: 再開、最初のマップからやり直し、タイトルへ (どのボタンもまずウィンドウを閉じてポーズを解く)</summary>
+    static PauseWindow BuildPauseWindow(Transform canvas, GameManager game)
+    {
+        var go = UINode("PauseWindow", canvas, false);
+        var contents = UINode("Contents", go.transform, false);
+        var pause = go.AddComponent<PauseWindow>();
+        return pause.SetField("buttons", new[]
+            {
+                Button("Resume", contents.transform, pause.HideWindow),
+                Button("Retry", contents.transform, pause.HideWindow + (UnityAction)game.LoadFirstStageInThisLevel),
+                Button("BackToTitle", contents.transform, pause.HideWindow + (UnityAction)game.LoadTitle),
+            })
+            .SetField("contentsHolder", contents)
+            .SetField("decideSound", Clip("decide"))
+            .SetField("cancelSound", Clip("cancel"))
+            .SetField("cursorSound", Clip("cursor"))
+            .SetField("pauseEvent", PauseChannel);
+    }
+
+    static GameOverManager BuildGameOver(Transform canvas)
+    {
+        var go = UINode("GameOver", canvas, false);
+        Image("GameOver", go.transform, "gameover");
+        return go.AddComponent<GameOverManager>();
+    }
+
+    /// <summary>エンディング: EndingManager がシナリオ (99: 通常、200: エクストラ) を流してタイトルへ戻る</summary>
+    static void BuildEndingScene(int scenario)
+    {
+        var canvas = UINode("EndingCanvas");
+        canvas.AddComponent<Canvas>();
+        Node("EndingManager").AddComponent<EndingManager>()
+            .SetField("scenarioManager", BuildScenarioManager(canvas.transform))
+            .SetField("scenarioIndex", scenario);
+    }
+
+    /// <summary>
+    /// ステージの最後のマップ: 1面のボス部屋 mp01003 (シナリオ 3 の jump_map の行き先)、8面 mp08002、9面 mp09002。
+    /// 足場の上 (x 30) に即死点、x 50 に倒すとステージクリアになるボス
+    /// </summary>
+    static MapData[] StageEndMaps(MapData[] maps)
+    {
+        var points = new AppearPoint(2);
+        (points[0].objectName, points[0].pos) = ("dp00001", new Vector3(30, 8, 0));
+        (points[1].objectName, points[1].pos) = ("stageboss", new Vector3(50, 0, 0));
+        maps = maps.Append(Map("mp01003", 1, null, 0)).ToArray();
+        foreach (var map in maps.Where(m => m.name is "mp01003" or "mp08002" or "mp09002"))
+            map.appearPointOnNormalMode = map.appearPointOnHardMode = points;
+        return maps;
+    }
+
+    /// <summary>ボス: 体力 30、倒れると play_event 99 (ステージクリア) のモーション 1</summary>
+    static ObjectData StageBoss()
+    {
+        var stand = Motion(1, 60);
+        stand.hit_enable = true;
+        stand.damage_enable = 1;
+        stand.hitPivotY = stand.hitSizeY = 2;
+        stand.hitSizeX = 1;
+        var down = Motion(1, 60);
+        down.play_event = 99;
+        var boss = Preset("stageboss", ObjectData.ObjectType.None, stand, down);
+        boss.life = 30;
+        boss.dead_motion = 1;
+        return boss;
+    }
+}

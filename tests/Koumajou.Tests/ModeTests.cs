@@ -1,0 +1,175 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+public class ModeTests
+{
+    // The title after a cleared stage 8 (New Game+ shown): Boss Rush is right, down; Special right, down, down;
+    // Phantasm left, down, down.
+    static TestGame AtTitle(params string[] keys)
+    {
+        var game = new TestGame();
+        Directory.CreateDirectory(TestGame.SaveDir);
+        File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), "[Save Data]\r\nstage=8");
+        return game.Restart().Run("wait 700", "press x", "wait 60").Run(Keys(keys));
+    }
+
+    static string[] Keys(params string[] keys) => keys.SelectMany(key => new[] { "press " + key, "wait 5" }).ToArray();
+
+    // The title's Tutorial handler, as the button that its onClick belongs to runs it.
+    static TestGame InTutorial()
+    {
+        var game = AtTitle();
+        Object.FindObjectOfType<TitleManager>().Tutorial();
+        return game.Run("wait 120");
+    }
+
+    // Boss rush course 1 from the title's window, past the weapon selection ("game start" is left of the first icon).
+    static TestGame InBossRush(params string[] course) =>
+        AtTitle("rightArrow", "downArrow", "z").Run("wait 60").Run(Keys(course)).Run("press z", "wait 300", "press leftArrow", "wait 5", "press z", "wait 120");
+
+    static string ScoreData => File.ReadAllText(Path.Combine(TestGame.SaveDir, "scoreData.data"));
+
+    [Fact]
+    public void Tutorial_ShowsPagesWithTheCurrentKeyResumesAndItsExitReturnsToTheTitle()
+    {
+        using var game = InTutorial();
+        Assert.Contains("map: mp99999", game.Screen);
+        Assert.Contains("sub-weapons: subweapon_Meiling [subweapon_Knife] subweapon_PrivateSquare", game.Screen);
+
+        GameSetup.InputActions.FindAction("InGame/Jump").ApplyBindingOverride(0, "<Keyboard>/space");
+        game.Run("hold rightArrow 30");
+        Assert.Contains("[Page1] \"방향키로 이동합니다.\"", game.Screen);
+        Assert.Contains("[NextKey] \"Z\"", game.Screen);
+        game.Run("wait 10", "press z", "wait 10");
+        Assert.Contains("[Page2]", game.Screen);
+        Assert.Contains("[Key] \"SPACE\"", game.Screen);
+        game.Run("press z", "wait 10");
+        Assert.DoesNotContain("[Page", game.Screen);
+
+        Object.FindObjectOfType<Player>().transform.position = new Vector3(105, 0, 0);
+        game.Run("hold rightArrow 60", "wait 60");
+        Assert.Contains("scenes: Title", game.Screen);
+    }
+
+    [Fact]
+    public void TutorialManager_ChainsPagesAndShowsEachActionsKey()
+    {
+        using var game = InTutorial();
+        var tutorial = Object.FindObjectOfType<TutorialManager>();
+        var keys = new[] { null, "Z", "X", null, "Z", "Z", "X", "Z", "X", "S", "D", "ESCAPE" };
+        foreach (var chain in new[] { new[] { 1, 2 }, new[] { 3 }, new[] { 4, 5 }, new[] { 6 }, new[] { 7, 8, 9 }, new[] { 10, 11 }, new[] { 12 } })
+        {
+            tutorial.Play(chain[0]);
+            foreach (int page in chain)
+            {
+                game.Run("wait 10");
+                Assert.Contains($"[Page{page}]", game.Screen);
+                if (keys[page - 1] != null) Assert.Contains($"[Key] \"{keys[page - 1]}\"", game.Screen);
+                game.Run("press z");
+            }
+            game.Run("wait 10");
+            Assert.DoesNotContain("[Page", game.Screen);
+        }
+    }
+
+    [Fact]
+    public void Special_PlaysReimuOnItsFirstMapAndMovesOnByItsRoute_PhantasmLoadsMp09001()
+    {
+        using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");
+        Assert.Contains("scenes: Special", game.Screen);
+        Assert.Contains("map: mp01001", game.Screen);
+        Assert.Contains("player: (5.0, 0.0) Idle1", game.Screen);
+        Assert.Contains("sub-weapons: subweapon_Chirno [subweapon_Marisa] subweapon_Suika", game.Screen);
+        game.Run("hold rightArrow 600", "wait 100");
+        Assert.Contains("map: mp01002", game.Screen);
+
+        using var phantasm = AtTitle("leftArrow", "downArrow", "downArrow", "z").Run("wait 300");
+        Assert.Contains("[Remilia] image Remilia", phantasm.Screen);     // the phantasm stage's weapon selection
+        phantasm.Run("press leftArrow", "wait 5", "press z", "wait 120");
+        Assert.Contains("map: mp09001", phantasm.Screen);
+    }
+
+    [Fact]
+    public void Reimu_SlidesIntoABackflipFloatsAndSummonsWithSouls()
+    {
+        using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");
+        game.Run("press c", "wait 15");
+        Assert.Contains("player: (12.0, 0.0) Sliding", game.Screen);    // 0.5 a frame
+        game.Run("press a", "wait 3");
+        Assert.Contains("Backflip", game.Screen);
+        game.Run("wait 40", "press z", "wait 10", "press z", "wait 30");
+        Assert.Contains("Float", game.Screen);
+        game.Run("press s", "wait 2");
+        Assert.Contains("soul 40", game.Screen);
+        Assert.Contains("object: sw_Marisa", game.Screen);
+    }
+
+    [Fact]
+    public void Special_SwapsBlueVariantsTakesItsRoutesAndSavesItsHighScore()
+    {
+        using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");
+        var objects = ObjectManager.Instance;
+        var names = new[] { "ch01", "ch01b", "ch01h", "ch02" };
+        objects.SetField("objectData", names.Concat(names.Select(n => n + "_blue")).Select(name =>
+        {
+            var data = ScriptableObject.CreateInstance<ObjectData>();
+            data.name = name;
+            data.sprites = new[] { Sprite.Blank(name) };
+            data.motions = new[] { new MotionData { anime = new[] { 0 }, anime_total = 1, loop_state = 1 } };
+            return data;
+        }).ToArray());
+        Assert.Equal(new[] { "ch01_blue", "ch01b_blue", "ch01h_blue", "ch02" }, names.Select(n => objects.GetKoumajouObject(n, Vector3.zero, true, 0).name));
+
+        var manager = Object.FindObjectOfType<GameManager>();
+        manager.LoadNextStage(new JumpPoint("mp01004a"));
+        game.Run("wait 120");
+        Assert.Contains("map: mp01004b", game.Screen);
+        ScoreManager.Instance.ApplyToScore(500);
+        manager.LoadNextStage(new JumpPoint("mp08004a"));
+        game.Run("wait 120");
+        Assert.Contains("scenes: Title", game.Screen);
+        Assert.Contains("highScoreS=500", ScoreData);
+    }
+
+    [Fact]
+    public void BossRush_Course1RunsToItsResultAndTheTitleShowsTheWindowUntilClosed()
+    {
+        using var game = InBossRush();
+        Assert.Contains("scenes: BossRush", game.Screen);
+        Assert.Contains("map: mp01004b", game.Screen);
+        Assert.Contains("soul 100", game.Screen);
+        game.Run("hold rightArrow 420", "wait 150");
+        Assert.Contains("map: mp04008b", game.Screen);
+        game.Run("hold rightArrow 420", "wait 60");
+        Assert.Contains("image result_bossrush", game.Screen);
+
+        game.Run("wait 700");
+        Assert.Contains("scenes: Title", game.Screen);
+        Assert.Contains("[Course] image bossrush_course_1", game.Screen);
+        Assert.DoesNotContain("[NewGame]", game.Screen);
+        Assert.Matches("highScoreB=[1-9]", ScoreData);
+        game.Run("press x", "wait 60");
+        Assert.Contains("selected: NewGame", game.Screen);
+        Assert.Equal(0, ScoreManager.Instance.bossRushStage);
+    }
+
+    [Fact]
+    public void BossRush_PicksCourses1To8RetriesFromTheCoursesFirstMapAndEndsOnOtherJumps()
+    {
+        using var game = InBossRush(Enumerable.Repeat("rightArrow", 8).Prepend("leftArrow").ToArray());
+        Assert.Equal(8, ScoreManager.Instance.bossRushStage);
+        Assert.Contains("map: mp01004b", game.Screen);      // course 8 starts there too
+
+        var manager = Object.FindObjectOfType<GameManager>();
+        game.Run("hold rightArrow 60");
+        manager.LoadFirstStageInThisLevel();
+        game.Run("wait 120");
+        Assert.Contains("player: (5.0, 0.0) Idle", game.Screen);
+        manager.LoadNextStage(new JumpPoint("mp01002"));
+        game.Run("wait 60");
+        Assert.Contains("image result_bossrush", game.Screen);
+    }
+}
