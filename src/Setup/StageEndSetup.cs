@@ -37,6 +37,7 @@ public static partial class GameSetup
             .SetField("pauseEvent", PauseChannel);
     }
 
+    /// <summary>ゲームオーバー: 絵を出し、GameOverManager がタイトルへ戻す</summary>
     static GameOverManager BuildGameOver(Transform canvas)
     {
         var go = UINode("GameOver", canvas, false);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -43,7 +44,9 @@ public class ModeTests
         game.Run("hold rightArrow 30");
         Assert.Contains("[Page1] \"방향키로 이동합니다.\"", game.Screen);
         Assert.Contains("[NextKey] \"Z\"", game.Screen);
-        game.Run("wait 10", "press z", "wait 10");
+        string paused = Regex.Match(game.Screen, @"player: \S+ \S+").Value;
+        game.Run("hold rightArrow 10", "press z", "wait 10");
+        Assert.Contains(paused, game.Screen);   // the page pauses play
         Assert.Contains("[Page2]", game.Screen);
         Assert.Contains("[Key] \"SPACE\"", game.Screen);
         game.Run("press z", "wait 10");

@@ -310,6 +310,7 @@ public class GameManager : MonoBehaviour
     public void LoadNextLevelOrEnding()
     {
         Singleton<ScoreManager>.Instance.SaveStage(stageManager.GetStage());
+        Singleton<ScoreManager>.Instance.SaveHighScore();
         int num = stageManager.GetStage();
         achievement.SetData(num - 1, 1, isVicoryCheck: false);
 

@@ -73,7 +73,7 @@ public class ScoreManager : Singleton<ScoreManager>
             Directory.CreateDirectory(Define.SAVE_FILE_DIRECTORY_PATH);
 
         using (StreamWriter file = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "scoreData.data")))
-            file.Write(builder.ToString());
+            file.Write(builder.ToString().Replace(System.Environment.NewLine, "\r\n"));
     }
 
     public void LoadHighScore(int mode = 0)
