@@ -41,7 +41,12 @@ public static partial class GameSetup
 
         var bgms = new BGMInfo[BgmCount];
         for (int i = 0; i < bgms.Length; i++)
+        {
+            // ループ区間 10秒~100秒 (曲は120秒のプレースホルダー)
             bgms[i] = Asset<BGMInfo>("bgm_" + i.ToString("00"));
+            bgms[i].loopStartSamplePos = 44100 * 10;
+            bgms[i].loopEndSamplePos = 44100 * 100;
+        }
 
         var go = Node("AudioManager");
         var source = go.AddComponent<AudioSource>();

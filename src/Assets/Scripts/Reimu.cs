@@ -4,12 +4,9 @@ using M = ReimuMotion;
 using S = PlayerStatus.Status;
 
 /// <summary>霊夢 (特別モードのプレイヤー)。歩く・しゃがむ・跳ぶ・浮く、お祓い棒で叩く、スライディング (斬りのキー)、バックフリップ</summary>
-public class Reimu : Player
+public class Reimu : PlayerCharacter
 {
     #region Const variables
-    private const float HEIGHT = 5f;
-    private const float CROUCH_HEIGHT = 3f;
-    private const float HALF_WIDTH = 1f;
     private const int ATTACK_FRAME = 24;    // 振り (当たり判定あり) と振り終わり (X2) で2コマずつ
     private const int SLIDE_FRAME = 20;
     private const float SLIDE_SPEED = 0.5f;
@@ -33,47 +30,15 @@ public class Reimu : Player
 
     protected override int[][] CharacterAnimations => animations;
     protected override int[] AnimationIntervals => intervals;
+    protected override int FallMotion => (int)M.Fall;
+    protected override (int still, int forward, int backward) FlyingMotions => ((int)M.Float, (int)M.FowardFloat, (int)M.BackwardFloat);
+    protected override (float speed, float jump, int motion) Backstep => (BACKFLIP_SPEED, BACKFLIP_JUMP, (int)M.Backflip);
+    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)M.HurtLand, (int)M.Land, (int)M.Land);
+    // しゃがみとスライディングは当たり判定が低くなる
+    protected override bool IsLow => (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.AttackOnCrouch2 or M.StartSliding or M.Sliding;
 
-    protected override void Move()
+    protected override bool MoveBeforeControl()
     {
-        var motion = (M)motionIndex;
-        if (damageCount > 0)
-        {
-            MoveOnDamaged();
-            return;
-        }
-
-        var input = Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction);
-        int inputX = input.x > 0.4f ? 1 : input.x < -0.4f ? -1 : 0;
-        int inputY = input.y > 0.4f ? 1 : input.y < -0.4f ? -1 : 0;
-        bool isOnGround = playerStatus.IsOn(S.Ground);
-        float speed = isInWater ? inWaterMultiplier : 1f;
-        float fall = isInWater ? inWaterGravityMultiplier : 1f;
-
-        if (jumpDelayCount > 0)
-            jumpDelayCount--;
-
-        #region 浮遊 (サブゲージを消費、ジャンプでやめる)
-        if (playerStatus.IsOn(S.Flying))
-        {
-            if (!m_JumpAction && UseSubGauge(flyingEnergyPerTick))
-            {
-                moveAmount = new Vector2(inputX, inputY) * flyingSpeed * speed;
-                if (attackCount == 0)
-                    SetMotion((int)(inputX == 0 ? M.Float : (inputX > 0) == isFacingRight ? M.FowardFloat : M.BackwardFloat));
-                return;
-            }
-            playerStatus.Off(S.Flying);
-        }
-        #endregion
-
-        // バックフリップ・被弾の硬直中は着地まで操作できない
-        if (playerStatus.IsOn(S.Lock))
-        {
-            moveAmount.y = Mathf.Max(moveAmount.y + gravity * fall, maxGravity * fall);
-            return;
-        }
-
         #region スライディング (バックステップでバックフリップにつなぐ)
         if (slideCount > 0)
         {
@@ -85,77 +50,29 @@ public class Reimu : Player
                 SetMotion((int)M.EndSliding);
             }
             if (!m_BackstepAction)
-                return;
+                return true;
             slideCount = 0;
         }
         #endregion
 
-        bool isCrouching = isOnGround && inputY < 0;
-        moveAmount.x = isCrouching || isOnGround && attackCount > 0 ? 0 : inputX * dashSpeed * speed;
-        if (inputX != 0 && attackCount == 0 && !isCrouching)
-        {
-            if (isOnGround && motion == M.Move && (inputX > 0) != isFacingRight)
-                SetMotion((int)M.Turn);
-            isFacingRight = inputX > 0;
-        }
+        // 歩いている向きと逆に入力すると振り向く
+        if (isOnGround && inputY >= 0 && inputX != 0 && attackCount == 0 && (M)motionIndex == M.Move && (inputX > 0) != isFacingRight)
+            SetMotion((int)M.Turn);
+        return false;
+    }
 
-        #region ジャンプ
-        if (m_BackstepAction && isOnGround && attackCount == 0)
-        {
-            playerStatus.On(S.Lock);
-            moveAmount = new Vector2((isFacingRight ? -BACKFLIP_SPEED : BACKFLIP_SPEED) * speed, BACKFLIP_JUMP);
-            SetMotion((int)M.Backflip);
-            PlayVoice(VoiceType.Backstep);
-            return;
-        }
+    protected override bool MoveOnGround()
+    {
+        if (!m_SlashAction || !isOnGround || attackCount > 0)
+            return false;
+        slideCount = SLIDE_FRAME;
+        SetMotion((int)M.StartSliding);
+        return true;
+    }
 
-        if (m_SlashAction && isOnGround && attackCount == 0)
-        {
-            slideCount = SLIDE_FRAME;
-            SetMotion((int)M.StartSliding);
-            return;
-        }
-
-        if (m_JumpAction)
-        {
-            if (isOnGround && jumpDelayCount == 0)
-            {
-                moveAmount.y = minJumpPower;
-                jumpFrameCount = 0;
-                isOnGround = false;
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
-                if (inputX != 0)
-                    playerStatus.On(S.FrontJump);
-            }
-            else if (!isOnGround && playerStatus.IsOn(S.Flyable) && subGauge > 0)
-            {
-                playerStatus.Off(S.Flyable);
-                playerStatus.On(S.Flying);
-                moveAmount = Vector2.zero;
-                jumpFrameCount = -1;
-                return;
-            }
-        }
-
-        // 押し続けると jumpFrame の間だけ高く跳ぶ
-        if (jumpFrameCount >= 0 && jumpFrameCount < jumpFrame && m_JumpPressedAction)
-        {
-            moveAmount.y += bigJumpPower / jumpFrame;
-            jumpFrameCount++;
-        }
-        else
-        {
-            jumpFrameCount = -1;
-        }
-
-        moveAmount.y = Mathf.Max(moveAmount.y + gravity * fall, maxGravity * fall);
-        #endregion
-
-        #region モーション
-        if (attackCount > 0)
-            return;
-
+    protected override void SetMoveMotion(bool isCrouching)
+    {
+        var motion = (M)motionIndex;
         if (!isOnGround)
         {
             bool front = playerStatus.IsOn(S.FrontJump);
@@ -173,20 +90,6 @@ public class Reimu : Player
             SetMotion((int)M.Break);
         else if (motion == M.Crouch)
             SetMotion((int)M.StandUp);
-        #endregion
-    }
-
-    protected override void MoveOnDamaged()
-    {
-        moveAmount = moveAmountOnDamaged + currentGravityOnDamaged;
-        moveAmount.y = Mathf.Max(moveAmount.y, maxGravity);
-        currentGravityOnDamaged += gravityOnDamaged;
-
-        if (--damageCount == 0)
-        {
-            playerStatus.Off(S.Lock);
-            SetMotion((int)(playerStatus.IsOn(S.Ground) ? M.Idle1 : M.Fall));
-        }
     }
 
     protected override void Attack()
@@ -223,87 +126,8 @@ public class Reimu : Player
         PlayVoice(VoiceType.Attack);
     }
 
-    protected override void UpdatePlayerCollision()
+    protected override void OnAnimationEnd()
     {
-        var pos = transform.position;
-
-        // 壁
-        if (moveAmount.x != 0)
-        {
-            float reach = moveAmount.x + (moveAmount.x > 0 ? HALF_WIDTH : -HALF_WIDTH);
-            if (!Util.CastRayToWall(pos + Vector3.up, pos + Vector3.up * (HEIGHT - 1f), reach, out _, platformLayerMask, false))
-                pos.x += moveAmount.x;
-        }
-
-        // 天井
-        if (moveAmount.y > 0 && Util.CastRayToCeiling(pos + Vector3.up * (HEIGHT - 1f), moveAmount.y, out _, platformLayerMask, false))
-        {
-            moveAmount.y = 0;
-            jumpFrameCount = -1;
-        }
-
-        // 地面
-        if (moveAmount.y <= 0 && Util.CastRayToGround(pos, moveAmount.y, out RaycastHit hit, platformLayerMask, false))
-        {
-            pos.y = hit.point.y;
-            moveAmount.y = 0;
-            if (!playerStatus.IsOn(S.Ground))
-            {
-                playerStatus.On(S.Ground);
-                playerStatus.Off(S.Flying | S.Flyable | S.FrontJump);
-                jumpDelayCount = jumpDelay;
-                attackCount = 0;
-                currentMeleeAttackHitBoxInfo = null;
-                if (playerStatus.IsOn(S.Lock) && damageCount == 0)
-                {
-                    playerStatus.Off(S.Lock);
-                    moveAmount.x = 0;
-                }
-                SetMotion((int)(damageCount > 0 ? M.HurtLand : M.Land));
-            }
-        }
-        else
-        {
-            pos.y += moveAmount.y;
-            if (playerStatus.IsOn(S.Ground))
-            {
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
-            }
-        }
-
-        transform.position = pos;
-
-        // しゃがみとスライディングは当たり判定が低くなる
-        float height = (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.AttackOnCrouch2 or M.StartSliding or M.Sliding ? CROUCH_HEIGHT : HEIGHT;
-        characterCollider.size = new Vector2(HALF_WIDTH * 2f, height);
-        characterCollider.offset = new Vector2(0, height / 2f);
-    }
-
-    protected override void UpdateAttackCollision()
-    {
-        var box = currentMeleeAttackHitBoxInfo;
-        if (box == null)
-            return;
-
-        var center = (Vector2)transform.position + new Vector2(isFacingRight ? box.offset.x : -box.offset.x, box.offset.y);
-        foreach (var hit in Physics2D.OverlapBoxAll(center, box.size, 0f, enemyLayerMask))
-        {
-            var koumajouObject = hit.GetComponent<KoumajouObject>();
-            if (koumajouObject != null && attackedEnemyColliders.Add(hit))
-                DamageToEnemy(koumajouObject, (int)box.type);
-        }
-    }
-
-    protected override void Animate()
-    {
-        if (--frameCount > 0)
-            return;
-
-        frameCount = AnimationIntervals[motionIndex];
-        if (++animationCount < CharacterAnimations[motionIndex].Length)
-            return;
-
         switch ((M)motionIndex)
         {
             case M.StartMove or M.Turn:
@@ -332,22 +156,6 @@ public class Reimu : Player
                 animationCount--;   // 最後のコマで止める
                 break;
         }
-    }
-
-    protected override void SetCharacterSprite(int motionIndex)
-    {
-        characterSpriteRenderers[0].sprite = characterSprites[CharacterAnimations[motionIndex][animationCount]];
-    }
-
-    protected override void DamageToEnemy(KoumajouObject koumajouObject, int atkType = 0)
-    {
-        if (koumajouObject.IsDied || koumajouObject.DamageType == 0)
-            return;
-
-        int index = koumajouObject.ChangeLife(koumajouObject.DamageType == 1 ? -currentAttackPower : 0, atkType);
-        if (index != -1)
-            koumajouObject.SetMotion(index);
-        koumajouObject.CallObjectWhenDamaged();
     }
 
     protected override void ChangeDamagedMotionByDamageEffect(DamageEffect damageEffect)

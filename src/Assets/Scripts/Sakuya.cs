@@ -3,13 +3,10 @@ using UnityEngine;
 using M = SakuyaMotion;
 using S = PlayerStatus.Status;
 
-/// <summary>咲夜 (通常ゲームのプレイヤー)。位置は足元、マップとの判定は Platform への Util のレイキャスト</summary>
-public class Sakuya : Player
+/// <summary>咲夜 (通常ゲームのプレイヤー)</summary>
+public class Sakuya : PlayerCharacter
 {
     #region Const variables
-    private const float HEIGHT = 5f;
-    private const float CROUCH_HEIGHT = 3f;
-    private const float HALF_WIDTH = 1f;
     private const int ATTACK_FRAME = 12;
     private const int SLASH_INTERVAL = 6;   // 多段斬りが同じ敵に当たり直す間隔
     private const float BACKSTEP_SPEED = 0.35f;
@@ -34,107 +31,25 @@ public class Sakuya : Player
 
     protected override int[][] CharacterAnimations => animations;
     protected override int[] AnimationIntervals => intervals;
+    protected override int FallMotion => (int)M.Falling;
+    protected override (int still, int forward, int backward) FlyingMotions => ((int)M.Flying, (int)M.ForwardFlying, (int)M.BackwardFlying);
+    protected override (float speed, float jump, int motion) Backstep => (BACKSTEP_SPEED, BACKSTEP_JUMP, (int)M.Backstep);
+    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)M.HurtLanding, (int)M.BackstpLanding, (int)M.Landing);
+    // しゃがむと当たり判定が低くなる
+    protected override bool IsLow => (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.ThrowingKnivesOnCrouch;
 
     protected override void Move()
     {
-        var motion = (M)motionIndex;
-        if (motion == M.Dash)
+        if ((M)motionIndex == M.Dash)
             afterImageEffect.Updates(characterSpriteRenderers[0].sprite, isFacingRight, model.position);
         else if (afterImageEffect.IsPlaying)
             afterImageEffect.Stop();
+        base.Move();
+    }
 
-        if (damageCount > 0)
-        {
-            MoveOnDamaged();
-            return;
-        }
-
-        var input = Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction);
-        int inputX = input.x > 0.4f ? 1 : input.x < -0.4f ? -1 : 0;
-        int inputY = input.y > 0.4f ? 1 : input.y < -0.4f ? -1 : 0;
-        bool isOnGround = playerStatus.IsOn(S.Ground);
-        float speed = isInWater ? inWaterMultiplier : 1f;
-        float fall = isInWater ? inWaterGravityMultiplier : 1f;
-
-        if (jumpDelayCount > 0)
-            jumpDelayCount--;
-
-        #region 飛行 (サブゲージを消費、ジャンプでやめる)
-        if (playerStatus.IsOn(S.Flying))
-        {
-            if (!m_JumpAction && UseSubGauge(flyingEnergyPerTick))
-            {
-                moveAmount = new Vector2(inputX, inputY) * flyingSpeed * speed;
-                if (attackCount == 0)
-                    SetMotion((int)(inputX == 0 ? M.Flying : (inputX > 0) == isFacingRight ? M.ForwardFlying : M.BackwardFlying));
-                return;
-            }
-            playerStatus.Off(S.Flying);
-        }
-        #endregion
-
-        // バックステップ・被弾の硬直中は着地まで操作できない
-        if (playerStatus.IsOn(S.Lock))
-        {
-            moveAmount.y = Mathf.Max(moveAmount.y + gravity * fall, maxGravity * fall);
-            return;
-        }
-
-        bool isCrouching = isOnGround && inputY < 0;
-        moveAmount.x = isCrouching || isOnGround && attackCount > 0 ? 0 : inputX * dashSpeed * speed;
-        if (inputX != 0 && attackCount == 0 && !isCrouching)
-            isFacingRight = inputX > 0;
-
-        #region ジャンプ
-        if (m_BackstepAction && isOnGround && attackCount == 0)
-        {
-            playerStatus.On(S.Lock);
-            moveAmount = new Vector2((isFacingRight ? -BACKSTEP_SPEED : BACKSTEP_SPEED) * speed, BACKSTEP_JUMP);
-            SetMotion((int)M.Backstep);
-            PlayVoice(VoiceType.Backstep);
-            return;
-        }
-
-        if (m_JumpAction)
-        {
-            if (isOnGround && jumpDelayCount == 0)
-            {
-                moveAmount.y = minJumpPower;
-                jumpFrameCount = 0;
-                isOnGround = false;
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
-                if (inputX != 0)
-                    playerStatus.On(S.FrontJump);
-            }
-            else if (!isOnGround && playerStatus.IsOn(S.Flyable) && subGauge > 0)
-            {
-                playerStatus.Off(S.Flyable);
-                playerStatus.On(S.Flying);
-                moveAmount = Vector2.zero;
-                jumpFrameCount = -1;
-                return;
-            }
-        }
-
-        // 押し続けると jumpFrame の間だけ高く跳ぶ
-        if (jumpFrameCount >= 0 && jumpFrameCount < jumpFrame && m_JumpPressedAction)
-        {
-            moveAmount.y += bigJumpPower / jumpFrame;
-            jumpFrameCount++;
-        }
-        else
-        {
-            jumpFrameCount = -1;
-        }
-
-        moveAmount.y = Mathf.Max(moveAmount.y + gravity * fall, maxGravity * fall);
-        #endregion
-
-        #region モーション
-        if (attackCount > 0)
-            return;
-
+    protected override void SetMoveMotion(bool isCrouching)
+    {
+        var motion = (M)motionIndex;
         if (!isOnGround)
         {
             bool front = playerStatus.IsOn(S.FrontJump);
@@ -153,20 +68,6 @@ public class Sakuya : Player
             SetMotion((int)M.DashBreak);
         else if (motion == M.Crouch)
             SetMotion((int)M.Standing);
-        #endregion
-    }
-
-    protected override void MoveOnDamaged()
-    {
-        moveAmount = moveAmountOnDamaged + currentGravityOnDamaged;
-        moveAmount.y = Mathf.Max(moveAmount.y, maxGravity);
-        currentGravityOnDamaged += gravityOnDamaged;
-
-        if (--damageCount == 0)
-        {
-            playerStatus.Off(S.Lock);
-            SetMotion((int)(playerStatus.IsOn(S.Ground) ? M.Idle : M.Falling));
-        }
     }
 
     protected override void Attack()
@@ -253,91 +154,8 @@ public class Sakuya : Player
         }
     }
 
-    protected override void UpdatePlayerCollision()
+    protected override void OnAnimationEnd()
     {
-        var pos = transform.position;
-
-        // 壁
-        if (moveAmount.x != 0)
-        {
-            float reach = moveAmount.x + (moveAmount.x > 0 ? HALF_WIDTH : -HALF_WIDTH);
-            if (!Util.CastRayToWall(pos + Vector3.up, pos + Vector3.up * (HEIGHT - 1f), reach, out _, platformLayerMask, false))
-                pos.x += moveAmount.x;
-        }
-
-        // 天井
-        if (moveAmount.y > 0 && Util.CastRayToCeiling(pos + Vector3.up * (HEIGHT - 1f), moveAmount.y, out _, platformLayerMask, false))
-        {
-            moveAmount.y = 0;
-            jumpFrameCount = -1;
-        }
-
-        // 地面
-        if (moveAmount.y <= 0 && Util.CastRayToGround(pos, moveAmount.y, out RaycastHit hit, platformLayerMask, false))
-        {
-            pos.y = hit.point.y;
-            moveAmount.y = 0;
-            if (!playerStatus.IsOn(S.Ground))
-            {
-                playerStatus.On(S.Ground);
-                playerStatus.Off(S.Flying | S.Flyable | S.FrontJump);
-                jumpDelayCount = jumpDelay;
-                attackCount = 0;
-                currentMeleeAttackHitBoxInfo = null;
-                if (damageCount > 0)
-                    SetMotion((int)M.HurtLanding);
-                else if (playerStatus.IsOn(S.Lock))
-                {
-                    playerStatus.Off(S.Lock);
-                    moveAmount.x = 0;
-                    SetMotion((int)M.BackstpLanding);
-                }
-                else
-                    SetMotion((int)M.Landing);
-            }
-        }
-        else
-        {
-            pos.y += moveAmount.y;
-            if (playerStatus.IsOn(S.Ground))
-            {
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
-            }
-        }
-
-        transform.position = pos;
-
-        // しゃがむと当たり判定が低くなる
-        float height = (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.ThrowingKnivesOnCrouch ? CROUCH_HEIGHT : HEIGHT;
-        characterCollider.size = new Vector2(HALF_WIDTH * 2f, height);
-        characterCollider.offset = new Vector2(0, height / 2f);
-    }
-
-    protected override void UpdateAttackCollision()
-    {
-        var box = currentMeleeAttackHitBoxInfo;
-        if (box == null)
-            return;
-
-        var center = (Vector2)transform.position + new Vector2(isFacingRight ? box.offset.x : -box.offset.x, box.offset.y);
-        foreach (var hit in Physics2D.OverlapBoxAll(center, box.size, 0f, enemyLayerMask))
-        {
-            var koumajouObject = hit.GetComponent<KoumajouObject>();
-            if (koumajouObject != null && attackedEnemyColliders.Add(hit))
-                DamageToEnemy(koumajouObject, (int)box.type);
-        }
-    }
-
-    protected override void Animate()
-    {
-        if (--frameCount > 0)
-            return;
-
-        frameCount = AnimationIntervals[motionIndex];
-        if (++animationCount < CharacterAnimations[motionIndex].Length)
-            return;
-
         switch ((M)motionIndex)
         {
             case M.DashStart:
@@ -361,21 +179,8 @@ public class Sakuya : Player
         }
     }
 
-    protected override void SetCharacterSprite(int motionIndex)
+    protected override void OnDamageToEnemy()
     {
-        characterSpriteRenderers[0].sprite = characterSprites[CharacterAnimations[motionIndex][animationCount]];
-    }
-
-    protected override void DamageToEnemy(KoumajouObject koumajouObject, int atkType = 0)
-    {
-        if (koumajouObject.IsDied || koumajouObject.DamageType == 0)
-            return;
-
-        int index = koumajouObject.ChangeLife(koumajouObject.DamageType == 1 ? -currentAttackPower : 0, atkType);
-        if (index != -1)
-            koumajouObject.SetMotion(index);
-        koumajouObject.CallObjectWhenDamaged();
-
         IsOnlyUseKnife = false;
         if (playerStatus.IsOn(S.Ground))
             IsOnlyUseJumpAttack = false;
