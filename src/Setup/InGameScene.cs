@@ -6,11 +6,13 @@ using SceneLoader = UnityEngine.SceneManagement.SceneManager;
 
 public static partial class GameSetup
 {
+    static void BuildInGameScene() => BuildInGameScene(false);
+
     /// <summary>
     /// ステージ: GameManager とマネージャー、StageManager (+MapMaker)、カメラ、ObjectManager (+プール)、HUD、
-    /// プレイヤー (咲夜) と、リザルト・武器選択・ポーズ・ゲームオーバー・チュートリアルのウィンドウ
+    /// プレイヤー (咲夜、スペシャルでは霊夢) と、リザルト・武器選択・ポーズ・ゲームオーバー・チュートリアルのウィンドウ
     /// </summary>
-    static void BuildInGameScene()
+    static void BuildInGameScene(bool isSpecial)
     {
         LayerMask.SetLayerName(8, "Player");
         LayerMask.SetLayerName(9, "Enemy");
@@ -19,7 +21,7 @@ public static partial class GameSetup
 
         var canvas = UINode("InGameCanvas");
         canvas.AddComponent<Canvas>();
-        var subWeapons = SubWeapons;
+        var subWeapons = isSpecial ? ReimuSubWeapons : SubWeapons;
 
         var cameraObject = Node("CameraManager");
         var camera = cameraObject.AddComponent<CameraManager>()
@@ -46,13 +48,17 @@ public static partial class GameSetup
         var game = gameObject.AddComponent<GameManager>();
         var pause = BuildPauseWindow(canvas.transform, game);
         var tutorial = BuildTutorial(canvas.transform, game, pause);
-        BuildSakuya(subWeapons, tutorial);
+        if (isSpecial)
+            BuildPlayer<Reimu>(typeof(ReimuMotion), subWeapons, tutorial);
+        else
+            BuildPlayer<Sakuya>(typeof(SakuyaMotion), subWeapons, tutorial);
 
         // ScenarioManager は GameManager の子 (親の GameManager を読む)
         var scenario = BuildScenarioManager(canvas.transform);
         scenario.transform.SetParent(gameObject.transform);
         scenario.m_Camera = camera;
 
+        game.m_isSpecial = isSpecial;
         game.SetField("m_Camera", camera)
             .SetField("currentStageName", NextMapName)
             .SetField("stageManager", stage)
@@ -94,10 +100,11 @@ public static partial class GameSetup
             .SetField("achievement", Achievement);
     }
 
-    /// <summary>咲夜: 足元が原点、子の Model に絵、AfterImage に残像</summary>
-    static void BuildSakuya(SubWeaponContainer subWeapons, TutorialManager tutorial)
+    /// <summary>プレイヤー (咲夜か霊夢): 足元が原点、子の Model に絵、AfterImage に残像。絵と声は名前から</summary>
+    static void BuildPlayer<T>(System.Type motions, SubWeaponContainer subWeapons, TutorialManager tutorial) where T : Player
     {
-        var go = Node("Sakuya");
+        var prefix = typeof(T).Name.ToLower();
+        var go = Node(typeof(T).Name);
         go.layer = LayerMask.NameToLayer("Player");
         var model = Node("Model", go.transform);
         var renderer = model.AddComponent<SpriteRenderer>();
@@ -105,10 +112,12 @@ public static partial class GameSetup
         var voice = go.AddComponent<VoicePlayer>();
         foreach (var field in typeof(VoicePlayer).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .Where(f => f.FieldType == typeof(AudioClip[])))
-            field.SetValue(voice, new[] { Clip("sakuya_" + field.Name) });
+            field.SetValue(voice, new[] { Clip(prefix + "_" + field.Name) });
 
-        var sprites = System.Enum.GetNames(typeof(SakuyaMotion)).SelectMany(m => new[] { "sakuya_" + m + "_0", "sakuya_" + m + "_1" });
-        go.AddComponent<Sakuya>()
+        // モーション番号の順 (霊夢の Null = -1 は除く)
+        var sprites = System.Enum.GetValues(motions).Cast<int>().Where(m => m >= 0).OrderBy(m => m)
+            .SelectMany(m => new[] { $"{prefix}_{System.Enum.GetName(motions, m)}_0", $"{prefix}_{System.Enum.GetName(motions, m)}_1" });
+        go.AddComponent<T>()
             .SetField("selectedSubWeapons", subWeapons)
             .SetField("playerActionAsset", InputActions)
             .SetField("materialForFlickering", new Material { name = "flickering" })

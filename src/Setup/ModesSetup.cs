@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class GameSetup
@@ -80,26 +79,6 @@ public static partial class GameSetup
         return data;
     }
 
-    /// <summary>特別モード: InGame と同じ組み立てで m_isSpecial、プレイヤーは霊夢 (咲夜と同じ設定に霊夢の絵・声・サブウェポン)</summary>
-    static void BuildSpecialScene()
-    {
-        BuildInGameScene();
-        Object.FindObjectOfType<GameManager>().m_isSpecial = true;
-        Object.FindObjectOfType<InGameInterface>().SetField("subweapons", ReimuSubWeapons);
-
-        var sakuya = Object.FindObjectOfType<Sakuya>();
-        var reimu = sakuya.gameObject.AddComponent<Reimu>();
-        foreach (var field in typeof(Player).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            field.SetValue(reimu, field.GetValue(sakuya));
-        Object.DestroyImmediate(sakuya);
-        reimu.name = "Reimu";
-
-        var voice = reimu.GetComponent<VoicePlayer>();
-        foreach (var field in typeof(VoicePlayer).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioClip[])))
-            field.SetValue(voice, new[] { Clip("reimu_" + field.Name) });
-        // ReimuMotion の最初は Null (-1)
-        var sprites = System.Enum.GetNames(typeof(ReimuMotion)).Skip(1).SelectMany(m => new[] { "reimu_" + m + "_0", "reimu_" + m + "_1" });
-        reimu.SetField("selectedSubWeapons", ReimuSubWeapons)
-            .SetField("characterSprites", sprites.Select(name => Sprite.Blank(name)));
-    }
+    /// <summary>特別モード: InGame と同じ組み立てで m_isSpecial、プレイヤーは霊夢、霊夢のサブウェポン</summary>
+    static void BuildSpecialScene() => BuildInGameScene(true);
 }
