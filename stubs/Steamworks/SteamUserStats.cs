@@ -38,12 +38,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool RequestCurrentStats()
-        {
-            SteamAPI.Post(new UserStatsReceived_t { m_nGameID = SteamUtils.GetAppID().m_AppId, m_eResult = EResult.k_EResultOK });
-            return true;
-        }
-
         // No display data is configured here: "name" is the API name, other keys are empty.
         public static string GetAchievementDisplayAttribute(string name, string key)
         {

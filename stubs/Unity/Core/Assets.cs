@@ -12,7 +12,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class Texture : Object
@@ -31,8 +30,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; internal set; } = new Texture2D();
         public Rect rect => new Rect(0, 0, texture.width, texture.height);
-        public float pixelsPerUnit { get; internal set; } = 100f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(texture.width / pixelsPerUnit, texture.height / pixelsPerUnit, 0));
         // Stand-in only: a blank placeholder sprite.
         public static Sprite Blank(string name, int width = 64, int height = 64) =>
             new Sprite { name = name, texture = new Texture2D(width, height) { name = name } };
@@ -42,10 +39,7 @@ namespace UnityEngine
     {
         public float length { get; internal set; } = 1f;
         public int frequency => 44100;
-        public int samples => (int)(length * frequency);
-        public int channels => 2;
         public bool UnloadAudioData() => true;
-        public bool LoadAudioData() => true;
         // Stand-in only: a silent placeholder clip of the given length.
         public static AudioClip Blank(string name, float length = 1f) => new AudioClip { name = name, length = length };
     }
@@ -72,7 +66,6 @@ namespace UnityEngine
             if (typeof(Texture).IsAssignableFrom(type)) { var t = (Texture)Activator.CreateInstance(type, true); t.name = name; return t; }
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class Application
@@ -84,15 +77,10 @@ namespace UnityEngine
             set => dataPath = value;
         }
         public static bool isPlaying => true;
-        public static int targetFrameRate { get; set; } = 60;
-        public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
     }
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer }
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public struct Resolution { public int width, height; public override string ToString() => $"{width} x {height}"; }
 
     public static class Screen
     {
@@ -100,7 +88,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static Resolution currentResolution => new Resolution { width = width, height = height };
         public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
@@ -165,8 +152,6 @@ namespace UnityEngine.Events
     {
         readonly System.Collections.Generic.List<UnityAction> calls = new System.Collections.Generic.List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
@@ -175,8 +160,6 @@ namespace UnityEngine.Events
     {
         readonly System.Collections.Generic.List<UnityAction<T0>> calls = new System.Collections.Generic.List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public static event Action OnBeforeFrame, OnFixedStep, OnAfterFrame;
+        public static event Action OnFixedStep;
         public const float FrameTime = 1f / 60f;
 
         static Phase phase;
@@ -31,7 +31,6 @@ namespace UnityEngine
         {
             Time.BeginFrame();
             InputSystem.InputSystem.Update();
-            OnBeforeFrame?.Invoke();
             SceneManager.ProcessPending();
 
             foreach (var c in registry.ToArray())
@@ -55,7 +54,6 @@ namespace UnityEngine
 
             phase = Phase.EndOfFrame;
             RunCoroutines(Phase.EndOfFrame);
-            OnAfterFrame?.Invoke();
             phase = Phase.Idle;
 
             while (destroyQueue.Count > 0)
@@ -372,14 +370,10 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static float fixedTime => time;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
         public static float deltaTime => Engine.FrameTime * scale;
         public static float unscaledDeltaTime => Engine.FrameTime;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-        public static float fixedUnscaledDeltaTime => Engine.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
 
         internal static void BeginFrame()
         {

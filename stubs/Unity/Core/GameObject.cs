@@ -112,8 +112,6 @@ namespace UnityEngine
             return All.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject FindGameObjectWithTag(string tag) => All.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => All.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal void MarkDestroyed() { destroyed = true; all.Remove(this); }
     }
@@ -174,7 +172,5 @@ namespace UnityEngine
             yield return new WaitForSeconds(time);
             Engine.Invoke(this, methodName);
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         internal string m_Name;
         internal bool isAsset => handle == -2;
         public string name => m_Name;
-        public bool isLoaded => SceneManager.loaded.Contains(this) || handle == -1;
-        public bool IsValid() => handle != 0;
         public GameObject[] GetRootGameObjects()
         {
             var self = this;
@@ -73,11 +71,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int loadedSceneCount => loaded.Count;
-        public static int sceneCount => loaded.Count;
-        public static Scene GetActiveScene() => targetScene;
         public static Scene GetSceneAt(int index) => loaded[index];
-        public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.scene = scene;
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -140,6 +134,7 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             loaded.Clear(); pending.Clear(); building = null; active = default;
+            sceneLoaded = null; sceneUnloaded = null;
         }
     }
 }
@@ -150,8 +145,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal void Complete() => isDone = true;
     }
 }

@@ -46,7 +46,6 @@ namespace UnityEngine.InputSystem
         internal InputAction(string name) { this.name = name; }
 
         public string name { get; }
-        public InputActionMap actionMap => map;
         public bool enabled => m_Enabled;
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingIndices.Select(i => map.bindingArray[i]).ToArray());
         public override string ToString() => map == null ? name : map.name + "/" + name;
@@ -199,7 +198,6 @@ namespace UnityEngine.InputSystem
     {
         readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
 
-        public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(m_Maps.ToArray());
 
         public InputActionMap FindActionMap(string mapName) =>
             m_Maps.FirstOrDefault(m => string.Equals(m.name, mapName, StringComparison.OrdinalIgnoreCase));

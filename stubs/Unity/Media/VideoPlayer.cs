@@ -8,7 +8,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
 
         public event EventHandler loopPointReached;
-        public event EventHandler prepareCompleted;
 
         bool m_Preparing, m_StartPending;
         List<float> m_Volumes = new List<float>();
@@ -66,7 +65,6 @@ namespace UnityEngine.Video
             if (m_Preparing)
             {
                 SetPrepared();
-                prepareCompleted?.Invoke(this);
             }
             if (!isPlaying) return;
             time += Time.deltaTime;
