@@ -9,7 +9,7 @@ public static partial class GameSetup
         Image("Background", go.transform, "bossrush_bg");
         return go.AddComponent<BossRushWindow>()
             .SetField("courseImage", Image("Course", go.transform))
-            .SetField("courseSprites", Sprites("bossrush_course_", 9)[1..])
+            .SetField("courseSprites", Sprites("bossrush_course_", 8, 1))
             .SetField("nextMapName", NextMapName)
             .SetField("cursorSound", Clip("cursor"))
             .SetField("decideSound", Clip("decide"))

@@ -80,17 +80,13 @@ public static partial class GameSetup
         return asset;
     }
 
-    public static GameObject Node(string name, Transform parent = null, bool active = true)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
+    public static GameObject Node(string name, Transform parent = null, bool active = true) => Place(new GameObject(name), parent, active);
 
-    public static GameObject UINode(string name, Transform parent = null, bool active = true)
+    public static GameObject UINode(string name, Transform parent = null, bool active = true) =>
+        Place(new GameObject(name, typeof(RectTransform)), parent, active);
+
+    static GameObject Place(GameObject go, Transform parent, bool active)
     {
-        var go = new GameObject(name, typeof(RectTransform));
         if (parent != null) go.transform.SetParent(parent, false);
         go.SetActive(active);
         return go;
@@ -127,10 +123,11 @@ public static partial class GameSetup
 
     public static AudioClip Clip(string name, float length = 1f) => AudioClip.Blank(name, length);
 
-    public static Sprite[] Sprites(string prefix, int count)
+    /// <summary>prefix + 番号 (first から) の名前の絵 count 枚</summary>
+    public static Sprite[] Sprites(string prefix, int count, int first = 0)
     {
         var sprites = new Sprite[count];
-        for (int i = 0; i < count; i++) sprites[i] = Sprite.Blank(prefix + i);
+        for (int i = 0; i < count; i++) sprites[i] = Sprite.Blank(prefix + (first + i));
         return sprites;
     }
     #endregion

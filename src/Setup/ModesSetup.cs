@@ -31,10 +31,7 @@ public static partial class GameSetup
         }).ToArray();
 
         var manager = Node("TutorialManager");
-        var pads = manager.AddComponent<KeyConfigManager>()
-            .SetField("xboxImgs", Sprites("xbox_", 9))
-            .SetField("ps5Imgs", Sprites("ps5_", 9))
-            .SetField("switchImgs", Sprites("switch_", 9));
+        var pads = KeyIcons(manager);
         return manager.AddComponent<TutorialManager>()
             .SetField("keys", keys)
             .SetField("inputActionAsset", InputActions)

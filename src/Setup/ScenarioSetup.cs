@@ -46,9 +46,7 @@ public static partial class GameSetup
 
         return go.AddComponent<ScenarioManager>()
             .SetField("configData", ConfigData)
-            .SetField("configManager", go.AddComponent<KeyConfigManager>()
-                .SetField("xboxImgs", Sprites("xbox_", 9))
-                .SetField("ps5Imgs", Sprites("ps5_", 9)))
+            .SetField("configManager", KeyIcons(go))
             .SetField("textAssets", ScenarioIds.Select(id => Resources.Load<TextAsset>("Scenario/" + id)))
             .SetField("ScenarioScript", ScenarioIds.Select(id => Resources.Load<TextAsset>("ScenarioScript/" + id)).Where(csv => csv != null))
             .SetField("curtain", curtain)

@@ -61,18 +61,12 @@ public static partial class GameSetup
         return go.AddComponent<StageSelectUI>()
             .SetField("contentsHolder", contents)
             .SetField("stageTextImage", Image("StageText", contents.transform, "stage_1"))
-            .SetField("stageSprites", Sprites("stage_", 9).SetNames(i => "stage_" + (i + 1)))
+            .SetField("stageSprites", Sprites("stage_", 9, 1))
             .SetField("leftArrowImage", Image("LeftArrow", contents.transform, "arrow_left"))
             .SetField("rightArrowImage", Image("RightArrow", contents.transform, "arrow_right"))
             .SetField("nextStageName", NextMapName)
             .SetField("cursorSound", Clip("cursor"))
             .SetField("decideSound", Clip("decide"))
             .SetField("cancelSound", Clip("cancel"));
-    }
-
-    static Sprite[] SetNames(this Sprite[] sprites, System.Func<int, string> name)
-    {
-        for (int i = 0; i < sprites.Length; i++) sprites[i].name = name(i);
-        return sprites;
     }
 }

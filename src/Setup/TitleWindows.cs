@@ -95,13 +95,10 @@ public static partial class GameSetup
                 .SetField("colors", selected);
         }).ToArray();
 
-        var padButtons = new[] { "East", "South", "North", "West", "LeftShoulder", "RightShoulder", "LeftTrigger", "RightTrigger", "Start" };
         return go.AddComponent<MappingWindow>()
             .SetField("rebindData", MappingActions.Select(a => new MappingWindow.RebindData { actionName = a }).ToArray())
             .SetField("keys", keys)
-            .SetField("configManager", go.AddComponent<KeyConfigManager>()
-                .SetField("xboxImgs", Names(padButtons.Select(b => "xbox_" + b).ToArray()))
-                .SetField("ps5Imgs", Names(padButtons.Select(b => "ps5_" + b).ToArray())))
+            .SetField("configManager", KeyIcons(go))
             .SetField("description", Text("Description", go.transform))
             .SetField("cursorSound", Clip("cursor"))
             .SetField("decideSound", Clip("decide"))
@@ -131,4 +128,15 @@ public static partial class GameSetup
     }
 
     static Sprite[] Names(params string[] names) => names.Select(n => Sprite.Blank(n)).ToArray();
+
+    /// <summary>パッドのボタンの絵 (KeyConfigManager): パッドの種類ごとに East, South, ... の順</summary>
+    static KeyConfigManager KeyIcons(GameObject go)
+    {
+        var padButtons = new[] { "East", "South", "North", "West", "LeftShoulder", "RightShoulder", "LeftTrigger", "RightTrigger", "Start" };
+        Sprite[] Icons(string pad) => Names(padButtons.Select(b => pad + "_" + b).ToArray());
+        return go.AddComponent<KeyConfigManager>()
+            .SetField("xboxImgs", Icons("xbox"))
+            .SetField("ps5Imgs", Icons("ps5"))
+            .SetField("switchImgs", Icons("switch"));
+    }
 }
