@@ -1,20 +1,8 @@
-using System.IO;
 using Steamworks;
 using Xunit;
 
 public class CollectionTests
 {
-    const string ToTitle = "wait 700", SkipOpening = "press x";
-
-    static TestGame AtTitle(int clearedStage, string achievements = null)
-    {
-        var game = new TestGame();
-        Directory.CreateDirectory(TestGame.SaveDir);
-        File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), $"[Save Data]\r\nstage={clearedStage}");
-        if (achievements != null) File.WriteAllText(Path.Combine(TestGame.SaveDir, "achievement.data"), achievements);
-        return game.Restart().Run(ToTitle, SkipOpening, "wait 60");
-    }
-
     // タイトルで Collection を開き、その中の index 番目 (BGM, Character, Movie) を開く
     static TestGame OpenCollection(TestGame game, int index)
     {
@@ -30,7 +18,7 @@ public class CollectionTests
     [Fact]
     public void Collection_MusicRoomPlaysAndStopsATrack()
     {
-        using var game = OpenCollection(AtTitle(0), 0);
+        using var game = OpenCollection(TestGame.AtTitle(0), 0);
         game.Run("press downArrow", "wait 5", "press z", "wait 5");
         Assert.Contains("\"스테이지 1\"", game.Screen);
         Assert.Contains("sound: bgm_01 (BGM 1)", game.Screen);
@@ -46,7 +34,7 @@ public class CollectionTests
     [Fact]
     public void Collection_GalleriesLockEntriesByProgress()
     {
-        using var game = OpenCollection(AtTitle(2), 1);
+        using var game = OpenCollection(TestGame.AtTitle(2), 1);
         game.Run("press rightArrow", "wait 5", "press rightArrow", "wait 5", "press rightArrow", "wait 5");
         Assert.Contains("[Name] \"치르노\"", game.Screen);
         game.Run("press rightArrow", "wait 5");
@@ -60,7 +48,7 @@ public class CollectionTests
     [Fact]
     public void Collection_MovieGalleryReplaysTheOpeningAndAScenarioMap()
     {
-        using var game = OpenCollection(AtTitle(1), 2);
+        using var game = OpenCollection(TestGame.AtTitle(1), 2);
         game.Run("press z", "wait 60");
         Assert.Contains("scenes: Title, Opening", game.Screen);
         game.Run("press z", "wait 60");
@@ -77,7 +65,7 @@ public class CollectionTests
     [Fact]
     public void Challenge_ShowsWhichAchievementsAreUnlockedAndClosesWithCancel()
     {
-        using var game = OpenChallenge(AtTitle(8, "[Achievement Data]\r\ncount12=1"));
+        using var game = OpenChallenge(TestGame.AtTitle(8, "[Achievement Data]\r\ncount12=1"));
         Assert.Contains("[hong_achievement_2_2] image unlocked", game.Screen);
         Assert.Contains("[hong_achievement_4_9] image locked", game.Screen);
         Assert.Contains("[Name] \"게임 오버\"", game.Screen);
@@ -89,24 +77,24 @@ public class CollectionTests
     [Fact]
     public void Achievements_ProgressFromPlayIsKeptAcrossStartsAndUnlocks()
     {
-        using var game = AtTitle(8);
+        using var game = TestGame.AtTitle(8);
         for (int i = 0; i < 29; i++) GameSetup.Achievement.SetData(31);  // 回復アイテム (目標 30)
         GameSetup.Achievement.SaveAchievementData();
         Assert.False(Unlocked("hong_achievement_4_1"));
 
-        game.Restart().Run(ToTitle, SkipOpening, "wait 60");
+        game.Restart().Run("wait 700", "press x", "wait 60");
         GameSetup.Achievement.SetData(31);
         Assert.True(Unlocked("hong_achievement_4_1"));
         GameSetup.Achievement.SaveAchievementData();
 
-        OpenChallenge(game.Restart().Run(ToTitle, SkipOpening, "wait 60"));
+        OpenChallenge(game.Restart().Run("wait 700", "press x", "wait 60"));
         Assert.Contains("[hong_achievement_4_1] image unlocked", game.Screen);
     }
 
     [Fact]
     public void Achievement_SlotGoalsNeedEverySlot()
     {
-        using var game = AtTitle(0);
+        using var game = TestGame.AtTitle(0);
         for (int slot = 0; slot < 7; slot++) GameSetup.Achievement.SetData(25, slot, isVicoryCheck: true);
         GameSetup.Achievement.SetData(25, 6, isVicoryCheck: true);
         Assert.False(Unlocked("hong_achievement_3_5"));

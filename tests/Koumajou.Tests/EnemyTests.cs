@@ -3,9 +3,6 @@ using Xunit;
 
 public class EnemyTests
 {
-    // New game, prologue skipped: mp00000a, Sakuya at (5, 0) facing right
-    static TestGame Prologue() => new TestGame().Run("wait 700", "press x", "wait 60", "press z", "wait 60", "press escape", "wait 30");
-
     static KoumajouObject Spawn(string name, float x, float y = 0, int limit = 0, bool install = false) =>
         ObjectManager.Instance.GetKoumajouObject(name, new Vector3(x, y, 0), true, 0, limit, install);
 
@@ -15,7 +12,7 @@ public class EnemyTests
     public void StageOne_EnemyAppearsNearHurtsOnContactAndDiesToAttacksForScoreAndASoul()
     {
         // through the prologue's jumper, the weapon selection's "game start" and the stage caption to mp01001
-        using var game = Prologue().Run("hold rightArrow 440", "wait 260", "press rightArrow", "wait 5", "press rightArrow", "wait 5",
+        using var game = TestGame.NewGame().Run("hold rightArrow 440", "wait 260", "press rightArrow", "wait 5", "press rightArrow", "wait 5",
             "press z", "wait 120", "press escape", "wait 60");
         Assert.Contains("map: mp01001", game.Screen);
         Assert.DoesNotContain("en00001", game.Screen);
@@ -37,7 +34,7 @@ public class EnemyTests
     [Fact]
     public void Objects_AreHitLockedScoreOnlyWhenKilledAndDespawnByDistanceAndAge()
     {
-        using var game = Prologue();
+        using var game = TestGame.NewGame();
         var enemy = Spawn("en00001", 8);
         game.Run("press x", "wait 1");
         float x = enemy.transform.position.x;
@@ -61,7 +58,7 @@ public class EnemyTests
     [Fact]
     public void Items_ChangeSoulAndLifeWhenTouched_ADeathPointKills()
     {
-        using var game = Prologue();
+        using var game = TestGame.NewGame();
         Object.FindObjectOfType<Player>().Life = 50;
         Spawn("it00001", 5);
         Spawn("it00002", 5);

@@ -9,13 +9,7 @@ public class ModeTests
 {
     // The title after a cleared stage 8 (New Game+ shown): Boss Rush is right, down; Special right, down, down;
     // Phantasm left, down, down.
-    static TestGame AtTitle(params string[] keys)
-    {
-        var game = new TestGame();
-        Directory.CreateDirectory(TestGame.SaveDir);
-        File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), "[Save Data]\r\nstage=8");
-        return game.Restart().Run("wait 700", "press x", "wait 60").Run(Keys(keys));
-    }
+    static TestGame AtTitle(params string[] keys) => TestGame.AtTitle(8).Run(Keys(keys));
 
     static string[] Keys(params string[] keys) => keys.SelectMany(key => new[] { "press " + key, "wait 5" }).ToArray();
 

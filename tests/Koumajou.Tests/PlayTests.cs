@@ -9,7 +9,6 @@ public class PlayTests
     // New game from the title: prologue map mp00000a, floor at y 0 from x 0 to 120 (walls at both ends), a platform
     // x 25~35 with its top at y 6, water x 60~75, the jumper to mp01001 at x 114~120. Sakuya starts at (5, 0).
     // Its prologue scenario is skipped.
-    static TestGame NewGame() => new TestGame().Run("wait 700", "press x", "wait 60", "press z", "wait 60", "press escape", "wait 30");
 
     static (float x, float y, string motion) Player(TestGame game)
     {
@@ -20,7 +19,7 @@ public class PlayTests
     [Fact]
     public void NewGame_PlaysTheMapAndItsJumperLoadsTheNextMap()
     {
-        using var game = NewGame();
+        using var game = TestGame.NewGame();
         Assert.Contains("map: mp00000a", game.Screen);
         Assert.Contains("player: (5.0, 0.0) Idle life 100 soul 50 stock 3", game.Screen);
         Assert.Contains("hud: life 100 sub 1000 stock 3 soul 50 score 0 high score 0", game.Screen);
@@ -40,7 +39,7 @@ public class PlayTests
     [Fact]
     public void Sakuya_WalksIsKnockedBackStopsAtWallsCrouchesAndBacksteps()
     {
-        using var game = NewGame();
+        using var game = TestGame.NewGame();
         game.Run("hold rightArrow 30");
         Assert.Equal((13.7f, 0f, "Dash"), Player(game));       // dashSpeed 0.29 a frame
 
@@ -67,7 +66,7 @@ public class PlayTests
     [Fact]
     public void Sakuya_JumpsHigherWhileHeldAndFliesOnTheSubGauge()
     {
-        using var game = NewGame();
+        using var game = TestGame.NewGame();
         game.Run("press z", "wait 14");
         float hop = Player(game).y;
         game.Run("wait 60", "hold z 15");
@@ -85,7 +84,7 @@ public class PlayTests
     [Fact]
     public void Sakuya_MovesSlowerInWater()
     {
-        using var game = NewGame();
+        using var game = TestGame.NewGame();
         game.Run("hold rightArrow 200");
         float x = Player(game).x;
         Assert.True(x > 60f && x < 73f);
@@ -96,7 +95,7 @@ public class PlayTests
     [Fact]
     public void Sakuya_AttackAndMultipleSlashHitEnemiesInTheirHitBox()
     {
-        using var game = NewGame();
+        using var game = TestGame.NewGame();
         var enemy = ScriptableObject.CreateInstance<ObjectData>();
         enemy.name = "enemy";
         enemy.life = 100;

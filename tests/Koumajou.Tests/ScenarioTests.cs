@@ -16,7 +16,7 @@ public class ScenarioTests
     // ScenarioManager on its own over the title (AudioManager is there), the title's menu not taking the keys
     static TestGame AtTitle()
     {
-        var game = new TestGame().Run("wait 700", "press x", "wait 60");
+        var game = TestGame.AtTitle();
         Object.FindObjectOfType<TitleManager>().enabled = false;
         return game;
     }

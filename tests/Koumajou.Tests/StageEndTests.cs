@@ -10,8 +10,7 @@ public class StageEndTests
     static readonly string[] Attack3 = { "wait 20", "press x", "wait 25", "press x", "wait 25", "press x", "wait 10" };
 
     // New game to mp01001 (prologue skipped, its jumper, the weapon selection, the stage caption skipped)
-    static TestGame ToStageOne() => new TestGame().Run("wait 700", "press x", "wait 60", "press z", "wait 60", "press escape", "wait 30",
-        "hold rightArrow 440", "wait 260").Run(PickWeapons).Run("press escape", "wait 60");
+    static TestGame ToStageOne() => TestGame.AtStageOneSelection().Run(PickWeapons).Run("press escape", "wait 60");
 
     // ... then mp01002, whose talk ends with jump_map to the boss room mp01003: the death point on the platform, the boss at x 50
     static TestGame ToBossRoom() => ToStageOne().Run("hold rightArrow 450", "wait 120", "press z", "wait 120");

@@ -1,21 +1,8 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
 {
-    static TestGame AtTitle(int clearedStage = 0)
-    {
-        var game = new TestGame();
-        if (clearedStage > 0)
-        {
-            Directory.CreateDirectory(TestGame.SaveDir);
-            File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), $"[Save Data]\r\nstage={clearedStage}");
-            game.Restart();
-        }
-        return game.Run("wait 700", "press x", "wait 60");
-    }
-
     static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
     [Fact]
@@ -47,7 +34,7 @@ public class StartTests
     [Fact]
     public void Title_MovesOverTheButtonsThatProgressAllows()
     {
-        using var game = AtTitle();
+        using var game = TestGame.AtTitle();
         Assert.DoesNotContain("[Continue]", game.Screen);
         game.Run("press downArrow", "wait 5");
         Assert.Contains("selected: Option", game.Screen);
@@ -56,7 +43,7 @@ public class StartTests
         game.Run("press leftArrow", "wait 5", "press leftArrow", "wait 5");
         Assert.Contains("selected: Collection", game.Screen);
 
-        using var unlocked = AtTitle(clearedStage: 8);
+        using var unlocked = TestGame.AtTitle(clearedStage: 8);
         Assert.Contains("[Continue]", unlocked.Screen);
         Assert.Contains("[Phantasm]", unlocked.Screen);
         unlocked.Run("press rightArrow", "wait 5", "press downArrow", "wait 5");
@@ -66,7 +53,7 @@ public class StartTests
     [Fact]
     public void Title_QuitEndsTheProgram()
     {
-        using var game = AtTitle();
+        using var game = TestGame.AtTitle();
         game.Run("press upArrow", "wait 5");
         Assert.Contains("selected: Quit", game.Screen);
         game.Run("press z", "wait 5");
@@ -76,7 +63,7 @@ public class StartTests
     [Fact]
     public void StageSelect_PicksAnUnlockedStageOrReturns()
     {
-        using var game = AtTitle(clearedStage: 2);
+        using var game = TestGame.AtTitle(clearedStage: 2);
         game.Run("press downArrow", "wait 5", "press z", "wait 30");
         Assert.Contains("image stage_3", game.Screen);
         game.Run("press rightArrow", "wait 5");

@@ -5,14 +5,10 @@ using Xunit;
 
 public class SubWeaponTests
 {
-    // New game, prologue skipped, through the jumper: stage 1's weapon selection once its opening has played
-    static TestGame ToSelection() => new TestGame().Run("wait 700", "press x", "wait 60", "press z", "wait 60", "press escape", "wait 30",
-        "hold rightArrow 440", "wait 260");
-
     [Fact]
     public void StageOne_PicksThenThrowsAKnifeRotatesTheWheelAndPrivateSquareStopsTime()
     {
-        using var game = ToSelection();
+        using var game = TestGame.AtStageOneSelection();
         Assert.Contains("sound: bgm_32", game.Screen);
         game.Run("press z", "wait 5", "press rightArrow", "wait 5", "press z", "wait 5", "press rightArrow", "wait 5", "press z", "wait 120",
             "press escape", "wait 60");
@@ -44,7 +40,7 @@ public class SubWeaponTests
     [Fact]
     public void Selection_UnlocksPerStageTakesThreeAtMostUndoesAndTheContainerRotates()
     {
-        using var game = ToSelection();
+        using var game = TestGame.AtStageOneSelection();
         Assert.Contains("[PrivateSquare] image", game.Screen);
         Assert.DoesNotContain("[Meiling]", game.Screen);
         var selection = Object.FindObjectOfType<WeaponSelectionManager>();

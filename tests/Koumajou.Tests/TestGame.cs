@@ -38,5 +38,25 @@ public sealed class TestGame : IDisposable
 
     public string Screen => Host.Screen();
 
+    /// <summary>The title, the opening skipped; over a save with clearedStage (and achievement.data) when given.</summary>
+    public static TestGame AtTitle(int clearedStage = 0, string achievements = null)
+    {
+        var game = new TestGame();
+        if (clearedStage > 0 || achievements != null)
+        {
+            Directory.CreateDirectory(SaveDir);
+            File.WriteAllText(Path.Combine(SaveDir, "saveData.data"), $"[Save Data]\r\nstage={clearedStage}");
+            if (achievements != null) File.WriteAllText(Path.Combine(SaveDir, "achievement.data"), achievements);
+            game.Restart();
+        }
+        return game.Run("wait 700", "press x", "wait 60");
+    }
+
+    /// <summary>A new game in its first map mp00000a, the prologue scenario skipped.</summary>
+    public static TestGame NewGame() => AtTitle().Run("press z", "wait 60", "press escape", "wait 30");
+
+    /// <summary>... then through its jumper: stage 1's weapon selection once its opening has played.</summary>
+    public static TestGame AtStageOneSelection() => NewGame().Run("hold rightArrow 440", "wait 260");
+
     public void Dispose() { }
 }
