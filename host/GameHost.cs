@@ -56,13 +56,19 @@ public class GameHost
         }
     }
 
-    Gamepad Pad() => pad ??= InputSystem.AddDevice<Gamepad>();
-
-    static void Hold(InputDevice device, string control, int frames)
+    Gamepad Pad()
     {
-        device.Press(control);
+        if (pad == null) pad = InputSystem.AddDevice<Gamepad>();
+        return pad;
+    }
+
+    /// <summary>Presses the controls (several joined with +) together for the frames, then releases them.</summary>
+    static void Hold(InputDevice device, string controls, int frames)
+    {
+        var names = controls.Split('+');
+        foreach (var name in names) device.Press(name);
         Engine.Run(frames);
-        device.Release(control);
+        foreach (var name in names) device.Release(name);
     }
 
     /// <summary>What the screen shows now, as text.</summary>
