@@ -24,6 +24,7 @@ namespace Steamworks
         public static bool Init()
         {
             IsInitialized = true;
+            SteamUserStats.Load();
             return true;
         }
 

@@ -65,14 +65,15 @@ public class StageEndTests
     }
 
     [Fact]
-    public void StageEightBoss_PlaysEndingAThenTheTitleAndTheNextStartShowsTheHighScore()
+    public void StageEightBoss_PlaysEndingAThenTheTitleAndTheNextStartShowsTheHighScoreAndItsAchievements()
     {
         using var game = new TestGame();
         Directory.CreateDirectory(TestGame.SaveDir);
         File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), "[Save Data]\r\nstage=7");
-        // continue, stage select (at the last unlocked stage), then three sub-weapons and "game start"
-        string[] toStage = { "wait 700", "press x", "wait 60", "press downArrow", "wait 5", "press z", "wait 60", "press z", "wait 300" };
-        game.Restart().Run(toStage).Run(PickWeapons).Run("press z", "wait 120", "hold rightArrow 450", "wait 120", "hold rightArrow 100").Run(Attack3);
+        // the title, continue, stage select (at the last unlocked stage), then three sub-weapons and "game start"
+        string[] toTitle = { "wait 700", "press x", "wait 60" };
+        string[] toStage = { "press downArrow", "wait 5", "press z", "wait 60", "press z", "wait 300" };
+        game.Restart().Run(toTitle).Run(toStage).Run(PickWeapons).Run("press z", "wait 120", "hold rightArrow 450", "wait 120", "hold rightArrow 100").Run(Attack3);
         string total = Regex.Match(game.Screen, @"result: stage 8 .* total (\d+)").Groups[1].Value;
         Assert.Contains("life 15000 no death 30000", game.Screen);
 
@@ -83,7 +84,10 @@ public class StageEndTests
         Assert.Contains("scenes: Title", game.Screen);
         Assert.Contains("[Special] image Special", game.Screen);
 
-        game.Restart().Run(toStage).Run(PickWeapons).Run("press z", "wait 120");
+        // the achievements of the clear are still unlocked at the next start (challenge window, then closed)
+        game.Restart().Run(toTitle).Run("press leftArrow", "wait 5", "press downArrow", "wait 5", "press z", "wait 40");
+        Assert.Contains("[hong_achievement_5_0] image unlocked", game.Screen);
+        game.Run("press x", "wait 40").Run(toStage).Run(PickWeapons).Run("press z", "wait 120");
         Assert.Contains("map: mp09001", game.Screen);
         Assert.Contains($"high score {total}", game.Screen);
     }

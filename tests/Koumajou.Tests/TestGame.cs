@@ -24,6 +24,8 @@ public sealed class TestGame : IDisposable
         // Singleton<T> stops handing out instances after OnApplicationQuit; a new program starts without that.
         foreach (var type in typeof(GameSetup).Assembly.GetTypes().Where(t => !t.IsAbstract && IsSingleton(t.BaseType)))
             type.BaseType.GetField("_isShuttingDown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        // ... and without the achievements object that AchievementManager.Init made in the last one.
+        typeof(AchievementManager).GetField("achivement", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Host = GameHost.Start(DataDir, Log);
         return this;
     }
