@@ -40,7 +40,7 @@ public static partial class GameSetup
             .SetField("titleButtons", buttons)
             .SetField("newGamePlusButtons", newGamePlus)
             .SetField("stageSelectUI", BuildStageSelectUI(canvas.transform))
-            .SetField("optionWindow", BuildOptionWindow(canvas.transform))
+            .SetField("optionWindow", BuildOptionWindow(canvas.transform, title.Tutorial))
             .SetField("ChallengeWindow", BuildChallengeWindow(canvas.transform))
             .SetField("omakeWindow", BuildOmakeWindow(canvas.transform))
             .SetField("collectionSelectUI", BuildCollectionSelectUI(canvas.transform))

@@ -8,8 +8,8 @@ public static partial class GameSetup
     static readonly string[] Languages = { "Kor", "En", "Jp", "Fr", "Zh_cht", "Zh_chs" };
     static readonly string[] MappingActions = { "Jump", "Attack", "Slash", "Backstep", "UseSubWeapon", "ChangeSubWeapon" };
 
-    /// <summary>オプション (設定値、キー割り当て)</summary>
-    static OptionWindow BuildOptionWindow(Transform canvas)
+    /// <summary>オプション (設定値、キー割り当て、チュートリアル: タイトルの Tutorial)</summary>
+    static OptionWindow BuildOptionWindow(Transform canvas, UnityAction tutorial)
     {
         var go = UINode("OptionWindow", canvas, false);
         var t = go.transform;
@@ -56,6 +56,7 @@ public static partial class GameSetup
             Push("Default", window.ChangeOptionValuesToDefault),
             Push("KeyConfig", window.OpenMappingWindow),
             Push("Controller", window.OpenMappingWindow),
+            Push("Tutorial", tutorial),
             Push("Close", window.CloseWindow),
         };
 

@@ -13,13 +13,8 @@ public class ModeTests
 
     static string[] Keys(params string[] keys) => keys.SelectMany(key => new[] { "press " + key, "wait 5" }).ToArray();
 
-    // The title's Tutorial handler, as the button that its onClick belongs to runs it.
-    static TestGame InTutorial()
-    {
-        var game = AtTitle();
-        Object.FindObjectOfType<TitleManager>().Tutorial();
-        return game.Run("wait 120");
-    }
+    // Option, then its Tutorial button (Cancel selects Close, the button above it).
+    static TestGame InTutorial() => AtTitle("downArrow", "downArrow", "z").Run("wait 40").Run(Keys("x", "upArrow", "z")).Run("wait 120");
 
     // Boss rush course 1 from the title's window, past the weapon selection ("game start" is left of the first icon).
     static TestGame InBossRush(params string[] course) =>
