@@ -147,13 +147,6 @@ public static partial class GameSetup
         var go = UINode("InGameInterface", canvas);
         var hud = UINode("PlayerInterface", go.transform);
         var boss = UINode("BossInterface", go.transform, false);
-        ImageDigits Digits(string name, int count)
-        {
-            var holder = UINode(name, hud.transform);
-            return holder.AddComponent<ImageDigits>()
-                .SetField("digitSprites", Sprites("num_", 10))
-                .SetField("digitImages", Enumerable.Range(0, count).Select(i => Image(name, holder.transform)));
-        }
         var slots = Enumerable.Range(0, 4).Select(i =>
         {
             var slot = UINode("SubWeaponSlot", hud.transform);
@@ -171,11 +164,21 @@ public static partial class GameSetup
             .SetField("bossPortraiSprites", Sprites("boss_", 10))
             .SetField("subweapons", subWeapons)
             .SetField("subWeaponSlots", slots)
-            .SetField("stockDigit", Digits("Stock", 2))
-            .SetField("soulDigit", Digits("Soul", 3))
-            .SetField("scoreDigit", Digits("Score", 9))
-            .SetField("highScoreDigit", Digits("HighScore", 9))
+            .SetField("stockDigit", Digits("Stock", hud.transform, 2))
+            .SetField("soulDigit", Digits("Soul", hud.transform, 3))
+            .SetField("scoreDigit", Digits("Score", hud.transform, 9))
+            .SetField("highScoreDigit", Digits("HighScore", hud.transform, 9))
             .SetField("subweaponChangeSound", Clip("subweapon_change"))
             .SetField("inGameInterfaceEvent", InterfaceChannel);
+    }
+
+    /// <summary>数字画像 num_0~9 の ImageDigits (count 桁、fillZero なら上の桁の0も出す)</summary>
+    static ImageDigits Digits(string name, Transform parent, int count, bool fillZero = false)
+    {
+        var holder = UINode(name, parent);
+        return holder.AddComponent<ImageDigits>()
+            .SetField("digitSprites", Sprites("num_", 10))
+            .SetField("digitImages", Enumerable.Range(0, count).Select(i => Image(name, holder.transform)))
+            .SetField("fillZero", fillZero);
     }
 }

@@ -7,7 +7,8 @@ public static partial class GameSetup
     /// <summary>
     /// ステージのオブジェクト (大きさは半分の値、位置は足元から)。
     /// ef99990: 効果 (3 ヒットの火花、6・7 水に入る・出るしぶき)。en00001: 向いた方へ歩き、触れると 30 の痛手、
-    /// 体力 30、倒すとスコア 100 でソウルを落とす。it00001: ソウル +5、it00002: 体力 +25。dp00001: 触れると即死
+    /// 体力 30、倒すとスコア 100 でソウルを落とす。it00001: ソウル +5、it00002: 体力 +25、it00003: サブゲージ +250、
+    /// it00004: 残機 +1。dp00001: 触れると即死
     /// </summary>
     static ObjectData[] StageObjects()
     {
@@ -45,16 +46,20 @@ public static partial class GameSetup
         return new[]
         {
             Preset("ef99990", Type.None, Enumerable.Range(0, 8).Select(i => Motion(9, 10, i == 3 ? "101" : null)).ToArray()),
-            enemy, Item("it00001", 1), Item("it00002", 5),
+            enemy, Item("it00001", 1), Item("it00002", 5), Item("it00003", 9), Item("it00004", 97),
             Preset("dp00001", Type.DeathPoint, death),
         };
     }
 
-    /// <summary>ステージ1の最初のマップ: 床に敵 (プレイヤーのほうを向く、離れると消える)、足場の上に体力、高いところに即死点</summary>
+    /// <summary>
+    /// ステージ1の最初のマップ: 床に敵 (プレイヤーのほうを向く、離れると消える)、足場の上に体力、高いところに即死点、
+    /// 足場の先の空中 (飛んで取る) にサブゲージと残機
+    /// </summary>
     static AppearPoint StageOneObjects()
     {
-        var points = new AppearPoint(3);
-        var list = new[] { ("en00001", new Vector3(50, 0, 0), 1), ("it00002", new Vector3(30, 6, 0), 0), ("dp00001", new Vector3(90, 30, 0), 0) };
+        var points = new AppearPoint(5);
+        var list = new[] { ("en00001", new Vector3(50, 0, 0), 1), ("it00002", new Vector3(30, 6, 0), 0), ("dp00001", new Vector3(90, 30, 0), 0),
+            ("it00003", new Vector3(38, 12, 0), 0), ("it00004", new Vector3(42, 12, 0), 0) };
         for (int i = 0; i < list.Length; i++)
         {
             (points[i].objectName, points[i].pos, points[i].install) = list[i];

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public static partial class GameSetup
 {
     /// <summary>シナリオ番号 (Resources/Scenario の命令、Resources/ScenarioScript の台詞 CSV)</summary>
-    static readonly int[] ScenarioIds = { 1, 2, 3, 97, 99, 200, 10001, 10002 };
+    static readonly int[] ScenarioIds = { 1, 2, 3, 4, 97, 99, 200, 10001, 10002 };
 
     /// <summary>おまけ: 注意書き (はい/いいえ) のあと、エピソードの一覧からシナリオ 10001~ を再生</summary>
     static WindowUI BuildOmakeWindow(Transform canvas)

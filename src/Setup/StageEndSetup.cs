@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 public static partial class GameSetup
 {
-    /// <summary>リザルト (数字は画像なしの ImageDigits)</summary>
+    /// <summary>リザルト (数字画像の ImageDigits: スコアは9桁、ステージと時間は2桁、分と秒は上の桁の0も)</summary>
     static ResultManager BuildResultWindow(Transform canvas)
     {
         var go = UINode("Result", canvas, false);
@@ -12,9 +12,10 @@ public static partial class GameSetup
             .SetField("canvasGroup", go.AddComponent<CanvasGroup>())
             .SetField("difficultyImage", Image("Difficulty", go.transform))
             .SetField("difficultySprites", Sprites("difficulty_", 4));
-        foreach (var field in new[] { "timeScore", "soulScore", "lifeScore", "noDeathBonusScore", "stageScroe", "totalScroe", "stageImage",
-            "timeResult0h", "timeResult0m", "timeResult0s", "timeResult1h", "timeResult1m", "timeResult1s" })
-            result.SetField(field, UINode(field, go.transform).AddComponent<ImageDigits>());
+        foreach (var field in new[] { "timeScore", "soulScore", "lifeScore", "noDeathBonusScore", "stageScroe", "totalScroe" })
+            result.SetField(field, Digits(field, go.transform, 9));
+        foreach (var field in new[] { "stageImage", "timeResult0h", "timeResult0m", "timeResult0s", "timeResult1h", "timeResult1m", "timeResult1s" })
+            result.SetField(field, Digits(field, go.transform, 2, field.EndsWith("m") || field.EndsWith("s")));
         return result;
     }
 
@@ -56,16 +57,19 @@ public static partial class GameSetup
     }
 
     /// <summary>
-    /// ステージの最後のマップ: 1面のボス部屋 mp01003 (シナリオ 3 の jump_map の行き先)、8面 mp08002、9面 mp09002。
-    /// 足場の上 (x 30) に即死点、x 50 に倒すとステージクリアになるボス
+    /// ステージの最後のマップ: 1面のボス部屋 mp01003 (シナリオ 3 の jump_map の行き先、着くとボスを映す会話 4)、
+    /// 2~9面の mp0N002。足場の上 (x 30) に即死点、x 50 に倒すとステージクリアになるボス (マップを開いた次のフレームに出る)
     /// </summary>
     static MapData[] StageEndMaps(MapData[] maps)
     {
         var points = new AppearPoint(2);
         (points[0].objectName, points[0].pos) = ("dp00001", new Vector3(30, 8, 0));
-        (points[1].objectName, points[1].pos) = ("stageboss", new Vector3(50, 0, 0));
-        maps = maps.Append(Map("mp01003", 1, null, 0)).ToArray();
-        foreach (var map in maps.Where(m => m.name is "mp01003" or "mp08002" or "mp09002"))
+        (points[1].objectName, points[1].pos, points[1].install) = ("stageboss", new Vector3(50, 0, 0), 2);
+        var bossRoom = Map("mp01003", 1, null, 4);
+        bossRoom.cameraAreaData[0].startPos.x = 0;  // 入口 (x 5) でもプレイヤーを追う: 会話のあと、カメラはボスから戻る
+        bossRoom.isScenarioReplay = true;           // 会話はやられて読み直しても繰り返さない
+        maps = maps.Append(bossRoom).ToArray();
+        foreach (var map in maps.Where(m => m.name == "mp01003" || (m.name.EndsWith("002") && m.name != "mp01002")))
             map.appearPointOnNormalMode = map.appearPointOnHardMode = points;
         return maps;
     }

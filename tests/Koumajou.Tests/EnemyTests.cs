@@ -56,20 +56,22 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Items_ChangeSoulAndLifeWhenTouched_ADeathPointKills()
+    public void Items_ChangeSoulLifeSubGaugeAndStockWhenTouched_ADeathPointKills()
     {
         using var game = TestGame.NewGame();
-        Object.FindObjectOfType<Player>().Life = 50;
-        Spawn("it00001", 5);
-        Spawn("it00002", 5);
+        var player = Object.FindObjectOfType<Player>();
+        player.Life = 50;
+        player.SubGauge = 100;
+        foreach (var item in new[] { "it00001", "it00002", "it00003", "it00004" }) Spawn(item, 5);
         game.Run("wait 4");
-        Assert.Contains("player: (5.0, 0.0) Idle life 75 soul 55 stock 3", game.Screen);
+        Assert.Contains("player: (5.0, 0.0) Idle life 75 soul 55 stock 4", game.Screen);
+        Assert.InRange(player.SubGauge, 350, 360);    // +250, and 2 a frame
         Assert.DoesNotContain("object: it0", game.Screen);
         Assert.Equal((5, 1), (Count(10), Count(31)));
 
         Spawn("dp00001", 5, 2);
         game.Run("wait 1");
-        Assert.Contains("life 0 soul 55 stock 2", game.Screen);
+        Assert.Contains("life 0 soul 55 stock 3", game.Screen);
         Assert.Equal(1, Count(42));   // seen on screen
     }
 }

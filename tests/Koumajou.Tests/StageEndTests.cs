@@ -12,8 +12,10 @@ public class StageEndTests
     // New game to mp01001 (prologue skipped, its jumper, the weapon selection, the stage caption skipped)
     static TestGame ToStageOne() => TestGame.AtStageOneSelection().Run(PickWeapons).Run("press escape", "wait 60");
 
-    // ... then mp01002, whose talk ends with jump_map to the boss room mp01003: the death point on the platform, the boss at x 50
+    // ... then mp01002, whose talk ends with jump_map to the boss room mp01003: the death point on the platform, the boss at x 50,
+    // and a talk while the camera looks at the boss (ended by EndTalk)
     static TestGame ToBossRoom() => ToStageOne().Run("hold rightArrow 450", "wait 120", "press z", "wait 120");
+    static readonly string[] EndTalk = { "press z", "wait 60" };
 
     static string Moving(string screen) => string.Join("\n", screen.Split('\n').Where(l => l.StartsWith("player:") || l.StartsWith("object: en")));
 
@@ -37,7 +39,7 @@ public class StageEndTests
     [Fact]
     public void DeathPoint_TakesAStockEachTimeThenGameOverSavesTheHighScoreAndGoesToTheTitle()
     {
-        using var game = ToBossRoom().Run("hold rightArrow 57", "hold z 10", "wait 150");
+        using var game = ToBossRoom().Run(EndTalk).Run("hold rightArrow 57", "hold z 10", "wait 150");
         Assert.Contains("player: (5.0, 0.0) Idle life 100 soul 50 stock 2", game.Screen);
         game.Run("hold rightArrow 57", "hold z 10", "wait 150", "hold rightArrow 57", "hold z 10", "wait 150", "hold rightArrow 57", "hold z 10", "wait 150");
         Assert.Contains("[GameOver] image gameover", game.Screen);
@@ -49,15 +51,22 @@ public class StageEndTests
     }
 
     [Fact]
-    public void StageOneBoss_ShowsTheResultsThenStageTwosWeaponSelection()
+    public void StageOneBoss_TalkLooksAtTheBossThenTheResultsDrawTheScoresThenStageTwosWeaponSelection()
     {
-        using var game = ToBossRoom().Run("hold rightArrow 140").Run(Attack3);
+        using var game = ToBossRoom();
+        Assert.Contains("camera: (50.0, 4.0)", game.Screen);
+        game.Run(EndTalk);
+        Assert.Matches(@"camera: \(5\.\d, 4\.0\)", game.Screen);
+
+        game.Run("hold rightArrow 140").Run(Attack3);
         Assert.Contains("[Difficulty] image difficulty_1", game.Screen);
         var m = Regex.Match(game.Screen, @"result: stage 1 time (\d+) soul 5000 life (\d+) no death 30000 stage score (\d+) total (\d+) clear 0:00:(\d+)");
         int N(int i) => int.Parse(m.Groups[i].Value);
         Assert.InRange(72000 - N(1) - N(5) * 60, 0, 59);    // 72000 less the frames played
         Assert.Equal(N(1) + 5000 + N(2) + 30000, N(3));
         Assert.Equal(N(3), N(4));
+        string Drawn(string digits) => string.Concat(Regex.Matches(game.Screen, $@"\[{digits}\] image num_(\d)").Select(d => d.Groups[1].Value));
+        Assert.Equal((m.Groups[4].Value, "00", N(5).ToString("00")), (Drawn("totalScroe"), Drawn("timeResult0m"), Drawn("timeResult0s")));
 
         game.Run("wait 800");
         Assert.Contains("[StageName] \"스테이지 2\"", game.Screen);
@@ -65,15 +74,18 @@ public class StageEndTests
     }
 
     [Fact]
-    public void StageEightBoss_PlaysEndingAThenTheTitleAndTheNextStartShowsTheHighScoreAndItsAchievements()
+    public void StagesSevenAndEight_EndWithTheirBossesThenEndingAThenTheTitleAndTheNextStartShowsTheHighScoreAndItsAchievements()
     {
         using var game = new TestGame();
         Directory.CreateDirectory(TestGame.SaveDir);
-        File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), "[Save Data]\r\nstage=7");
+        File.WriteAllText(Path.Combine(TestGame.SaveDir, "saveData.data"), "[Save Data]\r\nstage=6");
         // the title, continue, stage select (at the last unlocked stage), then three sub-weapons and "game start"
         string[] toTitle = { "wait 700", "press x", "wait 60" };
         string[] toStage = { "press downArrow", "wait 5", "press z", "wait 60", "press z", "wait 300" };
-        game.Restart().Run(toTitle).Run(toStage).Run(PickWeapons).Run("press z", "wait 120", "hold rightArrow 450", "wait 120", "hold rightArrow 100").Run(Attack3);
+        string[] toBoss = { "press z", "wait 120", "hold rightArrow 450", "wait 120", "hold rightArrow 100" };
+        game.Restart().Run(toTitle).Run(toStage).Run(PickWeapons).Run(toBoss).Run(Attack3);
+        Assert.Contains("result: stage 7", game.Screen);
+        game.Run("wait 800").Run(PickWeapons).Run(toBoss).Run(Attack3);
         string total = Regex.Match(game.Screen, @"result: stage 8 .* total (\d+)").Groups[1].Value;
         Assert.Contains("life 15000 no death 30000", game.Screen);
 
