@@ -91,7 +91,7 @@ public static partial class GameSetup
         });
         Node("ObjectManager").AddComponent<ObjectManager>()
             .SetField("pool", Asset<KoumajouObjectPoolSO>("KoumajouObjectPool").SetField("prefab", prefab.GetComponent<KoumajouObject>()))
-            .SetField("objectData", StageObjects().Concat(SubWeaponObjects()).Append(TutorialItem()).Append(StageBoss()))
+            .SetField("objectData", StageObjects().Concat(SubWeaponObjects()).Append(TutorialItem()).Concat(StageBosses()))
             .SetField("slowMagicEventChannel", SlowMagicChannel)
             .SetField("pauseEventChannel", PauseChannel)
             .SetField("materials", Enumerable.Range(0, 4).Select(i => new Material { name = "effect_" + i }))

@@ -64,7 +64,7 @@ public static partial class GameSetup
     {
         var points = new AppearPoint(2);
         (points[0].objectName, points[0].pos) = ("dp00001", new Vector3(30, 8, 0));
-        (points[1].objectName, points[1].pos, points[1].install) = ("stageboss", new Vector3(50, 0, 0), 2);
+        (points[1].objectName, points[1].pos, points[1].install) = ("ch01", new Vector3(50, 0, 0), 2);
         var bossRoom = Map("mp01003", 1, null, 4);
         bossRoom.cameraAreaData[0].startPos.x = 0;  // 入口 (x 5) でもプレイヤーを追う: 会話のあと、カメラはボスから戻る
         bossRoom.isScenarioReplay = true;           // 会話はやられて読み直しても繰り返さない
@@ -74,8 +74,8 @@ public static partial class GameSetup
         return maps;
     }
 
-    /// <summary>ボス: 体力 30、倒れると play_event 99 (ステージクリア) のモーション 1</summary>
-    static ObjectData StageBoss()
+    /// <summary>ボス ch01 とスペシャルで代わりに出る ch01_blue: 体力 30、倒れると play_event 99 (ステージクリア) のモーション 1</summary>
+    static ObjectData[] StageBosses()
     {
         var stand = Motion(1, 60);
         stand.hit_enable = true;
@@ -84,9 +84,12 @@ public static partial class GameSetup
         stand.hitSizeX = 1;
         var down = Motion(1, 60);
         down.play_event = 99;
-        var boss = Preset("stageboss", ObjectData.ObjectType.None, stand, down);
-        boss.life = 30;
-        boss.dead_motion = 1;
-        return boss;
+        var bosses = new[] { Preset("ch01", ObjectData.ObjectType.None, stand, down), Preset("ch01_blue", ObjectData.ObjectType.None, stand, down) };
+        foreach (var boss in bosses)
+        {
+            boss.life = 30;
+            boss.dead_motion = 1;
+        }
+        return bosses;
     }
 }

@@ -16,7 +16,8 @@ public class ModeTests
     // Option, then its Tutorial button (Cancel selects Close, the button above it).
     static TestGame InTutorial() => AtTitle("downArrow", "downArrow", "z").Run("wait 40").Run(Keys("x", "upArrow", "z")).Run("wait 120");
 
-    // Boss rush course 1 from the title's window, past the weapon selection ("game start" is left of the first icon).
+    // Boss rush from the title's window (course 1, or the course the keys pick), past the weapon selection ("game start" is left of
+    // the first icon).
     static TestGame InBossRush(params string[] course) =>
         AtTitle("rightArrow", "downArrow", "z").Run("wait 60").Run(Keys(course)).Run("press z", "wait 300", "press leftArrow", "wait 5", "press z", "wait 120");
 
@@ -68,7 +69,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Special_PlaysReimuOnItsFirstMapAndMovesOnByItsRoute_PhantasmLoadsMp09001()
+    public void Special_PlaysReimuOnItsFirstMapMovesOnByItsRouteAndMeetsTheBlueBoss_PhantasmLoadsMp09001()
     {
         using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");
         Assert.Contains("scenes: Special", game.Screen);
@@ -77,6 +78,8 @@ public class ModeTests
         Assert.Contains("sub-weapons: subweapon_Chirno [subweapon_Marisa] subweapon_Suika", game.Screen);
         game.Run("hold rightArrow 600", "wait 100");
         Assert.Contains("map: mp01002", game.Screen);
+        game.Run("press z", "wait 120");      // its talk, then the boss room, where the normal game has ch01
+        Assert.Contains("object: ch01_blue (50.0, 0.0)", game.Screen);
 
         using var phantasm = AtTitle("leftArrow", "downArrow", "downArrow", "z").Run("wait 300");
         Assert.Contains("[Remilia] image Remilia", phantasm.Screen);     // the phantasm stage's weapon selection
@@ -100,21 +103,9 @@ public class ModeTests
     }
 
     [Fact]
-    public void Special_SwapsBlueVariantsTakesItsRoutesAndSavesItsHighScore()
+    public void Special_TakesItsRoutesAndSavesItsHighScore()
     {
         using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");
-        var objects = ObjectManager.Instance;
-        var names = new[] { "ch01", "ch01b", "ch01h", "ch02" };
-        objects.SetField("objectData", names.Concat(names.Select(n => n + "_blue")).Select(name =>
-        {
-            var data = ScriptableObject.CreateInstance<ObjectData>();
-            data.name = name;
-            data.sprites = new[] { Sprite.Blank(name) };
-            data.motions = new[] { new MotionData { anime = new[] { 0 }, anime_total = 1, loop_state = 1 } };
-            return data;
-        }).ToArray());
-        Assert.Equal(new[] { "ch01_blue", "ch01b_blue", "ch01h_blue", "ch02" }, names.Select(n => objects.GetKoumajouObject(n, Vector3.zero, true, 0).name));
-
         var manager = Object.FindObjectOfType<GameManager>();
         manager.LoadNextStage(new JumpPoint("mp01004a"));
         game.Run("wait 120");
@@ -127,20 +118,20 @@ public class ModeTests
     }
 
     [Fact]
-    public void BossRush_Course1RunsToItsResultAndTheTitleShowsTheWindowUntilClosed()
+    public void BossRush_Course4RunsToItsResultAndTheTitleShowsTheWindowUntilClosed()
     {
-        using var game = InBossRush();
+        using var game = InBossRush("rightArrow", "rightArrow", "rightArrow");
         Assert.Contains("scenes: BossRush", game.Screen);
-        Assert.Contains("map: mp01004b", game.Screen);
+        Assert.Contains("map: mp03008b", game.Screen);
         Assert.Contains("soul 100", game.Screen);
         game.Run("hold rightArrow 420", "wait 150");
-        Assert.Contains("map: mp04008b", game.Screen);
+        Assert.Contains("map: mp07009b", game.Screen);
         game.Run("hold rightArrow 420", "wait 60");
         Assert.Contains("image result_bossrush", game.Screen);
 
         game.Run("wait 700");
         Assert.Contains("scenes: Title", game.Screen);
-        Assert.Contains("[Course] image bossrush_course_1", game.Screen);
+        Assert.Contains("[Course] image bossrush_course_4", game.Screen);
         Assert.DoesNotContain("[NewGame]", game.Screen);
         Assert.Matches("highScoreB=[1-9]", ScoreData);
         game.Run("press x", "wait 60");

@@ -54,6 +54,7 @@ public class StageEndTests
     public void StageOneBoss_TalkLooksAtTheBossThenTheResultsDrawTheScoresThenStageTwosWeaponSelection()
     {
         using var game = ToBossRoom();
+        Assert.Contains("object: ch01 (50.0, 0.0)", game.Screen);     // Special has ch01_blue there
         Assert.Contains("camera: (50.0, 4.0)", game.Screen);
         game.Run(EndTalk);
         Assert.Matches(@"camera: \(5\.\d, 4\.0\)", game.Screen);
