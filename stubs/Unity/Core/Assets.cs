@@ -49,7 +49,6 @@ namespace UnityEngine
         public static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
@@ -59,7 +58,7 @@ namespace UnityEngine
             if (file == null) return null;
             var text = File.ReadAllText(file);
             float.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds);
-            if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(text) { name = name };
+            if (type == typeof(TextAsset)) return new TextAsset(text) { name = name };
             if (type == typeof(Sprite)) return Sprite.Blank(name);
             if (type == typeof(AudioClip)) return AudioClip.Blank(name, seconds > 0 ? seconds : 1f);
             if (type == typeof(Video.VideoClip)) return new Video.VideoClip { name = name, length = seconds > 0 ? seconds : 1.0 };
@@ -76,22 +75,17 @@ namespace UnityEngine
             get => dataPath ??= Path.Combine(AppContext.BaseDirectory, "SaveData");
             set => dataPath = value;
         }
-        public static bool isPlaying => true;
         public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-        public static void SetResolution(int w, int h, FullScreenMode mode)
+        public static void SetResolution(int w, int h, bool full)
         {
-            width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed;
+            width = w; height = h; fullScreen = full;
         }
     }
 
@@ -107,18 +101,17 @@ namespace UnityEngine
         public static void LogException(Exception e) => Output?.Invoke("Exception: " + e);
         public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration = 0f) { }
         public static void DrawRay(Vector3 a, Vector3 dir, Color c, float duration = 0f) { }
-        public static void Break() { }
     }
 
     #region Attributes
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
-    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
+    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -145,7 +138,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public class UnityEvent

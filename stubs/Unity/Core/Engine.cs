@@ -20,7 +20,6 @@ namespace UnityEngine
         static int deferDepth;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, float time)> destroyTimers = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool QuitRequested { get; internal set; }
@@ -48,8 +47,6 @@ namespace UnityEngine
             phase = Phase.Update;
             Broadcast("Update");
             RunCoroutines(Phase.Update);
-            foreach (var t in destroyTimers.ToArray())
-                if (Time.time >= t.time) { destroyTimers.Remove(t); QueueDestroy(t.obj); }
             Broadcast("LateUpdate");
 
             phase = Phase.EndOfFrame;
@@ -175,7 +172,6 @@ namespace UnityEngine
 
         #region Destroy
         internal static void QueueDestroy(Object obj) { if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
-        internal static void DestroyLater(Object obj, float t) => destroyTimers.Add((obj, Time.time + t));
 
         internal static void DestroyNow(Object obj)
         {
@@ -265,7 +261,6 @@ namespace UnityEngine
                 co.yieldFixed = phase == Phase.Fixed ? fixedCounter - 1 : fixedCounter;
                 co.yieldPhase = phase;
                 if (y is WaitForSeconds w) co.resumeTime = Time.time + w.seconds;
-                if (y is WaitForSecondsRealtime wr) co.resumeTime = Time.unscaledTime + wr.waitTime;
                 return;
             }
         }
@@ -281,7 +276,6 @@ namespace UnityEngine
             switch (co.waiting)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeTime - 1e-5f;
-                case WaitForSecondsRealtime _: return Time.unscaledTime >= co.resumeTime - 1e-5f;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine other: return other.done;
@@ -304,7 +298,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in GameObject.All.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            registry.Clear(); deferred.Clear(); coroutines.Clear(); destroyQueue.Clear(); destroyTimers.Clear();
+            registry.Clear(); deferred.Clear(); coroutines.Clear(); destroyQueue.Clear();
             deferDepth = 0; QuitRequested = false;
             SceneManager.Reset();
             Time.Reset();
@@ -342,13 +336,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        readonly float end;
-        public WaitForSecondsRealtime(float time) { waitTime = time; end = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < end - 1e-5f;
     }
     public sealed class WaitUntil : CustomYieldInstruction
     {

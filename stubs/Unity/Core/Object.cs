@@ -30,14 +30,10 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o != null;
 
         #region Instantiate
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
-        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -56,8 +52,6 @@ namespace UnityEngine
             {
                 clone = Serializer.CloneTree(sourceObject, parent, map);
                 clone.name = sourceObject.name + "(Clone)";
-                if (position.HasValue) clone.transform.position = position.Value;
-                if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             }
             finally { Engine.EndDefer(); }
             return original is Component ? (Object)map[original] : clone;
@@ -65,13 +59,7 @@ namespace UnityEngine
         #endregion
 
         #region Destroy
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
-        {
-            if (obj == null) return;
-            if (t > 0f) { Engine.DestroyLater(obj, t); return; }
-            Engine.QueueDestroy(obj);
-        }
+        public static void Destroy(Object obj) { if (obj != null) Engine.QueueDestroy(obj); }
         public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -84,18 +72,15 @@ namespace UnityEngine
 
         #region Find
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)Find(typeof(T), includeInactive).FirstOrDefault();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static Object FindObjectOfType(Type type) => Find(type, false).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T), false).Cast<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).Cast<T>().ToArray();
+        public static Object FindObjectOfType(Type type) => Find(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T)).Cast<T>().ToArray();
 
-        static IEnumerable<Object> Find(Type type, bool includeInactive)
+        static IEnumerable<Object> Find(Type type)
         {
             foreach (var go in GameObject.All.ToArray())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) { yield return go; continue; }
                 foreach (var comp in go.components)
                     if (type.IsInstanceOfType(comp) && !comp.destroyed) yield return comp;

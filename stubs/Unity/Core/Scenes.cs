@@ -84,7 +84,6 @@ namespace UnityEngine.SceneManagement
             pending.Add((op, sceneName, mode, false));
             return op;
         }
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
@@ -144,7 +143,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0f;
         internal void Complete() => isDone = true;
     }
 }

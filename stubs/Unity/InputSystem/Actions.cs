@@ -1,6 +1,5 @@
 // Stand-in for the Input System's actions: InputBinding, InputAction, InputActionMap, InputActionAsset, InputActionReference.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Encodings.Web;
@@ -12,20 +11,13 @@ namespace UnityEngine.InputSystem
 {
     public struct InputBinding
     {
-        [Flags]
-        public enum DisplayStringOptions
-        {
-            DontUseShortDisplayNames = 1,
-            DontOmitDevice = 2,
-            DontIncludeInteractions = 4,
-            IgnoreBindingOverrides = 8,
-        }
+        // The game passes no option (default).
+        public enum DisplayStringOptions { }
 
         public string name { get; set; }
         public string path { get; set; }
         public string overridePath { get; set; }
         public string action { get; set; }
-        public string groups { get; set; }
         public bool isComposite { get; set; }
         public bool isPartOfComposite { get; set; }
         public string effectivePath => string.IsNullOrEmpty(overridePath) ? path : overridePath;
@@ -46,7 +38,6 @@ namespace UnityEngine.InputSystem
         internal InputAction(string name) { this.name = name; }
 
         public string name { get; }
-        public bool enabled => m_Enabled;
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingIndices.Select(i => map.bindingArray[i]).ToArray());
         public override string ToString() => map == null ? name : map.name + "/" + name;
 
@@ -152,7 +143,6 @@ namespace UnityEngine.InputSystem
 
         public string name { get; }
         public InputActionAsset asset { get; internal set; }
-        public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(actionList.ToArray());
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>((InputBinding[])bindingArray.Clone());
 
         public InputAction FindAction(string actionName) =>
@@ -194,7 +184,7 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    public class InputActionAsset : ScriptableObject, IEnumerable<InputAction>
+    public class InputActionAsset : ScriptableObject
     {
         readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
 
@@ -213,11 +203,8 @@ namespace UnityEngine.InputSystem
         public void Enable() { foreach (var m in m_Maps) m.Enable(); }
         public void Disable() { foreach (var m in m_Maps) m.Disable(); }
 
-        public IEnumerator<InputAction> GetEnumerator() => m_Maps.SelectMany(m => m.actionList).GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
         // Reads the .inputactions JSON: {name, maps:[{name, actions:[{name,type,expectedControlType}],
-        // bindings:[{name,path,action,groups,isComposite,isPartOfComposite}]}]}.
+        // bindings:[{name,path,action,isComposite,isPartOfComposite}]}]}.
         public static InputActionAsset FromJson(string json)
         {
             var asset = CreateInstance<InputActionAsset>();
@@ -245,7 +232,6 @@ namespace UnityEngine.InputSystem
                             name = Str(b, "name") ?? "",
                             path = Str(b, "path") ?? "",
                             action = Str(b, "action") ?? "",
-                            groups = Str(b, "groups") ?? "",
                             isComposite = Bool(b, "isComposite"),
                             isPartOfComposite = Bool(b, "isPartOfComposite"),
                         };

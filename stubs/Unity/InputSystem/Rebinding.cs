@@ -33,11 +33,10 @@ namespace UnityEngine.InputSystem
                     parts.Add(action.GetBindingDisplayString(i, options));
                 return string.Join("/", parts);
             }
-            var path = (options & InputBinding.DisplayStringOptions.IgnoreBindingOverrides) != 0 ? binding.path : binding.effectivePath;
+            var path = binding.effectivePath;
             if (!InputSystem.Split(path, out deviceLayoutName, out controlPath) || controlPath.Length == 0)
                 return path ?? "";
-            var text = InputControl.DisplayName(controlPath);
-            return (options & InputBinding.DisplayStringOptions.DontOmitDevice) != 0 ? $"{text} [{deviceLayoutName}]" : text;
+            return InputControl.DisplayName(controlPath);
         }
 
         public static RebindingOperation PerformInteractiveRebinding(this InputAction action, int bindingIndex)

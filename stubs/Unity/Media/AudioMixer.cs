@@ -16,8 +16,5 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value) => m_Floats.TryGetValue(name, out value);
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
-    }
+    public class AudioMixerGroup : Object { }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetVector(string name, Vector4 value) => m_Vectors[name] = value;
         public Vector4 GetVector(string name) => m_Vectors.TryGetValue(name, out var v) ? v : default;
     }

@@ -30,7 +30,6 @@ namespace UnityEngine.Video
             if (!isPrepared) SetPrepared();
             isPlaying = true;
         }
-        public void Pause() => isPlaying = false;
         public void Stop()
         {
             isPlaying = isPrepared = m_Preparing = false;

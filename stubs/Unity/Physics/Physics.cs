@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         internal static readonly List<Collider> Enabled = new List<Collider>();
 
-        public bool isTrigger { get; set; }
         internal virtual Vector3 boxCenter => Vector3.zero;
         internal virtual Vector3 boxSize => Vector3.one;
 
@@ -16,21 +15,16 @@ namespace UnityEngine
         void OnDisable() => Enabled.Remove(this);
 
         // Distance along the ray (unit direction) to where it enters the box; a ray starting inside does not hit.
-        internal bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal bool Raycast(Vector3 origin, Vector3 direction, out float distance)
         {
-            var rotation = transform.rotation;
-            var inverse = Quaternion.Inverse(rotation);
+            var inverse = Quaternion.Inverse(transform.rotation);
             var scale = transform.lossyScale;
             var center = Vector3.Scale(boxCenter, scale);
             var half = Vector3.Scale(boxSize, scale) * 0.5f;
             half = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z));
             var o = inverse * (origin - transform.position);
             var d = inverse * direction;
-            normal = Vector3.zero;
-            if (!Physics.RayBox(o, d, center - half, center + half, 3, out distance, out int axis) || distance < 0f) return false;
-            var n = Vector3.zero;
-            n[axis] = d[axis] > 0 ? -1f : 1f;
-            normal = rotation * n;
+            if (!Physics.RayBox(o, d, center - half, center + half, 3, out distance) || distance < 0f) return false;
             return true;
         }
     }
@@ -48,12 +42,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal Collider m_Collider;
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public Collider collider => m_Collider;
-        public Transform transform => m_Collider == null ? null : m_Collider.transform;
     }
 
     public static class Physics
@@ -65,10 +54,12 @@ namespace UnityEngine
             direction = direction.normalized;
             if (direction.sqrMagnitude == 0f) return false;
             bool found = false;
+            float nearest = 0f;
             foreach (var c in Enabled(layerMask))
             {
-                if (!c.Raycast(origin, direction, out float t, out Vector3 n) || t > maxDistance || found && t >= hitInfo.distance) continue;
-                hitInfo = new RaycastHit { m_Collider = c, point = origin + direction * t, normal = n, distance = t };
+                if (!c.Raycast(origin, direction, out float t) || t > maxDistance || found && t >= nearest) continue;
+                hitInfo = new RaycastHit { point = origin + direction * t };
+                nearest = t;
                 found = true;
             }
             return found;
@@ -84,11 +75,10 @@ namespace UnityEngine
         }
 
         // Slab test of a ray against the box min..max on the first `dims` axes. distance is where the ray enters
-        // (negative when it starts inside, then axis is -1 if no axis was entered); false when it misses.
-        internal static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, int dims, out float distance, out int axis)
+        // (negative when it starts inside); false when it misses.
+        internal static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, int dims, out float distance)
         {
             distance = float.NegativeInfinity;
-            axis = -1;
             float exit = float.PositiveInfinity;
             for (int i = 0; i < dims; i++)
             {
@@ -99,7 +89,7 @@ namespace UnityEngine
                 }
                 float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
                 if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
-                if (t1 > distance) { distance = t1; axis = i; }
+                if (t1 > distance) distance = t1;
                 if (t2 < exit) exit = t2;
             }
             return distance <= exit && exit >= 0f;

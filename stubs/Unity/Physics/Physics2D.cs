@@ -34,9 +34,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -62,15 +59,15 @@ namespace UnityEngine
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             direction = direction.normalized;
-            var hits = new List<RaycastHit2D>();
+            var hits = new List<(float t, RaycastHit2D hit)>();
             foreach (var c in Live(layerMask))
             {
                 var b = c.bounds;
-                if (!Physics.RayBox(origin, direction, b.min, b.max, 2, out float t, out _)) continue;
+                if (!Physics.RayBox(origin, direction, b.min, b.max, 2, out float t)) continue;
                 t = Mathf.Max(t, 0f);
-                if (t <= distance) hits.Add(new RaycastHit2D { collider = c, point = origin + direction * t, distance = t });
+                if (t <= distance) hits.Add((t, new RaycastHit2D { collider = c }));
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.OrderBy(h => h.t).Select(h => h.hit).ToArray();
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) =>

@@ -13,9 +13,7 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         [SerializeField] private float m_Alpha = 1f;
-        [SerializeField] private bool m_Interactable = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 }
