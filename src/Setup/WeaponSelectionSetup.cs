@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using T = SubWeaponData.Type;
 
 public static partial class GameSetup
 {
@@ -10,24 +9,24 @@ public static partial class GameSetup
     public static SubWeaponContainer ReimuSubWeapons { get; private set; }
 
     // サブウェポンが出すオブジェクト "sw_種類": 1フレームの移動量、寿命 (フレーム)、攻撃力、攻撃判定の半分の大きさ
-    static readonly (T type, float speed, int frames, int power, float size)[] subWeaponObjects =
+    static readonly (SubWeaponData.Type type, float speed, int frames, int power, float size)[] subWeaponObjects =
     {
-        (T.Knife, 1.2f, 40, 15, 0.5f),
-        (T.PrivateSquare, 0f, 300, 0, 0f),  // 時計: 消えるまで時間が止まる
-        (T.Meiling, 0.4f, 30, 40, 2f),
-        (T.Patchouli, 0.6f, 60, 25, 1f),
-        (T.Flandre, 0.8f, 45, 50, 1.5f),
-        (T.Reimu, 0.7f, 60, 20, 1f),
-        (T.Remilia, 1f, 50, 60, 2f),
-        (T.Alice, 0.5f, 80, 15, 1f),
-        (T.Marisa, 1.5f, 30, 10, 1f),
-        (T.Suika, 0.3f, 60, 3, 2f),
-        (T.Chirno, 0.6f, 60, 2, 1.5f),
+        (SubWeaponData.Type.Knife, 1.2f, 40, 15, 0.5f),
+        (SubWeaponData.Type.PrivateSquare, 0f, 300, 0, 0f),  // 時計: 消えるまで時間が止まる
+        (SubWeaponData.Type.Meiling, 0.4f, 30, 40, 2f),
+        (SubWeaponData.Type.Patchouli, 0.6f, 60, 25, 1f),
+        (SubWeaponData.Type.Flandre, 0.8f, 45, 50, 1.5f),
+        (SubWeaponData.Type.Reimu, 0.7f, 60, 20, 1f),
+        (SubWeaponData.Type.Remilia, 1f, 50, 60, 2f),
+        (SubWeaponData.Type.Alice, 0.5f, 80, 15, 1f),
+        (SubWeaponData.Type.Marisa, 1.5f, 30, 10, 1f),
+        (SubWeaponData.Type.Suika, 0.3f, 60, 3, 2f),
+        (SubWeaponData.Type.Chirno, 0.6f, 60, 2, 1.5f),
     };
 
     static void CreateSubWeapons()
     {
-        SubWeaponContainer Container(string name, params T[] types) => Asset<SubWeaponContainer>(name)
+        SubWeaponContainer Container(string name, params SubWeaponData.Type[] types) => Asset<SubWeaponContainer>(name)
             .SetField("subWeapons", new SubWeaponData[3])
             .SetField("allSubWeapons", types.Select(type =>
             {
@@ -37,8 +36,11 @@ public static partial class GameSetup
                 data.sprite = Sprite.Blank("subweapon_" + type);
                 return data;
             }));
-        SubWeapons = Container("SubWeaponContainer", T.Knife, T.PrivateSquare, T.Meiling, T.Patchouli, T.Flandre, T.Reimu, T.Remilia, T.Alice);
-        ReimuSubWeapons = Container("SubWeaponContainer_Reimu", T.Marisa, T.Suika, T.Chirno);
+        SubWeapons = Container("SubWeaponContainer", SubWeaponData.Type.Knife, SubWeaponData.Type.PrivateSquare,
+            SubWeaponData.Type.Meiling, SubWeaponData.Type.Patchouli, SubWeaponData.Type.Flandre, SubWeaponData.Type.Reimu,
+            SubWeaponData.Type.Remilia, SubWeaponData.Type.Alice);
+        ReimuSubWeapons = Container("SubWeaponContainer_Reimu",
+            SubWeaponData.Type.Marisa, SubWeaponData.Type.Suika, SubWeaponData.Type.Chirno);
     }
 
     /// <summary>サブウェポンのオブジェクト: 向きへ飛び、寿命で消える。時間停止を受けない</summary>
@@ -60,7 +62,7 @@ public static partial class GameSetup
     {
         var t = UINode("WeaponSelection", canvas, false).transform;
         UnityEngine.UI.Image Picture(string name, Transform parent = null, bool active = true) => Image(name, parent ?? t, name, active);
-        SubWeaponSelection Icon(T type, Transform parent, string name = null)
+        SubWeaponSelection Icon(SubWeaponData.Type type, Transform parent, string name = null)
         {
             var icon = Picture(name ?? type.ToString(), parent).gameObject;
             return icon.AddComponent<SubWeaponSelection>()
@@ -81,10 +83,11 @@ public static partial class GameSetup
         var selected = Enumerable.Range(0, 3).Select(i => Image("Selected", top)).ToArray();
         var cursor = Picture("SelectedCursor", top);
         var bottom = UINode("SubWeaponSelectionUI", t).transform;
-        var remilia = Icon(T.Remilia, bottom);
-        var icons = new[] { T.Knife, T.PrivateSquare, T.Meiling, T.Patchouli, T.Flandre, T.Reimu, T.Alice }
+        var remilia = Icon(SubWeaponData.Type.Remilia, bottom);
+        var icons = new[] { SubWeaponData.Type.Knife, SubWeaponData.Type.PrivateSquare, SubWeaponData.Type.Meiling,
+                SubWeaponData.Type.Patchouli, SubWeaponData.Type.Flandre, SubWeaponData.Type.Reimu, SubWeaponData.Type.Alice }
             .Select(type => Icon(type, bottom)).ToList();
-        icons.Add(Icon(T.Knife, bottom, "GameStart"));
+        icons.Add(Icon(SubWeaponData.Type.Knife, bottom, "GameStart"));
 
         return t.gameObject.AddComponent<WeaponSelectionManager>()
             .SetField("subWeaponContainer", subWeapons)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using S = PlayerStatus.Status;
 
 /// <summary>咲夜と霊夢に共通の動き。位置は足元、マップとの判定は Platform への Util のレイキャスト</summary>
 public abstract class PlayerCharacter : Player
@@ -40,7 +39,7 @@ public abstract class PlayerCharacter : Player
         var input = Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction);
         inputX = input.x > 0.4f ? 1 : input.x < -0.4f ? -1 : 0;
         inputY = input.y > 0.4f ? 1 : input.y < -0.4f ? -1 : 0;
-        isOnGround = playerStatus.IsOn(S.Ground);
+        isOnGround = playerStatus.IsOn(PlayerStatus.Status.Ground);
         speed = isInWater ? inWaterMultiplier : 1f;
         fall = isInWater ? inWaterGravityMultiplier : 1f;
 
@@ -48,7 +47,7 @@ public abstract class PlayerCharacter : Player
             jumpDelayCount--;
 
         #region 飛行 (サブゲージを消費、ジャンプでやめる)
-        if (playerStatus.IsOn(S.Flying))
+        if (playerStatus.IsOn(PlayerStatus.Status.Flying))
         {
             if (!m_JumpAction && UseSubGauge(flyingEnergyPerTick))
             {
@@ -57,12 +56,12 @@ public abstract class PlayerCharacter : Player
                     SetMotion(inputX == 0 ? FlyingMotions.still : (inputX > 0) == isFacingRight ? FlyingMotions.forward : FlyingMotions.backward);
                 return;
             }
-            playerStatus.Off(S.Flying);
+            playerStatus.Off(PlayerStatus.Status.Flying);
         }
         #endregion
 
         // バックステップ・被弾の硬直中は着地まで操作できない
-        if (playerStatus.IsOn(S.Lock))
+        if (playerStatus.IsOn(PlayerStatus.Status.Lock))
         {
             moveAmount.y = Mathf.Max(moveAmount.y + gravity * fall, maxGravity * fall);
             return;
@@ -79,7 +78,7 @@ public abstract class PlayerCharacter : Player
         #region ジャンプ
         if (m_BackstepAction && isOnGround && attackCount == 0)
         {
-            playerStatus.On(S.Lock);
+            playerStatus.On(PlayerStatus.Status.Lock);
             moveAmount = new Vector2((isFacingRight ? -Backstep.speed : Backstep.speed) * speed, Backstep.jump);
             SetMotion(Backstep.motion);
             PlayVoice(VoiceType.Backstep);
@@ -96,15 +95,15 @@ public abstract class PlayerCharacter : Player
                 moveAmount.y = minJumpPower;
                 jumpFrameCount = 0;
                 isOnGround = false;
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
+                playerStatus.Off(PlayerStatus.Status.Ground);
+                playerStatus.On(PlayerStatus.Status.Flyable);
                 if (inputX != 0)
-                    playerStatus.On(S.FrontJump);
+                    playerStatus.On(PlayerStatus.Status.FrontJump);
             }
-            else if (!isOnGround && playerStatus.IsOn(S.Flyable) && subGauge > 0)
+            else if (!isOnGround && playerStatus.IsOn(PlayerStatus.Status.Flyable) && subGauge > 0)
             {
-                playerStatus.Off(S.Flyable);
-                playerStatus.On(S.Flying);
+                playerStatus.Off(PlayerStatus.Status.Flyable);
+                playerStatus.On(PlayerStatus.Status.Flying);
                 moveAmount = Vector2.zero;
                 jumpFrameCount = -1;
                 return;
@@ -137,8 +136,8 @@ public abstract class PlayerCharacter : Player
 
         if (--damageCount == 0)
         {
-            playerStatus.Off(S.Lock);
-            SetMotion(playerStatus.IsOn(S.Ground) ? 0 : FallMotion);
+            playerStatus.Off(PlayerStatus.Status.Lock);
+            SetMotion(playerStatus.IsOn(PlayerStatus.Status.Ground) ? 0 : FallMotion);
         }
     }
 
@@ -166,18 +165,18 @@ public abstract class PlayerCharacter : Player
         {
             pos.y = hit.point.y;
             moveAmount.y = 0;
-            if (!playerStatus.IsOn(S.Ground))
+            if (!playerStatus.IsOn(PlayerStatus.Status.Ground))
             {
-                playerStatus.On(S.Ground);
-                playerStatus.Off(S.Flying | S.Flyable | S.FrontJump);
+                playerStatus.On(PlayerStatus.Status.Ground);
+                playerStatus.Off(PlayerStatus.Status.Flying | PlayerStatus.Status.Flyable | PlayerStatus.Status.FrontJump);
                 jumpDelayCount = jumpDelay;
                 attackCount = 0;
                 currentMeleeAttackHitBoxInfo = null;
                 if (damageCount > 0)
                     SetMotion(LandingMotions.hurt);
-                else if (playerStatus.IsOn(S.Lock))
+                else if (playerStatus.IsOn(PlayerStatus.Status.Lock))
                 {
-                    playerStatus.Off(S.Lock);
+                    playerStatus.Off(PlayerStatus.Status.Lock);
                     moveAmount.x = 0;
                     SetMotion(LandingMotions.backstep);
                 }
@@ -188,10 +187,10 @@ public abstract class PlayerCharacter : Player
         else
         {
             pos.y += moveAmount.y;
-            if (playerStatus.IsOn(S.Ground))
+            if (playerStatus.IsOn(PlayerStatus.Status.Ground))
             {
-                playerStatus.Off(S.Ground);
-                playerStatus.On(S.Flyable);
+                playerStatus.Off(PlayerStatus.Status.Ground);
+                playerStatus.On(PlayerStatus.Status.Flyable);
             }
         }
 

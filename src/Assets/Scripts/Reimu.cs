@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using M = ReimuMotion;
-using S = PlayerStatus.Status;
 
 /// <summary>霊夢 (特別モードのプレイヤー)。歩く・しゃがむ・跳ぶ・浮く、お祓い棒で叩く、スライディング (斬りのキー)、バックフリップ</summary>
 public class Reimu : PlayerCharacter
@@ -30,12 +28,14 @@ public class Reimu : PlayerCharacter
 
     protected override int[][] CharacterAnimations => animations;
     protected override int[] AnimationIntervals => intervals;
-    protected override int FallMotion => (int)M.Fall;
-    protected override (int still, int forward, int backward) FlyingMotions => ((int)M.Float, (int)M.FowardFloat, (int)M.BackwardFloat);
-    protected override (float speed, float jump, int motion) Backstep => (BACKFLIP_SPEED, BACKFLIP_JUMP, (int)M.Backflip);
-    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)M.HurtLand, (int)M.Land, (int)M.Land);
+    protected override int FallMotion => (int)ReimuMotion.Fall;
+    protected override (int still, int forward, int backward) FlyingMotions => ((int)ReimuMotion.Float, (int)ReimuMotion.FowardFloat, (int)ReimuMotion.BackwardFloat);
+    protected override (float speed, float jump, int motion) Backstep => (BACKFLIP_SPEED, BACKFLIP_JUMP, (int)ReimuMotion.Backflip);
+    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)ReimuMotion.HurtLand, (int)ReimuMotion.Land, (int)ReimuMotion.Land);
     // しゃがみとスライディングは当たり判定が低くなる
-    protected override bool IsLow => (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.AttackOnCrouch2 or M.StartSliding or M.Sliding;
+    protected override bool IsLow => motionIndex == (int)ReimuMotion.Crouch || motionIndex == (int)ReimuMotion.AttackOnCrouch
+        || motionIndex == (int)ReimuMotion.AttackOnCrouch2 || motionIndex == (int)ReimuMotion.StartSliding
+        || motionIndex == (int)ReimuMotion.Sliding;
 
     protected override bool MoveBeforeControl()
     {
@@ -47,7 +47,7 @@ public class Reimu : PlayerCharacter
             if (--slideCount == 0)
             {
                 moveAmount.x = 0;
-                SetMotion((int)M.EndSliding);
+                SetMotion((int)ReimuMotion.EndSliding);
             }
             if (!m_BackstepAction)
                 return true;
@@ -56,8 +56,8 @@ public class Reimu : PlayerCharacter
         #endregion
 
         // 歩いている向きと逆に入力すると振り向く
-        if (isOnGround && inputY >= 0 && inputX != 0 && attackCount == 0 && (M)motionIndex == M.Move && (inputX > 0) != isFacingRight)
-            SetMotion((int)M.Turn);
+        if (isOnGround && inputY >= 0 && inputX != 0 && attackCount == 0 && (ReimuMotion)motionIndex == ReimuMotion.Move && (inputX > 0) != isFacingRight)
+            SetMotion((int)ReimuMotion.Turn);
         return false;
     }
 
@@ -66,30 +66,30 @@ public class Reimu : PlayerCharacter
         if (!m_SlashAction || !isOnGround || attackCount > 0)
             return false;
         slideCount = SLIDE_FRAME;
-        SetMotion((int)M.StartSliding);
+        SetMotion((int)ReimuMotion.StartSliding);
         return true;
     }
 
     protected override void SetMoveMotion(bool isCrouching)
     {
-        var motion = (M)motionIndex;
+        var motion = (ReimuMotion)motionIndex;
         if (!isOnGround)
         {
-            bool front = playerStatus.IsOn(S.FrontJump);
-            SetMotion((int)(moveAmount.y > jumpToApexThreshhold ? (front ? M.Leap1 : M.Jump1)
-                : moveAmount.y > 0 ? (front ? M.Leap2 : M.Jump2) : M.Fall));
+            bool front = playerStatus.IsOn(PlayerStatus.Status.FrontJump);
+            SetMotion((int)(moveAmount.y > jumpToApexThreshhold ? (front ? ReimuMotion.Leap1 : ReimuMotion.Jump1)
+                : moveAmount.y > 0 ? (front ? ReimuMotion.Leap2 : ReimuMotion.Jump2) : ReimuMotion.Fall));
         }
         else if (isCrouching)
-            SetMotion((int)M.Crouch);
+            SetMotion((int)ReimuMotion.Crouch);
         else if (inputX != 0)
         {
-            if (motion is not (M.Move or M.Turn))
-                SetMotion((int)M.StartMove);
+            if (motion != ReimuMotion.Move && motion != ReimuMotion.Turn)
+                SetMotion((int)ReimuMotion.StartMove);
         }
-        else if (motion is M.Move or M.StartMove or M.Turn)
-            SetMotion((int)M.Break);
-        else if (motion == M.Crouch)
-            SetMotion((int)M.StandUp);
+        else if (motion == ReimuMotion.Move || motion == ReimuMotion.StartMove || motion == ReimuMotion.Turn)
+            SetMotion((int)ReimuMotion.Break);
+        else if (motion == ReimuMotion.Crouch)
+            SetMotion((int)ReimuMotion.StandUp);
     }
 
     protected override void Attack()
@@ -103,7 +103,7 @@ public class Reimu : PlayerCharacter
             inGameInterfaceEvent.UpdateUI(InGameInterface.Type.SubWeaponFrame, 0);
         }
 
-        if (damageCount > 0 || playerStatus.IsOn(S.Lock) || slideCount > 0 || attackCount > 0)
+        if (damageCount > 0 || playerStatus.IsOn(PlayerStatus.Status.Lock) || slideCount > 0 || attackCount > 0)
             return;
 
         // 仲間を呼ぶ (ソウルを使う)
@@ -116,40 +116,54 @@ public class Reimu : PlayerCharacter
         if (!m_AttackAction)
             return;
 
-        bool isOnGround = playerStatus.IsOn(S.Ground);
+        bool isOnGround = playerStatus.IsOn(PlayerStatus.Status.Ground);
         int index = !isOnGround ? 2 : Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction).y < -0.4f ? 1 : 0;
         currentMeleeAttackHitBoxInfo = hitBoxes[index];
         currentAttackPower = currentMeleeAttackHitBoxInfo.power;
         attackedEnemyColliders.Clear();
         attackCount = ATTACK_FRAME;
-        SetMotion((int)(new[] { M.AttackOnGround, M.AttackOnCrouch, M.AttackOnAir })[index]);
+        SetMotion((int)(new[] { ReimuMotion.AttackOnGround, ReimuMotion.AttackOnCrouch, ReimuMotion.AttackOnAir })[index]);
         PlayVoice(VoiceType.Attack);
     }
 
     protected override void OnAnimationEnd()
     {
-        switch ((M)motionIndex)
+        switch ((ReimuMotion)motionIndex)
         {
-            case M.StartMove or M.Turn:
-                SetMotion((int)M.Move);
+            case ReimuMotion.StartMove:
+            case ReimuMotion.Turn:
+                SetMotion((int)ReimuMotion.Move);
                 break;
-            case M.StartSliding:
-                SetMotion((int)M.Sliding);
+            case ReimuMotion.StartSliding:
+                SetMotion((int)ReimuMotion.Sliding);
                 break;
-            case M.AttackOnGround or M.AttackOnCrouch or M.AttackOnAir:
+            case ReimuMotion.AttackOnGround:
+            case ReimuMotion.AttackOnCrouch:
+            case ReimuMotion.AttackOnAir:
                 currentMeleeAttackHitBoxInfo = null;   // 振り終わり
                 SetMotion(motionIndex + 1);
                 break;
-            case M.AttackOnCrouch2:
-                SetMotion((int)M.Crouch);
+            case ReimuMotion.AttackOnCrouch2:
+                SetMotion((int)ReimuMotion.Crouch);
                 break;
-            case M.AttackOnAir2:
-                SetMotion((int)M.Fall);
+            case ReimuMotion.AttackOnAir2:
+                SetMotion((int)ReimuMotion.Fall);
                 break;
-            case M.Break or M.StandUp or M.Land or M.HurtLand or M.EndSliding or M.AttackOnGround2:
-                SetMotion((int)M.Idle1);
+            case ReimuMotion.Break:
+            case ReimuMotion.StandUp:
+            case ReimuMotion.Land:
+            case ReimuMotion.HurtLand:
+            case ReimuMotion.EndSliding:
+            case ReimuMotion.AttackOnGround2:
+                SetMotion((int)ReimuMotion.Idle1);
                 break;
-            case M.Idle1 or M.Move or M.Fall or M.Float or M.FowardFloat or M.BackwardFloat or M.Sliding:
+            case ReimuMotion.Idle1:
+            case ReimuMotion.Move:
+            case ReimuMotion.Fall:
+            case ReimuMotion.Float:
+            case ReimuMotion.FowardFloat:
+            case ReimuMotion.BackwardFloat:
+            case ReimuMotion.Sliding:
                 animationCount = 0;
                 break;
             default:
@@ -164,6 +178,6 @@ public class Reimu : PlayerCharacter
         attackCount = 0;
         slideCount = 0;
         currentMeleeAttackHitBoxInfo = null;
-        SetMotion((int)M.Damaged);
+        SetMotion((int)ReimuMotion.Damaged);
     }
 }

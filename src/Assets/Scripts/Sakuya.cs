@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using M = SakuyaMotion;
-using S = PlayerStatus.Status;
 
 /// <summary>咲夜 (通常ゲームのプレイヤー)</summary>
 public class Sakuya : PlayerCharacter
@@ -31,16 +29,17 @@ public class Sakuya : PlayerCharacter
 
     protected override int[][] CharacterAnimations => animations;
     protected override int[] AnimationIntervals => intervals;
-    protected override int FallMotion => (int)M.Falling;
-    protected override (int still, int forward, int backward) FlyingMotions => ((int)M.Flying, (int)M.ForwardFlying, (int)M.BackwardFlying);
-    protected override (float speed, float jump, int motion) Backstep => (BACKSTEP_SPEED, BACKSTEP_JUMP, (int)M.Backstep);
-    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)M.HurtLanding, (int)M.BackstpLanding, (int)M.Landing);
+    protected override int FallMotion => (int)SakuyaMotion.Falling;
+    protected override (int still, int forward, int backward) FlyingMotions => ((int)SakuyaMotion.Flying, (int)SakuyaMotion.ForwardFlying, (int)SakuyaMotion.BackwardFlying);
+    protected override (float speed, float jump, int motion) Backstep => (BACKSTEP_SPEED, BACKSTEP_JUMP, (int)SakuyaMotion.Backstep);
+    protected override (int hurt, int backstep, int normal) LandingMotions => ((int)SakuyaMotion.HurtLanding, (int)SakuyaMotion.BackstpLanding, (int)SakuyaMotion.Landing);
     // しゃがむと当たり判定が低くなる
-    protected override bool IsLow => (M)motionIndex is M.Crouch or M.AttackOnCrouch or M.ThrowingKnivesOnCrouch;
+    protected override bool IsLow => motionIndex == (int)SakuyaMotion.Crouch || motionIndex == (int)SakuyaMotion.AttackOnCrouch
+        || motionIndex == (int)SakuyaMotion.ThrowingKnivesOnCrouch;
 
     protected override void Move()
     {
-        if ((M)motionIndex == M.Dash)
+        if ((SakuyaMotion)motionIndex == SakuyaMotion.Dash)
             afterImageEffect.Updates(characterSpriteRenderers[0].sprite, isFacingRight, model.position);
         else if (afterImageEffect.IsPlaying)
             afterImageEffect.Stop();
@@ -49,25 +48,25 @@ public class Sakuya : PlayerCharacter
 
     protected override void SetMoveMotion(bool isCrouching)
     {
-        var motion = (M)motionIndex;
+        var motion = (SakuyaMotion)motionIndex;
         if (!isOnGround)
         {
-            bool front = playerStatus.IsOn(S.FrontJump);
-            SetMotion((int)(moveAmount.y > jumpToApexThreshhold ? (front ? M.ForwardJump : M.Jump)
-                : moveAmount.y > 0 ? (front ? M.ForwardJumpToApex : M.JumpToApex)
-                : front ? M.ForwardFalling : M.Falling));
+            bool front = playerStatus.IsOn(PlayerStatus.Status.FrontJump);
+            SetMotion((int)(moveAmount.y > jumpToApexThreshhold ? (front ? SakuyaMotion.ForwardJump : SakuyaMotion.Jump)
+                : moveAmount.y > 0 ? (front ? SakuyaMotion.ForwardJumpToApex : SakuyaMotion.JumpToApex)
+                : front ? SakuyaMotion.ForwardFalling : SakuyaMotion.Falling));
         }
         else if (isCrouching)
-            SetMotion((int)M.Crouch);
+            SetMotion((int)SakuyaMotion.Crouch);
         else if (inputX != 0)
         {
-            if (motion != M.Dash)
-                SetMotion((int)M.DashStart);
+            if (motion != SakuyaMotion.Dash)
+                SetMotion((int)SakuyaMotion.DashStart);
         }
-        else if (motion is M.Dash or M.DashStart)
-            SetMotion((int)M.DashBreak);
-        else if (motion == M.Crouch)
-            SetMotion((int)M.Standing);
+        else if (motion == SakuyaMotion.Dash || motion == SakuyaMotion.DashStart)
+            SetMotion((int)SakuyaMotion.DashBreak);
+        else if (motion == SakuyaMotion.Crouch)
+            SetMotion((int)SakuyaMotion.Standing);
     }
 
     protected override void Attack()
@@ -85,17 +84,17 @@ public class Sakuya : PlayerCharacter
             inGameInterfaceEvent.UpdateUI(InGameInterface.Type.SubWeaponFrame, 0);
         }
 
-        if (damageCount > 0 || playerStatus.IsOn(S.Lock))
+        if (damageCount > 0 || playerStatus.IsOn(PlayerStatus.Status.Lock))
             return;
 
         // 多段斬り: 押している間、一定間隔で当たり直す
-        if (motionIndex == (int)M.MultipleSlash)
+        if (motionIndex == (int)SakuyaMotion.MultipleSlash)
         {
             if (!m_SlashPressedAction)
             {
                 attackCount = 0;
                 currentMeleeAttackHitBoxInfo = null;
-                SetMotion((int)M.MultipleSlashEnd);
+                SetMotion((int)SakuyaMotion.MultipleSlashEnd);
             }
             else if (attackCount == 0)
             {
@@ -109,21 +108,21 @@ public class Sakuya : PlayerCharacter
         if (attackCount > 0)
             return;
 
-        bool isOnGround = playerStatus.IsOn(S.Ground);
+        bool isOnGround = playerStatus.IsOn(PlayerStatus.Status.Ground);
         if (m_SlashAction && isOnGround)
         {
             currentMeleeAttackHitBoxInfo = hitBoxes[4];
             attackCount = SLASH_INTERVAL;
-            SetMotion((int)M.MultipleSlash);
+            SetMotion((int)SakuyaMotion.MultipleSlash);
             PlayVoice(VoiceType.MultipleSlash);
         }
         else if (m_AttackAction)
         {
             bool isDown = Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction).y < -0.4f;
-            int index = isOnGround ? (isDown ? 1 : 0) : (isDown && !playerStatus.IsOn(S.Flying) ? 3 : 2);
+            int index = isOnGround ? (isDown ? 1 : 0) : (isDown && !playerStatus.IsOn(PlayerStatus.Status.Flying) ? 3 : 2);
             currentMeleeAttackHitBoxInfo = hitBoxes[index];
             attackCount = ATTACK_FRAME;
-            SetMotion((int)(new[] { M.AttackOnStanding, M.AttackOnCrouch, M.AttackOnAir, M.DownAttackOnAir })[index]);
+            SetMotion((int)(new[] { SakuyaMotion.AttackOnStanding, SakuyaMotion.AttackOnCrouch, SakuyaMotion.AttackOnAir, SakuyaMotion.DownAttackOnAir })[index]);
             PlayVoice(VoiceType.Attack);
         }
         else
@@ -145,7 +144,7 @@ public class Sakuya : PlayerCharacter
 
         attackCount = ATTACK_FRAME;
         bool isCrouching = isOnGround && Singleton<InputManager>.Instance.ReadMoveNavigate(moveInputAction).y < -0.4f;
-        SetMotion((int)(isCrouching ? M.ThrowingKnivesOnCrouch : M.ThrowingKnives));
+        SetMotion((int)(isCrouching ? SakuyaMotion.ThrowingKnivesOnCrouch : SakuyaMotion.ThrowingKnives));
         var obj = UseSubweapon(transform.position + Vector3.up * (isCrouching ? 1.5f : 2.5f), VoiceType.Knife + (int)weapon.type);
         if (weapon.type == SubWeaponData.Type.PrivateSquare)
         {
@@ -156,21 +155,38 @@ public class Sakuya : PlayerCharacter
 
     protected override void OnAnimationEnd()
     {
-        switch ((M)motionIndex)
+        switch ((SakuyaMotion)motionIndex)
         {
-            case M.DashStart:
-                SetMotion((int)M.Dash);
+            case SakuyaMotion.DashStart:
+                SetMotion((int)SakuyaMotion.Dash);
                 break;
-            case M.AttackOnCrouch or M.ThrowingKnivesOnCrouch:
-                SetMotion((int)M.Crouch);
+            case SakuyaMotion.AttackOnCrouch:
+            case SakuyaMotion.ThrowingKnivesOnCrouch:
+                SetMotion((int)SakuyaMotion.Crouch);
                 break;
-            case M.AttackOnAir or M.DownAttackOnAir:
-                SetMotion((int)M.Falling);
+            case SakuyaMotion.AttackOnAir:
+            case SakuyaMotion.DownAttackOnAir:
+                SetMotion((int)SakuyaMotion.Falling);
                 break;
-            case M.DashBreak or M.Flip or M.Standing or M.Landing or M.BackstpLanding or M.HurtLanding or M.AttackOnStanding or M.ThrowingKnives or M.MultipleSlashEnd:
-                SetMotion((int)M.Idle);
+            case SakuyaMotion.DashBreak:
+            case SakuyaMotion.Flip:
+            case SakuyaMotion.Standing:
+            case SakuyaMotion.Landing:
+            case SakuyaMotion.BackstpLanding:
+            case SakuyaMotion.HurtLanding:
+            case SakuyaMotion.AttackOnStanding:
+            case SakuyaMotion.ThrowingKnives:
+            case SakuyaMotion.MultipleSlashEnd:
+                SetMotion((int)SakuyaMotion.Idle);
                 break;
-            case M.Idle or M.Dash or M.Falling or M.ForwardFalling or M.Flying or M.ForwardFlying or M.BackwardFlying or M.MultipleSlash:
+            case SakuyaMotion.Idle:
+            case SakuyaMotion.Dash:
+            case SakuyaMotion.Falling:
+            case SakuyaMotion.ForwardFalling:
+            case SakuyaMotion.Flying:
+            case SakuyaMotion.ForwardFlying:
+            case SakuyaMotion.BackwardFlying:
+            case SakuyaMotion.MultipleSlash:
                 animationCount = 0;
                 break;
             default:
@@ -182,7 +198,7 @@ public class Sakuya : PlayerCharacter
     protected override void OnDamageToEnemy()
     {
         IsOnlyUseKnife = false;
-        if (playerStatus.IsOn(S.Ground))
+        if (playerStatus.IsOn(PlayerStatus.Status.Ground))
             IsOnlyUseJumpAttack = false;
     }
 
@@ -191,6 +207,6 @@ public class Sakuya : PlayerCharacter
         IsNoAttacked = false;
         attackCount = 0;
         currentMeleeAttackHitBoxInfo = null;
-        SetMotion((int)(damageEffect == DamageEffect.Fire ? M.HurtByFire : damageEffect == DamageEffect.BlueFire ? M.HurtByBlueFire : M.Hurt));
+        SetMotion((int)(damageEffect == DamageEffect.Fire ? SakuyaMotion.HurtByFire : damageEffect == DamageEffect.BlueFire ? SakuyaMotion.HurtByBlueFire : SakuyaMotion.Hurt));
     }
 }

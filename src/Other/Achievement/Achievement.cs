@@ -74,6 +74,11 @@ public class Achievement : ScriptableObject
 
     private int Goal(int index) => Math.Max(1, index < goals.Length ? goals[index] : 1);
 
-    private bool IsReached(int index) =>
-        counts[index] >= Goal(index) || System.Numerics.BitOperations.PopCount((uint)slots[index]) >= Goal(index);
+    private bool IsReached(int index)
+    {
+        int filled = 0;
+        for (int bits = slots[index]; bits != 0; bits &= bits - 1)
+            filled++;
+        return counts[index] >= Goal(index) || filled >= Goal(index);
+    }
 }
