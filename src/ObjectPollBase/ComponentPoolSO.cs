@@ -10,7 +10,15 @@ public abstract class ComponentPoolSO<T> : ScriptableObject, IPool<T> where T : 
     private IFactory<T> factory;
     private Transform parent;
 
-    private IFactory<T> Factory => factory ??= new PrefabFactory<T>(prefab);
+    private IFactory<T> Factory
+    {
+        get
+        {
+            if (factory == null)
+                factory = new PrefabFactory<T>(prefab);
+            return factory;
+        }
+    }
 
     public void SetParent(Transform parent)
     {

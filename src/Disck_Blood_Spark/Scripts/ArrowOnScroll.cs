@@ -12,13 +12,22 @@ public class ArrowOnScroll : MonoBehaviour
 	// ScrollRect.onValueChanged から正規化位置(左下 0, 右上 1)を受け取る
 	public void OnValueChanged(Vector2 normal)
 	{
-		bool canScroll = direction switch
+		bool canScroll;
+		switch (direction)
 		{
-			Direction.Up => normal.y < 1f - EDGE,
-			Direction.Down => normal.y > EDGE,
-			Direction.Left => normal.x > EDGE,
-			_ => normal.x < 1f - EDGE,
-		};
+			case Direction.Up:
+				canScroll = normal.y < 1f - EDGE;
+				break;
+			case Direction.Down:
+				canScroll = normal.y > EDGE;
+				break;
+			case Direction.Left:
+				canScroll = normal.x > EDGE;
+				break;
+			default:
+				canScroll = normal.x < 1f - EDGE;
+				break;
+		}
 		gameObject.SetActive(canScroll);
 	}
 }

@@ -72,7 +72,11 @@ namespace UnityEngine
         static string dataPath;
         public static string persistentDataPath
         {
-            get => dataPath ??= Path.Combine(AppContext.BaseDirectory, "SaveData");
+            get
+            {
+                if (dataPath == null) dataPath = Path.Combine(AppContext.BaseDirectory, "SaveData");
+                return dataPath;
+            }
             set => dataPath = value;
         }
         public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
