@@ -1,9 +1,8 @@
 using UnityEngine;
 
-/// <summary>画面全体の暗転。描画はしないが、フェードの色とアルファを保持する</summary>
+/// <summary>画面全体の暗転。描画はしないが、フェードのアルファを保持する</summary>
 public class FadeManager : Singleton<FadeManager>
 {
-    private Color color = Color.black;
     private float alpha;
     private float speed;
 
@@ -12,7 +11,6 @@ public class FadeManager : Singleton<FadeManager>
     public bool IsFading => IsFadingOut || IsFadingIn;
 
     public float Alpha => alpha;
-    public Color Color => new Color(color.r, color.g, color.b, alpha);
 
     // speed はアルファ(0~1)の毎秒の変化量。FADEING_SPEED(9) で約7フレーム
     public void FadeOut(float speed)
@@ -32,14 +30,12 @@ public class FadeManager : Singleton<FadeManager>
     /// <summary>指定の色へ暗転する</summary>
     public void Fade(float speed, Color color)
     {
-        this.color = color;
         FadeOut(speed);
     }
 
     /// <summary>すぐにその色で画面を覆う</summary>
     public void SetColor(Color color)
     {
-        this.color = color;
         alpha = color.a;
         IsFadingOut = false;
         IsFadingIn = false;

@@ -1,9 +1,8 @@
 // The game's actions asset and its C# wrapper, in the style of the Input System's generated class.
 // Maps UI, Scenario and InGame; every button action has binding 0 on the keyboard and binding 1 on the gamepad.
-using System;
 using UnityEngine.InputSystem;
 
-public class PlayerControls : IDisposable
+public class PlayerControls
 {
     public InputActionAsset asset { get; }
     public UIActions UI { get; }
@@ -16,7 +15,6 @@ public class PlayerControls : IDisposable
         Scenario = new ScenarioActions(asset.FindActionMap("Scenario"));
     }
 
-    public void Dispose() => UnityEngine.Object.Destroy(asset);
     public void Enable() => asset.Enable();
     public void Disable() => asset.Disable();
 
