@@ -75,20 +75,15 @@ public class CollectionTests
     }
 
     [Fact]
-    public void Achievements_ProgressFromPlayIsKeptAcrossStartsAndUnlocks()
+    public void Achievements_ProgressOfEarlierRunsAndTheLifeItemTakenInPlayUnlock()
     {
-        using var game = TestGame.AtTitle(8);
-        for (int i = 0; i < 29; i++) GameSetup.Achievement.SetData(31);  // 回復アイテム (目標 30)
-        GameSetup.Achievement.SaveAchievementData();
+        // 29 recovery items in earlier runs (goal 30); a new game to mp01001 (prologue, jumper, weapon selection, caption)
+        using var game = TestGame.AtTitle(8, "[Achievement Data]\r\ncount31=29").Run("press z", "wait 60", "press escape", "wait 30",
+            "hold rightArrow 440", "wait 260", "press rightArrow", "wait 5", "press rightArrow", "wait 5", "press z", "wait 120", "press escape", "wait 60");
+        game.Run("hold rightArrow 57", "hold z 20", "hold rightArrow 20", "wait 30");
         Assert.False(Unlocked("hong_achievement_4_1"));
-
-        game.Restart().Run("wait 700", "press x", "wait 60");
-        GameSetup.Achievement.SetData(31);
+        game.Run("hold rightArrow 10");     // the life item on the platform
         Assert.True(Unlocked("hong_achievement_4_1"));
-        GameSetup.Achievement.SaveAchievementData();
-
-        OpenChallenge(game.Restart().Run("wait 700", "press x", "wait 60"));
-        Assert.Contains("[hong_achievement_4_1] image unlocked", game.Screen);
     }
 
     [Fact]

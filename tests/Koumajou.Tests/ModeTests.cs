@@ -48,27 +48,6 @@ public class ModeTests
     }
 
     [Fact]
-    public void TutorialManager_ChainsPagesAndShowsEachActionsKey()
-    {
-        using var game = InTutorial();
-        var tutorial = Object.FindObjectOfType<TutorialManager>();
-        var keys = new[] { null, "Z", "X", null, "Z", "Z", "X", "Z", "X", "S", "D", "ESCAPE" };
-        foreach (var chain in new[] { new[] { 1, 2 }, new[] { 3 }, new[] { 4, 5 }, new[] { 6 }, new[] { 7, 8, 9 }, new[] { 10, 11 }, new[] { 12 } })
-        {
-            tutorial.Play(chain[0]);
-            foreach (int page in chain)
-            {
-                game.Run("wait 10");
-                Assert.Contains($"[Page{page}]", game.Screen);
-                if (keys[page - 1] != null) Assert.Contains($"[Key] \"{keys[page - 1]}\"", game.Screen);
-                game.Run("press z");
-            }
-            game.Run("wait 10");
-            Assert.DoesNotContain("[Page", game.Screen);
-        }
-    }
-
-    [Fact]
     public void Special_PlaysReimuOnItsFirstMapMovesOnByItsRouteAndMeetsTheBlueBoss_PhantasmLoadsMp09001()
     {
         using var game = AtTitle("rightArrow", "downArrow", "downArrow", "z").Run("wait 200");

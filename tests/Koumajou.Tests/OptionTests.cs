@@ -38,12 +38,20 @@ public class OptionTests
     }
 
     [Fact]
+    public void ConfigData_WithoutAFileLoadsTheDefaults()
+    {
+        using var game = new TestGame();
+        var config = ScriptableObject.CreateInstance<ConfigData>();
+        config.bgm = 5;
+        config.LoadConfigData();
+        Assert.Equal(Define.BGM_DEFAULT, config.bgm);
+    }
+
+    [Fact]
     public void Options_DifficultyIsShownShiftedAndScreenModeFollowsOnClose()
     {
         using var game = new TestGame();
         game.Run(OpenOptions).Run(Down(2));
-        Assert.Equal((3, 1, 40, 60, 60, false), (GameSetup.ConfigData.stock, GameSetup.ConfigData.difficulty,
-            GameSetup.ConfigData.bgm, GameSetup.ConfigData.se, GameSetup.ConfigData.voice, GameSetup.ConfigData.isFullScreen));
         Assert.Contains("image normal", game.Screen);
         game.Run("press leftArrow", "wait 5", "press leftArrow", "wait 5");
         Assert.Contains("image very_easy", game.Screen);

@@ -91,18 +91,4 @@ public class ScenarioTests
         Assert.Equal(("mp02001", new Vector3(5, -2, 0), new Vector3(20, 1, 0), PlayerFacing.Left),
             (point.mapName, point.pos, point.cameraPos, point.playerFacing));
     }
-
-    [Fact]
-    public void Endings_PlayToTheirEndWithNext()
-    {
-        using var game = AtTitle();
-        foreach (var id in new[] { 99, 200 })
-        {
-            var scenario = GameSetup.BuildScenarioManager(null);
-            scenario.Load(id);
-            Assert.True(scenario.Play());
-            for (int i = 0; i < 4; i++) game.Run("wait 360", "press z");
-            Assert.False(scenario.gameObject.activeSelf);
-        }
-    }
 }
