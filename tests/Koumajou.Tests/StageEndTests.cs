@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class StageEndTests
@@ -34,6 +35,12 @@ public class StageEndTests
         game.Run("press escape", "wait 5", "hold rightArrow 30");
         Assert.DoesNotContain("selected: Resume", game.Screen);
         Assert.NotEqual(Moving(paused), Moving(game.Screen));
+
+        // a mouse click on empty space clears the selection: submit still takes the cursor's button (Resume)
+        game.Run("press escape", "wait 5");
+        EventSystem.current.SetSelectedGameObject(null);
+        game.Run("press z", "wait 5");
+        Assert.DoesNotContain("[Resume] image Resume", game.Screen);
     }
 
     [Fact]

@@ -79,7 +79,12 @@ public class PauseWindow : MonoBehaviour
 
         if(Singleton<InputManager>.Instance.WasPressedUISubmit(playerControls))
         {
-            EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
+            GameObject selected = EventSystem.current.currentSelectedGameObject;
+            if (selected == null)
+            {
+                selected = activatedButtons[buttonIndex].gameObject;
+            }
+            selected.GetComponent<Button>().onClick.Invoke();
         }
     }
 
