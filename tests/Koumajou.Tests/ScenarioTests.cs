@@ -80,6 +80,23 @@ public class ScenarioTests
     }
 
     [Fact]
+    public void EndingImage_ShowsItsGuideAndLogoAgainAfterTheScenarioFinished()
+    {
+        using var game = AtTitle();
+        var scenario = Scenario("img,10,ED_08.png,0,0,0\r\npause\r\nend\r\n");
+        for (int i = 0; i < 2; i++)
+        {
+            scenario.Load(5);
+            scenario.Play();
+            game.Run("wait 2");
+            Assert.Contains("[EndingLogo] image ending_logo", game.Screen);
+            Assert.Contains("[KeyText] \"Z\"", game.Screen);
+            game.Run("press z", "wait 2");
+            Assert.False(scenario.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
     public void JumpMap_RaisesTheMapJumpWithValuesOverTen()
     {
         using var game = AtTitle();

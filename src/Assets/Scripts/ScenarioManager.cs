@@ -273,7 +273,7 @@ public class ScenarioManager : MonoBehaviour
                 string script = ReplaceScript(row[configData.language + 1]);
                 if (string.IsNullOrEmpty(script))
                 {
-                    script = ReplaceScript(row[0]);
+                    script = ReplaceScript(row[1]);
                     if (string.IsNullOrEmpty(script))
                     {
                         script = ReplaceScript(row[2]);
@@ -351,6 +351,11 @@ public class ScenarioManager : MonoBehaviour
         m_ScriptIndex = 0;
         loadedScenarioData = null;
         m_ScriptData = null;
+
+        m_EndingGuide.SetActive(false);
+        m_EndingLogo.SetActive(false);
+        m_EndingGuide.transform.parent = transform;
+        m_EndingLogo.transform.parent = transform;
 
         foreach (var scenarioImage in activatedScenarioImages)
         {
@@ -646,6 +651,7 @@ public class ScenarioManager : MonoBehaviour
                     ScenarioImage deleteScenarioImage = GetScenarioImage(imgIndex);
                     deleteScenarioImage.Disable();
                     activatedScenarioImages.Remove(deleteScenarioImage);
+                    Destroy(deleteScenarioImage.gameObject);
 
                     m_SpeakerText.PrintText("");
                     m_ScriptText.PrintText("");
@@ -658,6 +664,7 @@ public class ScenarioManager : MonoBehaviour
                     foreach (var e in activatedScenarioImages)
                     {
                         e.Disable();
+                        Destroy(e.gameObject);
                     }
 
                     activatedScenarioImages.Clear();
