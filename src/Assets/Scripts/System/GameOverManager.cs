@@ -28,5 +28,6 @@ public class GameOverManager : MonoBehaviour
         ScoreManager.Instance.SaveHighScore();
         ObjectManager.Instance.DisableAllObjects();
         SceneManager.Instance.LoadScene("Title", false, true);
+        functionWhenComplete?.Invoke();
     }
 }

@@ -34,7 +34,8 @@ public class OpeningManager : MonoBehaviour
 
     private void OnVideoFinished(VideoPlayer videoPlayer)
     {
-        Skip();
+        if(!isSkipping)
+            Skip();
     }
 
     private void Start()

@@ -56,7 +56,7 @@ public class ResultManager : MonoBehaviour
 
             if (canvasGroup.alpha < 1)
             {
-                canvasGroup.alpha += Time.fixedDeltaTime / fadeInDuration;
+                canvasGroup.alpha += Time.deltaTime / fadeInDuration;
             }
 
             yield return null;
