@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Controls;
 
 // new input system에서는 키 입력을 체크할 때 id를 부여한 딕셔너리를 사용한다.
 // 일일이 체크하는 방식에서 Hash방식으로 변경
@@ -15,6 +16,7 @@ public class AftertimeKey : Singleton<AftertimeKey>
         NONE = 0,   // 키가 입력중이 아닐때
         DOWN,       // 키가 눌렸을 때 
         UP,         // 키가 땠을 때
+        HOLD,       // 눌린 것을 GetKeyDown으로 읽은 뒤 누르고 있을 때
     }
 
     public enum Key
@@ -245,6 +247,20 @@ public class AftertimeKey : Singleton<AftertimeKey>
                         if (Pad.rightStickButton.wasPressedThisFrame) dic[i] = ButtonAction.DOWN;
                         else if (Pad.rightStickButton.wasReleasedThisFrame) dic[i] = ButtonAction.UP;
                         break;
+
+                    case Key.Any:
+                        bool isAnyPressed = false, isAnyReleased = false, isAnyHeld = false;
+                        foreach (var control in Pad.allControls)
+                        {
+                            ButtonControl button = control as ButtonControl;
+                            if (button == null) continue;
+                            isAnyPressed |= button.wasPressedThisFrame;
+                            isAnyReleased |= button.wasReleasedThisFrame;
+                            isAnyHeld |= button.isPressed;
+                        }
+                        if (isAnyPressed) dic[i] = ButtonAction.DOWN;
+                        else if (isAnyReleased && !isAnyHeld) dic[i] = ButtonAction.UP;
+                        break;
                 }
             }
 
@@ -377,7 +393,7 @@ public class AftertimeKey : Singleton<AftertimeKey>
         if (!isInit) return false;
 
         bool result = inputList[idx][key] == ButtonAction.DOWN;
-        inputList[idx][key] = ButtonAction.NONE;
+        if (result) inputList[idx][key] = ButtonAction.HOLD;
 
         return result;
     }
@@ -387,7 +403,7 @@ public class AftertimeKey : Singleton<AftertimeKey>
         if (!isInit) return false;
 
         bool result = inputList[idx][key] == ButtonAction.UP;
-        inputList[idx][key] = ButtonAction.NONE;
+        if (result) inputList[idx][key] = ButtonAction.NONE;
 
         return result;
     }
@@ -396,6 +412,6 @@ public class AftertimeKey : Singleton<AftertimeKey>
     {
         if (!isInit) return false;
 
-        return inputList[idx][key] == ButtonAction.DOWN;
+        return inputList[idx][key] == ButtonAction.DOWN || inputList[idx][key] == ButtonAction.HOLD;
     }
 }

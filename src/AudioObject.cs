@@ -60,12 +60,12 @@ public class AudioObject : MonoBehaviour
                 StopCoroutine(finishPlayingCorutine);
             finishPlayingCorutine = StartCoroutine(FinishPlaying(info.clip.length));
         }
-        else
+        else if (owner != null)
         {
             StartCoroutine(FinishPlayingWhenOwnerDisable(owner.gameObject));
         }
 
-        if (info.isFollowingTarget)
+        if (info.isFollowingTarget && owner != null)
         {
             StartCoroutine(FollowTarget(owner, Vector3.zero));
         }

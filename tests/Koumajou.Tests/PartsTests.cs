@@ -25,6 +25,7 @@ public class PartsTests
         Assert.True(keys.GetKey(AKey.Y));
         Assert.True(keys.GetKeyDown(AKey.Y));
         Assert.False(keys.GetKeyDown(AKey.Y));
+        Assert.True(keys.GetKey(AKey.Y));     // still held after its press was read
         Assert.True(keys.GetKeyDown(AKey.Any));
         Assert.False(keys.GetKeyDown(AKey.A));
 
@@ -43,6 +44,7 @@ public class PartsTests
         Engine.Frame();
         Assert.True(keys.GetKeyDown(AKey.A, 1));
         Assert.False(keys.GetKeyDown(AKey.A, 0));
+        Assert.True(keys.GetKeyDown(AKey.Any, 1));
         Assert.True(keys.GetKey(AKey.Up, 0));
         Assert.False(keys.GetKey(AKey.Up, 1));
 
@@ -51,6 +53,7 @@ public class PartsTests
         Engine.Frame();
         Assert.True(keys.GetKeyUp(AKey.A, 1));
         Assert.True(keys.GetKeyUp(AKey.Up, 0));
+        Assert.True(keys.GetKeyUp(AKey.Any, 1));
         foreach (var pad in pads) InputSystem.RemoveDevice(pad);
     }
 
@@ -102,10 +105,26 @@ public class PartsTests
     [Fact]
     public void Encryption_RoundTripsWithItsKeyOnly()
     {
-        var secret = Encryption.Encrypt("stage=3 倒した", "koumajou");
+        var secret = Encryption.Encrypt("stage=3 倒した", "koumajou-scarlet-devil");
         Assert.NotEqual("stage=3 倒した", secret);
-        Assert.Equal("stage=3 倒した", Encryption.Decrypt(secret, "koumajou"));
-        Assert.Throws<CryptographicException>(() => Encryption.Decrypt(secret, "scarlet"));
+        Assert.NotEqual(secret, Encryption.Encrypt("stage=3 倒した", "koumajou-scarlet-devil"));   // a new IV each time
+        Assert.Equal("stage=3 倒した", Encryption.Decrypt(secret, "koumajou-scarlet-devil"));
+        // a wrong key, even one alike in its first 16 bytes, never gives the text back (bad padding, or other bytes)
+        foreach (var wrong in new[] { "scarlet", "koumajou-scarlet-mansion" })
+        {
+            string text = null;
+            try { text = Encryption.Decrypt(secret, wrong); } catch (CryptographicException) { }
+            Assert.NotEqual("stage=3 倒した", text);
+        }
+    }
+
+    [Fact]
+    public void CircularBuffer_ShrinksToItsNewestInOrder()
+    {
+        var buffer = new CircularBuffer<int>(3);
+        for (int i = 1; i <= 4; i++) buffer.PushBack(i);    // 2 3 4, oldest first
+        buffer.Resize(2, 0);
+        Assert.Equal((3, 4), (buffer[0], buffer[1]));
     }
 
     [Fact]
@@ -169,5 +188,10 @@ public class PartsTests
         Assert.Equal(1, bgm.GetPlayingID());
         bgm.Stop();
         Assert.DoesNotContain("(BGM", game.Screen);
+
+        // a looping sound effect with no owner (the parameter's default) plays on
+        AudioManager.Instance.PlaySoundEffect(new SEInfo { clip = GameSetup.Clip("se_loop") }, true);
+        game.Run("wait 10");
+        Assert.Contains("sound: se_loop", game.Screen);
     }
 }

@@ -66,7 +66,7 @@ public class CircularBuffer<T>
 			// smaller
 			for (var i = 0; i < arr.Length; ++i)
 			{
-				arr[i] = array[i];
+				arr[i] = array[(tail + oldSize - newSize + i) % oldSize];
 			}
 			tail = 0;
 		}

@@ -12,6 +12,7 @@ namespace UnityEngine.InputSystem
         internal readonly List<InputControl> controls = new List<InputControl>();
         internal readonly List<ButtonControl> buttons = new List<ButtonControl>();
         public string layout { get; }
+        public ReadOnlyArray<InputControl> allControls => new ReadOnlyArray<InputControl>(controls.ToArray());
 
         internal InputDevice(string layout) : base(layout, "")
         {
