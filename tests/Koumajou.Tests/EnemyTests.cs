@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -69,9 +70,32 @@ public class EnemyTests
         Assert.DoesNotContain("object: it0", game.Screen);
         Assert.Equal((5, 1), (Count(10), Count(31)));
 
-        Spawn("dp00001", 5, 2);
+        player.transform.position = new Vector3(20, 0, 0);    // in view: the preset's field of view shows x 5.7~34.3 here
+        game.Run("wait 1");
+        Spawn("dp00001", 20, 2);
         game.Run("wait 1");
         Assert.Contains("life 0 soul 55 stock 3", game.Screen);
         Assert.Equal(1, Count(42));   // seen on screen
+    }
+
+    [Fact]
+    public void ScaledObjects_WithNoSpriteForTheirFrameDrawNoneAndPlayOn()
+    {
+        using var game = TestGame.NewGame();
+        ObjectData Data(string name, int frame)
+        {
+            var data = ScriptableObject.CreateInstance<ObjectData>();
+            data.name = name;
+            data.sprites = new[] { Sprite.Blank(name) };
+            data.motions = new[] { new MotionData { anime = new[] { frame }, anime_total = 1, loop_state = 1, scale_enable = true } };
+            return data;
+        }
+        var objects = ObjectManager.Instance;
+        objects.SetField("objectData", ((ObjectData[])objects.GetField("objectData")).Append(Data("scaled", 1)).Append(Data("ch04a", 0)).ToArray());
+        var scaled = Spawn("scaled", 10);
+        var mirrored = objects.GetKoumajouObject("ch04a", new Vector3(12, 0, 0), false, 0);    // facing left: its next sprite, past the last
+        game.Run("wait 2");
+        Assert.DoesNotContain("Exception", game.Log.ToString());
+        Assert.Equal((null, null), (scaled.GetComponent<SpriteRenderer>().sprite, mirrored.GetComponent<SpriteRenderer>().sprite));
     }
 }

@@ -133,5 +133,11 @@ public class ModeTests
         manager.LoadNextStage(new JumpPoint("mp01002"));
         game.Run("wait 60");
         Assert.Contains("image result_bossrush", game.Screen);
+
+        // the course's last talk ends it from play: that map's frames count against the time bonus too
+        manager.SetField("m_TotalTime", 0);
+        typeof(FPSManager).GetProperty("FrameCount").SetValue(FPSManager.Instance, 6000);
+        manager.ClearBossRush();
+        Assert.Contains("result: stage 8 time 66000 ", game.Screen);
     }
 }

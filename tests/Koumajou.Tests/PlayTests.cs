@@ -23,6 +23,7 @@ public class PlayTests
         Assert.Contains("map: mp00000a", game.Screen);
         Assert.Contains("player: (5.0, 0.0) Idle life 100 soul 50 stock 3", game.Screen);
         Assert.Contains("hud: life 100 sub 1000 stock 3 soul 50 score 0 high score 0", game.Screen);
+        Assert.Equal(30f, UnityEngine.Object.FindObjectOfType<CameraManager>().Cameras[0].fieldOfView);    // the map's first camera area: preset 0
 
         game.Run("hold rightArrow 57");
         Assert.Contains("player: (21.5, 0.0) Dash", game.Screen);

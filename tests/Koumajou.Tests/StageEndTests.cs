@@ -126,6 +126,7 @@ public class StageEndTests
         scores.ApplyToScore(500);
         scores.SaveHighScore();
         scores.SaveStage(12);
+        Assert.Equal(9, scores.GetStage());
 
         game.Restart();
         scores = ScoreManager.Instance;

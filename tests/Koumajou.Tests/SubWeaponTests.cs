@@ -58,6 +58,8 @@ public class SubWeaponTests
         Assert.Equal(7, selection.GetField("subWeaponIconIndex"));
         game.Run("press leftArrow", "wait 5", "press z", "wait 5");   // Flandre: no fourth pick
         Assert.Equal("Meiling Knife PrivateSquare", Slots());
+        picks.Push(SubWeaponData.Type.Flandre);                       // nor through the container itself
+        Assert.Equal("Meiling Knife PrivateSquare", Slots());
         Assert.Equal(3, Regex.Matches(game.Screen, @"\[Selected\] image").Count);
 
         game.Run("press x", "wait 5");

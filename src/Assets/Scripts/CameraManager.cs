@@ -122,7 +122,8 @@ public class CameraManager : MonoBehaviour
 	public void SetCameraArea(CameraArea[] cameraAreas)
 	{
 		this.cameraAreas = cameraAreas;
-		SetPreset(this.cameraAreas[0].presetIndex);
+		currentPresetIndex = this.cameraAreas[0].presetIndex;
+		SetPreset(-1);
 	}
 
     /// <summary>

@@ -258,7 +258,7 @@ public class GameManager : MonoBehaviour
         Singleton<AudioManager>.Instance.PlayBGM(21, 255f);
         resultManager.SetStageSprite(num);
 
-        int num2 = m_TotalTime * 60;
+        int num2 = m_TotalTime * 60 + Singleton<FPSManager>.Instance.FrameCount;
         int num3 = 72000 - num2;
         num3 = ((num3 >= 0) ? num3 : 0);
         resultManager.SetTimeScroe(num3);

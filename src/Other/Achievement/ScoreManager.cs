@@ -33,6 +33,7 @@ public class ScoreManager : Singleton<ScoreManager>
             return;
 
         stage = (stage > 9) ? 9 : (this.stage > stage ? this.stage : stage);
+        this.stage = stage;
 
         var a = "[Save Data]";
         var stageInfo = $"stage={stage}";

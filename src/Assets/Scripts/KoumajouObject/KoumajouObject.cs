@@ -296,13 +296,13 @@ public class KoumajouObject : MonoBehaviour
             if (CurrentMotion.scale_enable)
             {
                 float facingScale = isFacingRight ? 1 : -1;
-                bool _isNotEnoughToDraw = CurrentMotion.anime[animationCount] > data.sprites.Length;
+                bool _isNotEnoughToDraw = CurrentMotion.anime[animationCount] > data.sprites.Length - 1;
                 spriteRenderer.sprite = _isNotEnoughToDraw ? null : data.sprites[CurrentMotion.anime[animationCount]];
                 transform.localScale = new Vector3(matrixScaleX * facingScale, matrixScaleY, 1);
                 transform.rotation = Quaternion.Euler(0, 0, matrixRotationZ * Mathf.Rad2Deg);
                 if (data.name == "ch04a" && !isFacingRight)
                 {
-                    spriteRenderer.sprite = _isNotEnoughToDraw ? null : data.sprites[CurrentMotion.anime[animationCount] + 1];
+                    spriteRenderer.sprite = CurrentMotion.anime[animationCount] + 1 > data.sprites.Length - 1 ? null : data.sprites[CurrentMotion.anime[animationCount] + 1];
                     transform.localScale = new Vector3(matrixScaleX, matrixScaleY, 1);
                 }
             }
@@ -1923,7 +1923,7 @@ public class KoumajouObject : MonoBehaviour
                 var calledObjectPos = transform.position;
                 calledObjectPos.x += (calledObjectFacingRight ? 1 : -1) * CurrentMotion.damage_call_pos.x;
                 calledObjectPos.y += CurrentMotion.damage_call_pos.y;
-                calledObjectPos.y += CurrentMotion.damage_call_pos.z;
+                calledObjectPos.z += CurrentMotion.damage_call_pos.z;
 
                 var creationDataE = new KoumajouCreationData()
                 {
@@ -2018,7 +2018,7 @@ public class KoumajouObject : MonoBehaviour
                 var pos = transform.position;
                 pos.x += CurrentMotion.atk_call_pos.x * (calledObjectFacingRight ? 1 : -1);
                 pos.y += CurrentMotion.atk_call_pos.y;
-                pos.y += CurrentMotion.atk_call_pos.z;
+                pos.z += CurrentMotion.atk_call_pos.z;
 
 
                 callKoumajouObj = Singleton<ObjectManager>.Instance.

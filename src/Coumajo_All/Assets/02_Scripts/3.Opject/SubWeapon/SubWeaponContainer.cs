@@ -43,7 +43,7 @@ public class SubWeaponContainer : ScriptableObject
 
     public void Push(SubWeaponData.Type type)
     {
-        if (index > MaxCount - 1)
+        if (index >= MaxCount - 1)
             return;
         var subweapon = allSubWeapons
             .Where(subweapon => subweapon.type == type).FirstOrDefault();
