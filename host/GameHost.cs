@@ -80,7 +80,8 @@ public class GameHost
         sb.AppendLine("scenes: " + string.Join(", ", scenes.Select(s => s.name)));
         var fade = UnityEngine.Object.FindObjectOfType<FadeManager>();
         if (fade != null) sb.AppendLine($"fade: {fade.Alpha:0.00}{(fade.IsFadingOut ? " (fading out)" : fade.IsFadingIn ? " (fading in)" : "")}");
-        var selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        var eventSystem = UnityEngine.EventSystems.EventSystem.current;
+        var selected = eventSystem != null ? eventSystem.currentSelectedGameObject : null;
         if (selected != null) sb.AppendLine("selected: " + selected.name);
         foreach (var scene in scenes.Append(SceneLoader.dontDestroyOnLoadScene))
             foreach (var root in scene.GetRootGameObjects())
