@@ -40,6 +40,14 @@ public class AfterImageEffect : MonoBehaviour
         IsPlaying = false;    
     }
 
+    private void OnDestroy()
+    {
+        // 떼어 낸 잔상은 주인이 없어져도 남으므로 함께 지운다
+        if (renderers == null) return;
+        for (var i = 0; i < renderers.Length; ++i)
+            if (renderers[i] != null) Destroy(renderers[i].gameObject);
+    }
+
     public void Updates(Sprite sprite, bool isFacingRight, Vector3 pos)
     {
         if (!IsPlaying)

@@ -4,7 +4,7 @@ public static class LayerMaskExtension
 {
     public static bool Contains(this LayerMask self, int layer)
     {
-        return ((self.value & (1 << layer)) > 0);
+        return ((self.value & (1 << layer)) != 0);
     }
 
     public static bool Contains(this LayerMask self, GameObject go)

@@ -281,7 +281,6 @@ public abstract class Player : MonoBehaviour
             if (life < 0)
             {
                 life = 0;
-                return;
             }
 
             if (life > 100)

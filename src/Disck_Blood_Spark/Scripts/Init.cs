@@ -66,7 +66,7 @@ public class Init
 			var m = Regex.Match(allLines[i], regex);
 			if (m != Match.Empty)
 			{
-				data = allLines[i].Split('=')[1];
+				data = m.Groups[1].Value;
 				data = data.Trim();
 				break;
 			}
@@ -96,9 +96,9 @@ public class Init
 		for(var i = startLine; i <= endLine; ++i)
 		{
 			var m = Regex.Match(allLines[i], regex); // 만들어진 stmt을 운용해서 데이터를 찾아낸다.
-			if (m != Match.Empty) // 색인을 찾았으면, 나온 m을 패스처리하고 그 우항에 있는 문장을 어레이처리하여 트림처리 한다.
+			if (m != Match.Empty) // 색인을 찾았으면, 나온 m이 잡은 우항의 문장을 트림처리 한다.
 			{
-				return allLines[i].Split('=')[1].Trim();
+				return m.Groups[1].Value.Trim();
 			}
 		}
 		return "";

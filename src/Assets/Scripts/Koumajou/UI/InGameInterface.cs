@@ -137,7 +137,7 @@ public class InGameInterface : MonoBehaviour
     {
         this.boss = boss;
         bossLifePercent = 1f / boss.Life;
-        bossLifeAmountOfChangePerTick = boss.Life / 100;
+        bossLifeAmountOfChangePerTick = Mathf.Max(1, boss.Life / 100);
         UpdateInterfaceNoAnimation(Type.BossLife, boss.Life);
     }
 

@@ -85,7 +85,7 @@ public class TextManager : MonoBehaviour
             var value = ReplaceScript(dataLine[configData.language + 1]);
             if (string.IsNullOrEmpty(value))
             {
-                value = ReplaceScript(dataLine[0]);
+                value = ReplaceScript(dataLine[1]);
                 if(string.IsNullOrEmpty(value))
                     value = ReplaceScript(dataLine[2]);
             }
