@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class StartTests
@@ -48,6 +49,12 @@ public class StartTests
         Assert.Contains("[Phantasm]", unlocked.Screen);
         unlocked.Run("press rightArrow", "wait 5", "press downArrow", "wait 5");
         Assert.Contains("selected: BossRush", unlocked.Screen);
+
+        // a mouse click on empty space clears the selection: submit then does nothing, and the cursor moves on
+        EventSystem.current.SetSelectedGameObject(null);
+        unlocked.Run("press z", "wait 5", "press leftArrow", "wait 5");
+        Assert.DoesNotContain("Exception", unlocked.Log.ToString());
+        Assert.Contains("selected: Option", unlocked.Screen);
     }
 
     [Fact]

@@ -189,7 +189,7 @@ public class OmakeManager : WindowUI
             }
         }
 
-        if (InputManager.Instance.WasPressedUISubmit(playerControls))
+        if (InputManager.Instance.WasPressedUISubmit(playerControls) && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != null)
         {
             UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
         }

@@ -107,7 +107,7 @@ public class OptionWindow : WindowUI
             }
         }
 
-        if (InputManager.Instance.WasPressedUISubmit(playerControls))
+        if (InputManager.Instance.WasPressedUISubmit(playerControls) && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != null)
         {
             var button = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
             if (button != null)

@@ -303,13 +303,13 @@ public class TitleManager : MonoBehaviour
         }
 
         // When You Pressed Enter Button on Keyboard
-        if (Singleton<InputManager>.Instance.WasPressedUISubmit(playerControls))
+        if (Singleton<InputManager>.Instance.WasPressedUISubmit(playerControls) && EventSystem.current.currentSelectedGameObject != null)
         {
             EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
             playerControls.Disable();
         }
 
-        movieDelayTimer -= Time.fixedDeltaTime;
+        movieDelayTimer -= Time.deltaTime;
 
         if (movieDelayTimer <= 0)
         {

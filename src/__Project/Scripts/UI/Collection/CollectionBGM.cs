@@ -74,7 +74,7 @@ public class CollectionBGM : WindowUI
                 }
             }
         }
-        if (InputManager.Instance.WasPressedUISubmit(playerControls) == true)
+        if (InputManager.Instance.WasPressedUISubmit(playerControls) == true && EventSystem.current.currentSelectedGameObject != null)
         {
             var btn = EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
             if (btn != null)

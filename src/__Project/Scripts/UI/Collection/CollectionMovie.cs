@@ -111,7 +111,7 @@ public class CollectionMovie : WindowUI
         }
         if (InputManager.Instance.WasPressedUISubmit(playerControls) == true)
         {
-            if(m_Scroll.isScrolling == false)
+            if(m_Scroll.isScrolling == false && EventSystem.current.currentSelectedGameObject != null)
             {
                 var btn = EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
                 if (btn != null)
