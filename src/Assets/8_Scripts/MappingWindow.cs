@@ -38,7 +38,8 @@ public class MappingWindow : MonoBehaviour
 		gameObject.SetActive(true);
 		description.gameObject.SetActive(false);
 
-		playerControls = new PlayerControls();
+		if (playerControls == null)
+			playerControls = new PlayerControls();
 		playerControls.Enable();
 
 		index = 0;
@@ -225,7 +226,8 @@ public class MappingWindow : MonoBehaviour
 					prevPath = newBinding.path;
 				}
 
-				inGameActionMap.FindAction(binding.action).ApplyBindingOverride(bindingIndex, prevPath);
+				InputAction duplicateAction = inGameActionMap.FindAction(binding.action);
+				duplicateAction.ApplyBindingOverride(GetBindingIndex(configManager.IsGamePad ? "Gamepad" : "Keyboard", duplicateAction), prevPath);
 
 				for (int j = 0; j < rebindData.Length; j++)
 				{

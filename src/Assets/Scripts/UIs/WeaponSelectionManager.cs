@@ -208,7 +208,10 @@ public class WeaponSelectionManager : MonoBehaviour
             isBossRush = true;
         }
         else
+        {
             index = stage - 1;
+            isBossRush = false;
+        }
 
         subWeaponContainer.Clear();
         foreach (var item in subWeaponIconImagesTop)
@@ -465,7 +468,7 @@ public class WeaponSelectionManager : MonoBehaviour
             StartCoroutine(ChangeColor(stageHeaderImage, new Color(1, 1, 1, 0), Color.white, 0.5f));
             Vector2 headerImageFinalPosition = new Vector2(680.0f, -100.0f);
             Vector2 headerImageInitialPosition = headerImageFinalPosition + Vector2.right * -30;
-            StartCoroutine(ChangePosition(stageHeaderImage.rectTransform, headerImageFinalPosition, headerImageInitialPosition, 0.5f));
+            StartCoroutine(ChangePosition(stageHeaderImage.rectTransform, headerImageInitialPosition, headerImageFinalPosition, 0.5f));
 
             stageNameText.gameObject.SetActive(true);
             stageNameText.GetComponent<SetText>().PrintText(TextManager.Category.StageName, stageNameKey[index]);
