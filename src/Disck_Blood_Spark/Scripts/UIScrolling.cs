@@ -136,13 +136,13 @@ public class UIScrolling : Scrolling
 				if (moveDistance > 0 && targetHorizotnalNormal != 1f
 					&& GetIndex(i) + scollingCorrectionValue >= ContentIndex + countOfItemsOnScreen)
 				{
-					targetHorizotnalNormal = (GetIndex(i) + scollingCorrectionValue + 1 - countOfItemsOnScreen) * units;
+					targetHorizotnalNormal = Mathf.Clamp((GetIndex(i) + scollingCorrectionValue + 1 - countOfItemsOnScreen) * units, 0f, 1f);
 					PlayScroll(new Vector2(targetHorizotnalNormal, 0.5f));
 				}
 				else if (moveDistance < 0 && targetHorizotnalNormal != 0f
 					&& GetIndex(i) - scollingCorrectionValue <= ContentIndex)
 				{
-					targetHorizotnalNormal = GetIndex(i) * units;
+					targetHorizotnalNormal = Mathf.Clamp((GetIndex(i) - scollingCorrectionValue) * units, 0f, 1f);
 					PlayScroll(new Vector2(targetHorizotnalNormal, 0.5f));
 				}
 			}

@@ -10,6 +10,7 @@ public class KeyConfigManager : MonoBehaviour
 
     private Dictionary<PadType, Sprite[]> keyImages = new Dictionary<PadType, Sprite[]>();
     private PadType padType;
+    private System.Action<InputDevice, InputDeviceChange> onDeviceChange;
     public bool IsGamePad => Gamepad.current != null;
 
     private void Awake()
@@ -20,7 +21,7 @@ public class KeyConfigManager : MonoBehaviour
 
         CheckPadType();
 
-        InputSystem.onDeviceChange += (device, change) =>
+        onDeviceChange = (device, change) =>
         {
             if (change == InputDeviceChange.Added)
             {
@@ -32,6 +33,12 @@ public class KeyConfigManager : MonoBehaviour
                 }
             }
         };
+        InputSystem.onDeviceChange += onDeviceChange;
+    }
+
+    private void OnDestroy()
+    {
+        InputSystem.onDeviceChange -= onDeviceChange;
     }
 
     private void CheckPadType()

@@ -92,6 +92,7 @@ public class UIPageScrolling : Scrolling
     void OnDisable()
     {
         StopAllCoroutines();
+        isScrolling = false;
     }
 
     public override void ScrollContents(Transform contents)

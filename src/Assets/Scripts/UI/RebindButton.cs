@@ -36,6 +36,11 @@ public class RebindButton : MonoBehaviour
         this.UpdateBindingDisplay();
     }
 
+    void OnDestroy()
+    {
+        this.rebindingOperation?.Dispose();
+    }
+
     #region Binding Keyboard
 
     [ContextMenu("Start Binding Keyboard")]
@@ -45,6 +50,7 @@ public class RebindButton : MonoBehaviour
 
         if (keyboardIndex != -1)
         {
+            this.rebindingOperation?.Dispose();
             this.rebindingOperation = inputActionRef.action.PerformInteractiveRebinding(keyboardIndex)
                 .WithControlsHavingToMatchPath("<Keyboard>")
                 .WithBindingGroup("Keyboard")
@@ -75,6 +81,7 @@ public class RebindButton : MonoBehaviour
 
         if (gamepadIndex != -1)
         {
+            this.rebindingOperation?.Dispose();
             this.rebindingOperation = inputActionRef.action.PerformInteractiveRebinding(gamepadIndex)
                                         .WithControlsHavingToMatchPath("<Gamepad>")
                                         .WithBindingGroup("Gamepad")

@@ -106,7 +106,7 @@ public class CollectionCharacter : WindowUI
         {
             enabled = false;
             playerControls.Disable();
-            CloseWindow();
+            StartCoroutine(FadeOutIn());
             AudioManager.Instance.PlaySoundEffect(cancelSound);
         }
 

@@ -99,7 +99,7 @@ public class HorizontalButtonDigits : Selectable, ISelectHandler, IDeselectHandl
 			// key를 누르고 Auto Counting을 준비.
 			if (isWaiting)
 			{
-				waitingTimer += Time.fixedDeltaTime;
+				waitingTimer += Time.deltaTime;
 				if (waitingTimer >= waitingTimeForAutoCount)
 				{
 					isAutoCounting = true;
@@ -110,7 +110,7 @@ public class HorizontalButtonDigits : Selectable, ISelectHandler, IDeselectHandl
 			// key를 누르고 일정시간 지난 후 Auto Counting 시작.
 			if ( isAutoCounting)
 			{
-				autoCountTimer += Time.fixedDeltaTime;
+				autoCountTimer += Time.deltaTime;
 				if (autoCountTimer >= timeBetweenAutoCounting)
 				{
 					autoCountTimer -= timeBetweenAutoCounting;
