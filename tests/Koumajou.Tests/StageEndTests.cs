@@ -36,10 +36,13 @@ public class StageEndTests
         Assert.DoesNotContain("selected: Resume", game.Screen);
         Assert.NotEqual(Moving(paused), Moving(game.Screen));
 
-        // a mouse click on empty space clears the selection: submit still takes the cursor's button (Resume)
+        // a mouse click on empty space clears the selection: submit does nothing until the cursor selects a button again
         game.Run("press escape", "wait 5");
         EventSystem.current.SetSelectedGameObject(null);
         game.Run("press z", "wait 5");
+        Assert.Contains("[Resume] image Resume", game.Screen);
+        game.Run("press downArrow", "wait 5", "press upArrow", "wait 5", "press z", "wait 5");
+        Assert.DoesNotContain("Exception", game.Log.ToString());
         Assert.DoesNotContain("[Resume] image Resume", game.Screen);
     }
 

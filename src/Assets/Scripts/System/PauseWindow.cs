@@ -77,14 +77,9 @@ public class PauseWindow : MonoBehaviour
             }
         }
 
-        if(Singleton<InputManager>.Instance.WasPressedUISubmit(playerControls))
+        if(Singleton<InputManager>.Instance.WasPressedUISubmit(playerControls) && EventSystem.current.currentSelectedGameObject != null)
         {
-            GameObject selected = EventSystem.current.currentSelectedGameObject;
-            if (selected == null)
-            {
-                selected = activatedButtons[buttonIndex].gameObject;
-            }
-            selected.GetComponent<Button>().onClick.Invoke();
+            EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
         }
     }
 
