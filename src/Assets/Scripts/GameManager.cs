@@ -132,7 +132,7 @@ public class GameManager : MonoBehaviour
             subWeaponManager.SetReimuSubWeapon();
         }
 
-        LoadMap(currentStageName.RunTimeValue, true, true, 0f, 9f);
+        LoadMap(currentStageName.RunTimeValue, true, true, 0f, Define.FADEING_SPEED);
         if (m_isBossRush)
         {
             player.Soul = 100;
@@ -349,7 +349,7 @@ public class GameManager : MonoBehaviour
             player.Soul = 50;
             Singleton<AudioManager>.Instance.StopBgm();
             string mapName = $"mp0{num + 1}001";
-            LoadMap(mapName, true, false, 0f, 9f);
+            LoadMap(mapName, true, false, 0f, Define.FADEING_SPEED);
         }
         if(currentStageName.RunTimeValue == "mp09011")
         {
@@ -642,7 +642,7 @@ public class GameManager : MonoBehaviour
 
     private IEnumerator ShowGameOverWindow()
     {
-        Singleton<FadeManager>.Instance.FadeOut(9f);
+        Singleton<FadeManager>.Instance.FadeOut(Define.FADEING_SPEED);
 
         yield return new WaitWhile(() => Singleton<FadeManager>.Instance.IsFadingOut);
 
@@ -654,7 +654,7 @@ public class GameManager : MonoBehaviour
         });
     }
 
-    private IEnumerator LoadMap(JumpPoint jumpPoint, bool shouldInitializePlayer = false, bool shouldResetStock = false, float fadeOutSpeed = 9f, float fadeInSpeed = 9f)
+    private IEnumerator LoadMap(JumpPoint jumpPoint, bool shouldInitializePlayer = false, bool shouldResetStock = false, float fadeOutSpeed = Define.FADEING_SPEED, float fadeInSpeed = Define.FADEING_SPEED)
     {
         Singleton<FPSManager>.Instance.IsEnabled = false;
 
@@ -686,7 +686,7 @@ public class GameManager : MonoBehaviour
                 subWeaponManager.Play(stageIndex);
             }
 
-            fadeInSpeed = 9f;
+            fadeInSpeed = Define.FADEING_SPEED;
         }
         if (currentStageName.RunTimeValue == "mp99999")
         {
@@ -744,7 +744,7 @@ public class GameManager : MonoBehaviour
         Singleton<FPSManager>.Instance.IsEnabled = true;
     }
 
-    private void LoadMap(string mapName, bool shouldInitializePlayer = false, bool shouldResetStock = false, float fadeOutSpeed = 9f, float fadeInSpeed = 9f)
+    private void LoadMap(string mapName, bool shouldInitializePlayer = false, bool shouldResetStock = false, float fadeOutSpeed = Define.FADEING_SPEED, float fadeInSpeed = Define.FADEING_SPEED)
     {
         StartCoroutine(LoadMap(new JumpPoint(mapName), shouldInitializePlayer, shouldResetStock, fadeOutSpeed, fadeInSpeed));
     }

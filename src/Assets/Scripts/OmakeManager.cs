@@ -81,12 +81,12 @@ public class OmakeManager : WindowUI
 
     IEnumerator FadeOutAndFadeIn(System.Action functionOnFadeOutEnded, System.Action functionOnFadeInEnded = null)
     {
-        FadeManager.Instance.FadeOut(9f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
         functionOnFadeOutEnded?.Invoke();
 
-        FadeManager.Instance.FadeIn(9f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
 
         functionOnFadeInEnded?.Invoke();
     }

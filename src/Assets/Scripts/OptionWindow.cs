@@ -154,13 +154,13 @@ public class OptionWindow : WindowUI
 
     private IEnumerator FadeOutIn()
     {
-        FadeManager.Instance.FadeOut(9f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
         backgroundObject.SetActive(false);
         functionOnClose?.Invoke();
 
-        FadeManager.Instance.FadeIn(9f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
 
         gameObject.SetActive(false);
     }

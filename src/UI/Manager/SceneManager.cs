@@ -34,7 +34,7 @@ public class SceneManager : Singleton<SceneManager>
     {
         if (shouldFadeOut)
         {
-            FadeManager.Instance.FadeOut(9.0f);
+            FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
             yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
         }
 
@@ -47,7 +47,7 @@ public class SceneManager : Singleton<SceneManager>
 
         if (shouldFadeIn)
         {
-            FadeManager.Instance.FadeIn(9.0f);
+            FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         }
     }
 
@@ -55,7 +55,7 @@ public class SceneManager : Singleton<SceneManager>
     {
         if (shouldFadeOut)
         {
-            FadeManager.Instance.FadeOut(9.0f);
+            FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
             yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
         }
 
@@ -68,7 +68,7 @@ public class SceneManager : Singleton<SceneManager>
 
         if (shouldFadeIn)
         {
-            FadeManager.Instance.FadeIn(9.0f);
+            FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         }
     }
 
@@ -85,7 +85,7 @@ public class SceneManager : Singleton<SceneManager>
 
     IEnumerator FadingUnload()
     {
-        FadeManager.Instance.FadeOut(9.0f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitWhile(() => FadeManager.Instance.IsFadingOut);
 
         var startTime = Time.realtimeSinceStartup;
@@ -93,7 +93,7 @@ public class SceneManager : Singleton<SceneManager>
         var ao = UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(m_SceneName);
         yield return new WaitUntil(() => ao.isDone);
 
-        FadeManager.Instance.FadeIn(9.0f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         AudioManager.Instance.StopBgm();
 
         if (m_TitleManager != null)

@@ -79,7 +79,7 @@ public class LogoManager : MonoBehaviour
         screen.texture = videoPlayer.texture;
         videoPlayer.Play();
 
-        FadeManager.Instance.FadeIn(9);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
     }
 
     private IEnumerator IncreaseImageA(float duration = 0.75f)

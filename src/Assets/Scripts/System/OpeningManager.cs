@@ -71,7 +71,7 @@ public class OpeningManager : MonoBehaviour
         screen.texture = videoPlayer.texture;
         videoPlayer.Play();
 
-        FadeManager.Instance.FadeIn(9);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
     }
 
     private IEnumerator DecreaseVideoVolume(float duration = 0.5f)

@@ -56,11 +56,11 @@ public class ChallengeWindow : WindowUI
 
     private IEnumerator CloseWindow()
     {
-        FadeManager.Instance.FadeOut(9f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
         functionOnClose?.Invoke();
-        FadeManager.Instance.FadeIn(9f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         gameObject.SetActive(false);
     }
 }

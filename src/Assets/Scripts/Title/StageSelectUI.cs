@@ -138,14 +138,14 @@ public class StageSelectUI : WindowUI
 
     private IEnumerator CloseWindow()
     {
-        Singleton<FadeManager>.Instance.FadeOut(9f);
+        Singleton<FadeManager>.Instance.FadeOut(Define.FADEING_SPEED);
 
         yield return new WaitUntil(() => !Singleton<FadeManager>.Instance.IsFadingOut);
 
         contentsHolder.SetActive(false);
         functionOnClose?.Invoke();
 
-        Singleton<FadeManager>.Instance.FadeIn(9f);
+        Singleton<FadeManager>.Instance.FadeIn(Define.FADEING_SPEED);
         gameObject.SetActive(false);
         isClosing = false;
     }

@@ -402,7 +402,7 @@ public class TitleManager : MonoBehaviour
 
     private IEnumerator OpenWindowUI(WindowUI target, System.Action additionalFunctionOnTargetClose = null)
     {
-        Singleton<FadeManager>.Instance.FadeOut(9f);
+        Singleton<FadeManager>.Instance.FadeOut(Define.FADEING_SPEED);
 
         yield return new WaitUntil(() => !Singleton<FadeManager>.Instance.IsFadingOut);
 
@@ -417,7 +417,7 @@ public class TitleManager : MonoBehaviour
         this.titleButtonHolder.SetActive(false);
         target.enabled = true;
 
-        Singleton<FadeManager>.Instance.FadeIn(9f);
+        Singleton<FadeManager>.Instance.FadeIn(Define.FADEING_SPEED);
     }
 
     private void PlayMovie()

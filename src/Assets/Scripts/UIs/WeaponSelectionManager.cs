@@ -272,7 +272,7 @@ public class WeaponSelectionManager : MonoBehaviour
         playerControls.Disable();
         Singleton<InputManager>.Instance.InputLock(true);
         Singleton<AudioManager>.Instance.PlayBGM(32);
-        Singleton<FadeManager>.Instance.FadeIn(9);
+        Singleton<FadeManager>.Instance.FadeIn(Define.FADEING_SPEED);
         StartCoroutine(ShowSubWeaponSelection());
     }
 
@@ -285,7 +285,7 @@ public class WeaponSelectionManager : MonoBehaviour
 
     IEnumerator ExitWeaponSelectWindow()
     {
-        Singleton<FadeManager>.Instance.FadeOut(9);
+        Singleton<FadeManager>.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !Singleton<FadeManager>.Instance.IsFadingOut);
         gameObject.SetActive(false);
     }

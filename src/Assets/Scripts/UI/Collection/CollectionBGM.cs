@@ -120,7 +120,7 @@ public class CollectionBGM : WindowUI
     }
     IEnumerator FadeOutIn()
     {
-        FadeManager.Instance.FadeOut(9f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
         if(currButton != null)
@@ -131,7 +131,7 @@ public class CollectionBGM : WindowUI
 
         backgroundObject.SetActive(false);
         functionOnClose?.Invoke();
-        FadeManager.Instance.FadeIn(9f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         gameObject.SetActive(false);
     }
 }

@@ -148,7 +148,7 @@ public class CollectionSelectUI : WindowUI
 
     private IEnumerator OpenWindowUI(WindowUI target, System.Action additionalFunctionOnTargetClose = null)
 	{
-		FadeManager.Instance.FadeOut(9f);
+		FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
 		yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
 		target.Open(() => { 
@@ -161,7 +161,7 @@ public class CollectionSelectUI : WindowUI
 						});
 		contentsHolder.SetActive(false);
 
-		FadeManager.Instance.FadeIn(9f);
+		FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
 		gameObject.SetActive(false);
 		isClosing = false;
 		target.enabled = true;
@@ -178,12 +178,12 @@ public class CollectionSelectUI : WindowUI
 
 	private IEnumerator CloseWindow()
 	{
-        FadeManager.Instance.FadeOut(9f);
+        FadeManager.Instance.FadeOut(Define.FADEING_SPEED);
         yield return new WaitUntil(() => !FadeManager.Instance.IsFadingOut);
 
         contentsHolder.SetActive(false);
         functionOnClose?.Invoke();
-        FadeManager.Instance.FadeIn(9f);
+        FadeManager.Instance.FadeIn(Define.FADEING_SPEED);
         gameObject.SetActive(false);
         isClosing = false;
     }
