@@ -3,9 +3,8 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
-using AKey = AftertimeKey.Key;
 
-/// <summary>Parts that nothing in the game creates: each built as a scene or caller would (J21-J24).</summary>
+/// <summary>Parts that nothing in the game creates: each built as a scene or caller would.</summary>
 public class PartsTests
 {
     static AftertimeKey NewAftertimeKey(int pads)
@@ -22,16 +21,16 @@ public class PartsTests
         var keys = NewAftertimeKey(0);
         Keyboard.current.Press("z");
         Engine.Frame();
-        Assert.True(keys.GetKey(AKey.Y));
-        Assert.True(keys.GetKeyDown(AKey.Y));
-        Assert.False(keys.GetKeyDown(AKey.Y));
-        Assert.True(keys.GetKey(AKey.Y));     // still held after its press was read
-        Assert.True(keys.GetKeyDown(AKey.Any));
-        Assert.False(keys.GetKeyDown(AKey.A));
+        Assert.True(keys.GetKey(AftertimeKey.Key.Y));
+        Assert.True(keys.GetKeyDown(AftertimeKey.Key.Y));
+        Assert.False(keys.GetKeyDown(AftertimeKey.Key.Y));
+        Assert.True(keys.GetKey(AftertimeKey.Key.Y));     // still held after its press was read
+        Assert.True(keys.GetKeyDown(AftertimeKey.Key.Any));
+        Assert.False(keys.GetKeyDown(AftertimeKey.Key.A));
 
         Keyboard.current.Release("z");
         Engine.Frame();
-        Assert.True(keys.GetKeyUp(AKey.Y));
+        Assert.True(keys.GetKeyUp(AftertimeKey.Key.Y));
     }
 
     [Fact]
@@ -42,18 +41,18 @@ public class PartsTests
         pads[1].Press("buttonSouth");
         pads[0].Press("dpad/up");
         Engine.Frame();
-        Assert.True(keys.GetKeyDown(AKey.A, 1));
-        Assert.False(keys.GetKeyDown(AKey.A, 0));
-        Assert.True(keys.GetKeyDown(AKey.Any, 1));
-        Assert.True(keys.GetKey(AKey.Up, 0));
-        Assert.False(keys.GetKey(AKey.Up, 1));
+        Assert.True(keys.GetKeyDown(AftertimeKey.Key.A, 1));
+        Assert.False(keys.GetKeyDown(AftertimeKey.Key.A, 0));
+        Assert.True(keys.GetKeyDown(AftertimeKey.Key.Any, 1));
+        Assert.True(keys.GetKey(AftertimeKey.Key.Up, 0));
+        Assert.False(keys.GetKey(AftertimeKey.Key.Up, 1));
 
         pads[1].Release("buttonSouth");
         pads[0].Release("dpad/up");
         Engine.Frame();
-        Assert.True(keys.GetKeyUp(AKey.A, 1));
-        Assert.True(keys.GetKeyUp(AKey.Up, 0));
-        Assert.True(keys.GetKeyUp(AKey.Any, 1));
+        Assert.True(keys.GetKeyUp(AftertimeKey.Key.A, 1));
+        Assert.True(keys.GetKeyUp(AftertimeKey.Key.Up, 0));
+        Assert.True(keys.GetKeyUp(AftertimeKey.Key.Any, 1));
         foreach (var pad in pads) InputSystem.RemoveDevice(pad);
     }
 
