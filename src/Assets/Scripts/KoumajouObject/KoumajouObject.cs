@@ -625,7 +625,7 @@ public class KoumajouObject : MonoBehaviour
                         break;
                 }
 
-                var payParent = CurrentMotion.call_add_enable[callIndex] ? this : null;
+                var calledObjectParent = CurrentMotion.call_add_enable[callIndex] ? this : null;
                 KoumajouObject callKoumajouObj = null;
                 switch (CurrentMotion.call_type[callIndex])
                 {
@@ -639,7 +639,7 @@ public class KoumajouObject : MonoBehaviour
                             CurrentMotion.call_limit[callIndex],
                             CurrentMotion.call_install[callIndex],
                             partner,
-                            payParent);
+                            calledObjectParent);
                         break;
                     //보스 기준
                     case 1:
@@ -664,7 +664,7 @@ public class KoumajouObject : MonoBehaviour
                                 CurrentMotion.call_limit[callIndex],
                                 CurrentMotion.call_install[callIndex],
                                 partner,
-                                payParent);
+                                calledObjectParent);
                         }
                         break;
                     //카메라 기준
@@ -680,7 +680,7 @@ public class KoumajouObject : MonoBehaviour
                                 CurrentMotion.call_limit[callIndex],
                                 CurrentMotion.call_install[callIndex],
                                 partner,
-                                payParent);
+                                calledObjectParent);
                         }
                         break;
                 }
@@ -814,8 +814,8 @@ public class KoumajouObject : MonoBehaviour
         {
 
             Vector2 offset = new Vector2(isFacingRight ? CurrentMotion.hitPivotX : -CurrentMotion.hitPivotX, CurrentMotion.hitPivotY);
-            Vector2 sizeHalf = new Vector2(CurrentMotion.hitSizeX, CurrentMotion.hitSizeY) * 2;
-            boxCollider2D.size = sizeHalf;
+            Vector2 size = new Vector2(CurrentMotion.hitSizeX, CurrentMotion.hitSizeY) * 2;
+            boxCollider2D.size = size;
             boxCollider2D.offset = offset;
         }
         //공격 판정 갱신
@@ -1059,7 +1059,7 @@ public class KoumajouObject : MonoBehaviour
             var collider = Physics2D.OverlapBox((Vector2)transform.position + offset, size, transform.eulerAngles.z, playerLayerMask);
             if (collider != null)
             {
-                var temp = hitJump;
+                var hitJumpBeforeItem = hitJump;
                 if(CurrentMotion.item_hitjump_enable && !IsDied) hitJump = CurrentMotion.item_hitjump;
                 switch (CurrentMotion.item_effect)
                 {
@@ -1154,10 +1154,7 @@ public class KoumajouObject : MonoBehaviour
                                 //순간이동
                                 case 0:
                                     {
-                                        Vector2 pos = Vector2.zero;
-                                        pos.x = CurrentMotion.item_effect_2;
-                                        pos.y = CurrentMotion.item_effect_3;
-                                        player.transform.position = new Vector3(pos.x, pos.y, player.transform.position.z);
+                                        player.transform.position = new Vector3(CurrentMotion.item_effect_2, CurrentMotion.item_effect_3, player.transform.position.z);
                                     }
                                     break;
                                 //OZ 특수 이벤트용 순간이동
@@ -1165,7 +1162,7 @@ public class KoumajouObject : MonoBehaviour
                                     {
                                         if (player.InvincibleCount > 0)
                                         {
-                                            hitJump = temp;
+                                            hitJump = hitJumpBeforeItem;
                                             break;
                                         }
                                         Vector3 pos = transform.position;
@@ -1180,7 +1177,7 @@ public class KoumajouObject : MonoBehaviour
                                             Util.CastRayToCeiling(playerPos, distY+1f, out RaycastHit hit2, platformLayerMask) ||
                                             distY < 0 && Util.CastRayToGround(playerPos, distY, out RaycastHit hit3, platformLayerMask))
                                         {
-                                            hitJump = temp;
+                                            hitJump = hitJumpBeforeItem;
                                             break;
                                         }
                                         pos.z = playerPos.z;
@@ -1668,7 +1665,7 @@ public class KoumajouObject : MonoBehaviour
                     if (data.model_enable)
                     {
                         modelFrameCount = CurrentMotion.model_start;
-                        modelAnimator.Play("Animation_0", 0, modelFrameCount / animatorMaxFrame);
+                        modelAnimator.Play(Define.MODEL_ANIMATION_NAME, 0, modelFrameCount / animatorMaxFrame);
                     }
                     else
                     {
@@ -1717,7 +1714,7 @@ public class KoumajouObject : MonoBehaviour
         }
         else if (!isAnimationDone)
         {
-            modelAnimator.Play("Animation_0", 0, modelFrameCount / animatorMaxFrame);
+            modelAnimator.Play(Define.MODEL_ANIMATION_NAME, 0, modelFrameCount / animatorMaxFrame);
         }
     }
 
@@ -1727,7 +1724,7 @@ public class KoumajouObject : MonoBehaviour
     /// <summary>
     /// 데이터 세팅해서 출현도록 하기.
     /// </summary>
-    public void SetData(ObjectData data, Vector3 pos, bool isFacingRight, int motionIndex, int limit, bool isInstall, int isParent, KoumajouObject parent)
+    public void SetData(ObjectData data, Vector3 pos, bool isFacingRight, int motionIndex, int limit, bool isInstall, int partner, KoumajouObject parent)
     {
         if (spriteRenderer == null)
         {
@@ -1756,7 +1753,7 @@ public class KoumajouObject : MonoBehaviour
         this.limit = limit;
         isEnableCallLimit = (limit != 0);
         this.isInstall = isInstall;
-        partner = isParent;
+        this.partner = partner;
         this.parent = parent;
 
         childDictionary.Clear();
@@ -1800,8 +1797,7 @@ public class KoumajouObject : MonoBehaviour
             modelAnimator = modelObject.GetComponentInChildren<Animator>();
             var clip = modelAnimator.GetCurrentAnimatorClipInfo(0)[0].clip;
             animatorMaxFrame = clip.length * clip.frameRate;
-            var startOffset = CurrentMotion.model_start / animatorMaxFrame;
-            modelAnimator.Play("Animation_0", 0, startOffset);
+            modelAnimator.Play(Define.MODEL_ANIMATION_NAME, 0, CurrentMotion.model_start / animatorMaxFrame);
             modelAnimator.speed = 0;
         }
         IsDied = false;
@@ -1904,7 +1900,7 @@ public class KoumajouObject : MonoBehaviour
         {
             //기본
             case 0:
-                var creationDataD = new KoumajouCreationData()
+                var defaultCreationData = new KoumajouCreationData()
                 {
                     name = CurrentMotion.damage_call_preset,
                     pos = CurrentMotion.damage_call_pos,
@@ -1912,11 +1908,11 @@ public class KoumajouObject : MonoBehaviour
                     motionIndex = CurrentMotion.damage_call_motion,
                     limit = CurrentMotion.damage_call_limit,
                     isInstall = CurrentMotion.damage_call_install,
-                    isPartner = partner,
+                    partner = partner,
                     parent = null
                 };
 
-                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(creationDataD);
+                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(defaultCreationData);
                 break;
             //보스 기준
             case 1:
@@ -1925,7 +1921,7 @@ public class KoumajouObject : MonoBehaviour
                 calledObjectPos.y += CurrentMotion.damage_call_pos.y;
                 calledObjectPos.z += CurrentMotion.damage_call_pos.z;
 
-                var creationDataE = new KoumajouCreationData()
+                var bossBasedCreationData = new KoumajouCreationData()
                 {
                     name = CurrentMotion.damage_call_preset,
                     pos = calledObjectPos,
@@ -1933,17 +1929,17 @@ public class KoumajouObject : MonoBehaviour
                     motionIndex = CurrentMotion.damage_call_motion,
                     limit = CurrentMotion.damage_call_limit,
                     isInstall = CurrentMotion.damage_call_install,
-                    isPartner = partner,
+                    partner = partner,
                     parent = null
                 };
 
-                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(creationDataE);
+                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(bossBasedCreationData);
                 break;
             //카메라 기준
             case 2:
                 var cameraPos = Camera.main.transform.position;
                 cameraPos += cameraPos;
-                var creationDataF = new KoumajouCreationData()
+                var cameraBasedCreationData = new KoumajouCreationData()
                 {
                     name = CurrentMotion.damage_call_preset,
                     pos = cameraPos,
@@ -1951,11 +1947,11 @@ public class KoumajouObject : MonoBehaviour
                     motionIndex = CurrentMotion.damage_call_motion,
                     limit = CurrentMotion.damage_call_limit,
                     isInstall = CurrentMotion.damage_call_install,
-                    isPartner = partner,
+                    partner = partner,
                     parent = null
                 };
 
-                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(creationDataF);
+                callKoumajouObj = Singleton<ObjectManager>.Instance.GetKoumajouObject(cameraBasedCreationData);
                 break;
         }
         if (CurrentMotion.damage_call_direction != UnsetAngle)
@@ -2397,9 +2393,9 @@ public class KoumajouObject : MonoBehaviour
             }
         }
         //다른 객체에 대한 모션 요청.
-        for (int newIndex = 0; newIndex < CurrentMotion.family_total; newIndex++)
+        for (int familyIndex = 0; familyIndex < CurrentMotion.family_total; familyIndex++)
         {
-            var familyType = CurrentMotion.family_target[newIndex];
+            var familyType = CurrentMotion.family_target[familyIndex];
             switch (familyType)
             {
                 //부모 객체의 모션 변경.
@@ -2408,7 +2404,7 @@ public class KoumajouObject : MonoBehaviour
                     {
                         if (!parent.IsDied)
                         {
-                            parent.SetMotion(CurrentMotion.family_motion[newIndex]);
+                            parent.SetMotion(CurrentMotion.family_motion[familyIndex]);
                         }
                     }
                     break;
@@ -2418,7 +2414,7 @@ public class KoumajouObject : MonoBehaviour
                     {
                         if (!child.Key.IsDied)
                         {
-                            child.Key.SetMotion(CurrentMotion.family_motion[newIndex]);
+                            child.Key.SetMotion(CurrentMotion.family_motion[familyIndex]);
                         }
                     }
                     break;

@@ -12,7 +12,7 @@ public class KoumajouCreationData
     public int motionIndex;
     public int limit;
     public bool isInstall;
-    public int isPartner;
+    public int partner;
     public KoumajouObject parent;
 }
 
@@ -80,7 +80,7 @@ public class ObjectManager : Singleton<ObjectManager>
             motionIndex = motionIndex,
             limit = limit,
             isInstall = install,
-            isPartner = partner,
+            partner = partner,
             parent = parent
         };
 
@@ -115,7 +115,7 @@ public class ObjectManager : Singleton<ObjectManager>
             return null;
         }
 
-        obj.SetData(getData, data.pos, data.isFacingRight, data.motionIndex, data.limit, data.isInstall, data.isPartner, data.parent);
+        obj.SetData(getData, data.pos, data.isFacingRight, data.motionIndex, data.limit, data.isInstall, data.partner, data.parent);
         obj.gameObject.name = getData.name;
 
         return obj;
@@ -175,7 +175,7 @@ public class ObjectManager : Singleton<ObjectManager>
         {
             // Skill의 피해를 받았을 때 killCount를 증가
             ObjectData.ObjectType curObjType = obj.GetObjType();
-            if ((int)curObjType is >= 1 and <= 4 or >= 6 and <= 8)
+            if (curObjType is >= ObjectData.ObjectType.Monster and <= ObjectData.ObjectType.Doll or >= ObjectData.ObjectType.Remillia and <= ObjectData.ObjectType.EndBoss)
             {
                 killCount++;
             }
