@@ -193,32 +193,32 @@ public class CameraManager : MonoBehaviour
 		{
 			return;
 		}
-        bool flag, flag2;
+        bool isInAreaX, isInAreaY;
 		for (int i = 0; i < cameraAreas.Length; i++)
 		{
 			if (cameraAreas[i].startPos.x <= playerPos.x && playerPos.x <= cameraAreas[i].endPos.x)
 			{
-				flag = true;
-				cameraPos.x += (playerPos.x - cameraPos.x) * (float)cameraPresets[currentPresetIndex].homingSpeed;
+				isInAreaX = true;
+				cameraPos.x += (playerPos.x - cameraPos.x) * cameraPresets[currentPresetIndex].homingSpeed;
 				savedCameraPos.x = playerPos.x;
 			}
 			else
 			{
-				flag = false;
-				cameraPos.x += (savedCameraPos.x - cameraPos.x) * (float)cameraPresets[currentPresetIndex].homingSpeed / 2f;
+				isInAreaX = false;
+				cameraPos.x += (savedCameraPos.x - cameraPos.x) * cameraPresets[currentPresetIndex].homingSpeed / 2f;
 			}
 			if (cameraAreas[i].startPos.y <= playerPos.y && playerPos.y <= cameraAreas[i].endPos.y)
 			{
-				flag2 = true;
-				cameraPos.y += (playerPos.y - cameraPos.y) * (float)cameraPresets[currentPresetIndex].homingSpeed;
+				isInAreaY = true;
+				cameraPos.y += (playerPos.y - cameraPos.y) * cameraPresets[currentPresetIndex].homingSpeed;
 				savedCameraPos.y = playerPos.y;
 			}
 			else
 			{
-				flag2 = false;
-				cameraPos.y += (savedCameraPos.y - cameraPos.y) * (float)cameraPresets[currentPresetIndex].homingSpeed / 2f;
+				isInAreaY = false;
+				cameraPos.y += (savedCameraPos.y - cameraPos.y) * cameraPresets[currentPresetIndex].homingSpeed / 2f;
 			}
-			if (flag && flag2)
+			if (isInAreaX && isInAreaY)
 			{
 				SetPreset(cameraAreas[i].presetIndex);
 			}

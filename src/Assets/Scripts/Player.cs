@@ -220,9 +220,9 @@ public abstract class Player : MonoBehaviour
                 soul = 0;
             }
 
-            if (soul > 999)
+            if (soul > Define.SOUL_MAX)
             {
-                soul = 999;
+                soul = Define.SOUL_MAX;
             }
         }
     }
@@ -283,9 +283,9 @@ public abstract class Player : MonoBehaviour
                 life = 0;
             }
 
-            if (life > 100)
+            if (life > Define.LIFE_MAX)
             {
-                life = 100;
+                life = Define.LIFE_MAX;
             }
 
             redLife = life;
@@ -304,9 +304,9 @@ public abstract class Player : MonoBehaviour
         {
             stock = value;
 
-            if (stock > 99)
+            if (stock > Define.STOCK_MAX)
             {
-                stock = 99;
+                stock = Define.STOCK_MAX;
             }
 
             inGameInterfaceEvent.UpdateUIWithNoAnimation(InGameInterface.Type.Stock, stock);
@@ -325,9 +325,9 @@ public abstract class Player : MonoBehaviour
                 subGauge = 0;
             }
 
-            if (subGauge > 1000)
+            if (subGauge > Define.SUB_GAUGE_MAX)
             {
-                subGauge = 1000;
+                subGauge = Define.SUB_GAUGE_MAX;
             }
         }
     }
@@ -359,10 +359,10 @@ public abstract class Player : MonoBehaviour
 
     #region zero
 
-    protected int life = 100;
-    protected int redLife = 100;
-    protected int subGauge = 1000;
-    protected int soul = 50;
+    protected int life = Define.LIFE_MAX;
+    protected int redLife = Define.LIFE_MAX;
+    protected int subGauge = Define.SUB_GAUGE_MAX;
+    protected int soul = Define.SOUL_DEFAULT;
 
     protected float inWaterMultiplier = 0.6666667f;
     protected float inWaterGravityMultiplier = 0.5f;
@@ -433,23 +433,23 @@ public abstract class Player : MonoBehaviour
         if (shouldResetStock)
         {
             stock = optionData.stock;
-            soul = 50 + (isBossRush ? 50 : 0);
+            soul = Define.SOUL_DEFAULT + (isBossRush ? 50 : 0);
 
             inGameInterfaceEvent.UpdateUIWithNoAnimation(InGameInterface.Type.Stock, stock);
             inGameInterfaceEvent.UpdateUIWithNoAnimation(InGameInterface.Type.Soul, soul);
         }
         else
         {
-            if (soul < 50 + (isBossRush ? 50 : 0))
+            if (soul < Define.SOUL_DEFAULT + (isBossRush ? 50 : 0))
             {
-                soul = 50 + (isBossRush ? 50 : 0);
+                soul = Define.SOUL_DEFAULT + (isBossRush ? 50 : 0);
 
                 inGameInterfaceEvent.UpdateUIWithNoAnimation(InGameInterface.Type.Soul, soul);
             }
         }
 
-        life = 100;
-        redLife = 100;
+        life = Define.LIFE_MAX;
+        redLife = Define.LIFE_MAX;
         redLifeBarCount = 0;
 
         isDied = false;
@@ -468,7 +468,7 @@ public abstract class Player : MonoBehaviour
         jumpDelayCount = 0;
 
         attackCount = 0;
-        subGauge = 1000;
+        subGauge = Define.SUB_GAUGE_MAX;
 
         isPrivateSquare = false;
         subWeaponLockCount = 0;
@@ -678,9 +678,9 @@ public abstract class Player : MonoBehaviour
 
     #endregion
 
-    public void SetFacing(PlayerFacing playerFacingRight)
+    public void SetFacing(PlayerFacing playerFacing)
     {
-        switch (playerFacingRight)
+        switch (playerFacing)
         {
             case PlayerFacing.Right:
                 isFacingRight = true;
@@ -771,9 +771,9 @@ public abstract class Player : MonoBehaviour
     protected void ApplyStock(int value, out bool isGameOver)
     {
         stock += value;
-        if (stock > 99)
+        if (stock > Define.STOCK_MAX)
         {
-            stock = 99;
+            stock = Define.STOCK_MAX;
         }
         inGameInterfaceEvent.UpdateUIWithNoAnimation(InGameInterface.Type.Stock, stock);
 
@@ -788,9 +788,9 @@ public abstract class Player : MonoBehaviour
         {
             subGauge = 0;
         }
-        if (subGauge > 1000)
+        if (subGauge > Define.SUB_GAUGE_MAX)
         {
-            subGauge = 1000;
+            subGauge = Define.SUB_GAUGE_MAX;
         }
     }
 

@@ -59,22 +59,22 @@ public class KoumajouObjectActivator : MonoBehaviour
 
     private void SpawnKoumajouObject()
     {
-        bool flip = false;
+        bool isFacingRight = false;
         if (appearPointData.playerFacing == PlayerFacing.Right)
         {
-            flip = true;
+            isFacingRight = true;
         }
         else if (appearPointData.playerFacing == PlayerFacing.Left)
         {
-            flip = false;
+            isFacingRight = false;
         }
         else
         {
-            flip = (FindObjectOfType<Player>().transform.position.x > transform.position.x);
+            isFacingRight = (FindObjectOfType<Player>().transform.position.x > transform.position.x);
         }
 
         spawnedKouamjouObject = Singleton<ObjectManager>.Instance.GetKoumajouObject(appearPointData.objectName, transform.position,
-            flip, appearPointData.motionIndex, 0, (appearPointData.install != 1), -1);
+            isFacingRight, appearPointData.motionIndex, 0, (appearPointData.install != 1), -1);
 
         OnSpawned?.Invoke(this, spawnedKouamjouObject);
 
