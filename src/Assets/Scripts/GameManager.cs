@@ -67,7 +67,7 @@ public class GameManager : MonoBehaviour
 
     private bool isGameOver;
 
-    private int m_StartHP = 100;
+    private int m_StartHP = Define.LIFE_MAX;
 
 
     private void OnEnable()
@@ -162,9 +162,9 @@ public class GameManager : MonoBehaviour
             if (!getbonus)
             {
                 getbonus = true;
-                player.Stock = 99;
-                player.Soul = 999;
-                player.Life = 100;
+                player.Stock = Define.STOCK_MAX;
+                player.Soul = Define.SOUL_MAX;
+                player.Life = Define.LIFE_MAX;
                 Singleton<AudioManager>.Instance.PlaySoundEffect(14, 255);
             }
         }
@@ -194,46 +194,44 @@ public class GameManager : MonoBehaviour
         scenarioManager.Play();
         scenarioManager.SetCurtainColor(2f, 0.85f);
 
-        int difficulty = configData.difficulty;
-        resultManager.SetDifficulty(difficulty);
+        resultManager.SetDifficulty(configData.difficulty);
 
-        int num = stageManager.GetStage();
-        if (num < 8)
+        int stage = stageManager.GetStage();
+        if (stage < 8)
         {
             Singleton<AudioManager>.Instance.PlayBGM(21, 255f);
         }
-        resultManager.SetStageSprite(num);
+        resultManager.SetStageSprite(stage);
 
         int frameCount = Singleton<FPSManager>.Instance.FrameCount;
-        int num2 = 72000 - frameCount;
-        num2 = ((num2 >= 0) ? num2 : 0);
-        resultManager.SetTimeScroe(num2);
+        int timeScore = 72000 - frameCount;
+        timeScore = ((timeScore >= 0) ? timeScore : 0);
+        resultManager.SetTimeScroe(timeScore);
 
 
-        int num3 = player.Soul * 100;
-        resultManager.SetSoulScore(num3);
+        int soulScore = player.Soul * 100;
+        resultManager.SetSoulScore(soulScore);
 
-        int num4 = player.Life * 100;
-        num4 = ((num4 != 10000) ? num4 : 15000);
-        resultManager.SetLifeScore(num4);
+        int lifeScore = player.Life * 100;
+        lifeScore = ((lifeScore != 10000) ? lifeScore : 15000);
+        resultManager.SetLifeScore(lifeScore);
 
-        int num5 = (player.IsNoDeath ? 30000 : 0);
-        resultManager.SetNoDeathScore(num5);
+        int noDeathScore = (player.IsNoDeath ? 30000 : 0);
+        resultManager.SetNoDeathScore(noDeathScore);
 
-        int num6 = num2 + num3 + num4 + num5;
-        int num7 = Singleton<ScoreManager>.Instance.GetScore() - Singleton<ScoreManager>.Instance.GetStageScore() + num6;
-        resultManager.SetStageScore(num7);
-        Singleton<ScoreManager>.Instance.ApplyToScore(num6);
+        int earnedScore = timeScore + soulScore + lifeScore + noDeathScore;
+        int stageScore = Singleton<ScoreManager>.Instance.GetScore() - Singleton<ScoreManager>.Instance.GetStageScore() + earnedScore;
+        resultManager.SetStageScore(stageScore);
+        Singleton<ScoreManager>.Instance.ApplyToScore(earnedScore);
         Singleton<ScoreManager>.Instance.InitStageScore();
-        int score = Singleton<ScoreManager>.Instance.GetScore();
-        resultManager.SetTotalScore(score);
+        resultManager.SetTotalScore(Singleton<ScoreManager>.Instance.GetScore());
 
-        int num8 = frameCount / 60;
-        m_TotalTime += num8;
-        resultManager.SetClearTime(num8);
+        int clearTime = frameCount / 60;
+        m_TotalTime += clearTime;
+        resultManager.SetClearTime(clearTime);
         resultManager.SetTotalTime(m_TotalTime);
 
-        achievement.SetData(13, num7, isVicoryCheck: false);
+        achievement.SetData(13, stageScore, isVicoryCheck: false);
 
         resultManager.Open(LoadNextLevelOrEnding);
     }
@@ -251,38 +249,37 @@ public class GameManager : MonoBehaviour
         scenarioManager.Play();
         scenarioManager.SetCurtainColor(2f, 0.85f);
 
-        int difficulty = configData.difficulty;
-        resultManager.SetDifficulty(difficulty);
+        resultManager.SetDifficulty(configData.difficulty);
 
-        int num = Singleton<ScoreManager>.Instance.bossRushStage;
+        int bossRushStage = Singleton<ScoreManager>.Instance.bossRushStage;
         Singleton<AudioManager>.Instance.PlayBGM(21, 255f);
-        resultManager.SetStageSprite(num);
+        resultManager.SetStageSprite(bossRushStage);
 
-        int num2 = m_TotalTime * 60 + Singleton<FPSManager>.Instance.FrameCount;
-        int num3 = 72000 - num2;
-        num3 = ((num3 >= 0) ? num3 : 0);
-        resultManager.SetTimeScroe(num3);
+        int totalFrames = m_TotalTime * 60 + Singleton<FPSManager>.Instance.FrameCount;
+        int timeScore = 72000 - totalFrames;
+        timeScore = ((timeScore >= 0) ? timeScore : 0);
+        resultManager.SetTimeScroe(timeScore);
 
 
-        int num4 = player.Soul * 100;
-        resultManager.SetSoulScore(num4);
+        int soulScore = player.Soul * 100;
+        resultManager.SetSoulScore(soulScore);
 
-        int num5 = player.Life * 100;
-        num5 = ((num5 != 10000) ? num5 : 15000);
-        resultManager.SetLifeScore(num5);
+        int lifeScore = player.Life * 100;
+        lifeScore = ((lifeScore != 10000) ? lifeScore : 15000);
+        resultManager.SetLifeScore(lifeScore);
 
-        int num6 = (player.IsNoDeath ? 30000 : 0);
-        resultManager.SetNoDeathScore(num6);
+        int noDeathScore = (player.IsNoDeath ? 30000 : 0);
+        resultManager.SetNoDeathScore(noDeathScore);
 
-        int num7 = num3 + num4 + num5 + num6;
-        int num8 = Singleton<ScoreManager>.Instance.GetScore() - Singleton<ScoreManager>.Instance.GetStageScore() + num7;
-        resultManager.SetStageScore(num8);
-        Singleton<ScoreManager>.Instance.ApplyToScore(num7);
+        int earnedScore = timeScore + soulScore + lifeScore + noDeathScore;
+        int stageScore = Singleton<ScoreManager>.Instance.GetScore() - Singleton<ScoreManager>.Instance.GetStageScore() + earnedScore;
+        resultManager.SetStageScore(stageScore);
+        Singleton<ScoreManager>.Instance.ApplyToScore(earnedScore);
         Singleton<ScoreManager>.Instance.InitStageScore();
 
         int frameCount = Singleton<FPSManager>.Instance.FrameCount;
-        int num9 = frameCount / 60;
-        m_TotalTime += num9;
+        int clearTime = frameCount / 60;
+        m_TotalTime += clearTime;
         resultManager.SetTotalTime(m_TotalTime);
 
         resultManager.Open(FinishResult);
@@ -311,15 +308,15 @@ public class GameManager : MonoBehaviour
     {
         Singleton<ScoreManager>.Instance.SaveStage(stageManager.GetStage());
         Singleton<ScoreManager>.Instance.SaveHighScore();
-        int num = stageManager.GetStage();
-        achievement.SetData(num - 1, 1, isVicoryCheck: false);
+        int stage = stageManager.GetStage();
+        achievement.SetData(stage - 1, 1, isVicoryCheck: false);
 
         if (player.IsNoDeath)
         {
-            achievement.SetData(num + 14, 1, isVicoryCheck: false);
+            achievement.SetData(stage + 14, 1, isVicoryCheck: false);
         }
 
-        if (num == 8)
+        if (stage == 8)
         {
             if (m_isBossRush)
             {
@@ -336,7 +333,7 @@ public class GameManager : MonoBehaviour
                 Singleton<SceneManager>.Instance.LoadScene("EndingA", true, initializeSoundEnvironment: true);
             }
         }
-        else if (num == 9)
+        else if (stage == 9)
         {
             Singleton<AudioManager>.Instance.ChangeBgmVolume(0f);
             Singleton<ObjectManager>.Instance.DisableAllObjects();
@@ -346,27 +343,27 @@ public class GameManager : MonoBehaviour
         {
             Singleton<FPSManager>.Instance.InitializeFrameCount();
             player.IsNoDeath = true;
-            player.Soul = 50;
+            player.Soul = Define.SOUL_DEFAULT;
             Singleton<AudioManager>.Instance.StopBgm();
-            string mapName = $"mp0{num + 1}001";
+            string mapName = $"mp0{stage + 1}001";
             LoadMap(mapName, true, false, 0f, Define.FADEING_SPEED);
         }
         if(currentStageName.RunTimeValue == "mp09011")
         {
-            if (player.Life >= m_StartHP || player.Life == 100)
+            if (player.Life >= m_StartHP || player.Life == Define.LIFE_MAX)
             {
                 achievement.SetData(24, 1, isVicoryCheck: false);
             }
         }
         if (configData.difficulty == 2)
         {
-            if (num == 9)
+            if (stage == 9)
             {
                 achievement.SetData(26, 1, isVicoryCheck: false);
             }
             else
             {
-                achievement.SetData(25, num - 1, isVicoryCheck: true);
+                achievement.SetData(25, stage - 1, isVicoryCheck: true);
             }
         }
     }
@@ -385,8 +382,8 @@ public class GameManager : MonoBehaviour
                 player.Life += 50;
                 player.Soul += 50;
                 player.IsInvincibility = false;
-                int num = Singleton<FPSManager>.Instance.FrameCount / 60;
-                m_TotalTime += num;
+                int clearTime = Singleton<FPSManager>.Instance.FrameCount / 60;
+                m_TotalTime += clearTime;
                 Singleton<FPSManager>.Instance.InitializeFrameCount();
                 switch (Singleton<ScoreManager>.Instance.bossRushStage)
                 {
@@ -616,8 +613,8 @@ public class GameManager : MonoBehaviour
             Singleton<FPSManager>.Instance.InitializeFrameCount();
             player.IsNoDeath = true;
             int bossRushStage = Singleton<ScoreManager>.Instance.bossRushStage;
-            string[] array = new string[8] { "mp01004b", "mp04008b", "mp04008b", "mp03008b", "mp01004b", "mp02008b", "mp07009b", "mp01004b" };
-            currentStageName.RunTimeValue = array[bossRushStage - 1];
+            string[] bossRushStartMaps = new string[8] { "mp01004b", "mp04008b", "mp04008b", "mp03008b", "mp01004b", "mp02008b", "mp07009b", "mp01004b" };
+            currentStageName.RunTimeValue = bossRushStartMaps[bossRushStage - 1];
             LoadMap(currentStageName.RunTimeValue, true, true, 3f);
             scenarioManager.ResetPrevScenario();
         }
@@ -729,8 +726,7 @@ public class GameManager : MonoBehaviour
 
         if (m_isSpecial || m_isBossRush)
         {
-            string loadedScenario = scenarioManager.GetLoadedScenario();
-            if (loadedScenario == "114")
+            if (scenarioManager.GetLoadedScenario() == "114")
             {
                 scenarioManager.SetIgnoreScenario();
             }

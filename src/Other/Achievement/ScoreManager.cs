@@ -35,20 +35,18 @@ public class ScoreManager : Singleton<ScoreManager>
         stage = (stage > 9) ? 9 : (this.stage > stage ? this.stage : stage);
         this.stage = stage;
 
-        var a = "[Save Data]";
-        var stageInfo = $"stage={stage}";
-        var text = $"{a}\r\n{stageInfo}";
+        var text = $"[Save Data]\r\nstage={stage}";
 
         if (!Directory.Exists(Define.SAVE_FILE_DIRECTORY_PATH))
             Directory.CreateDirectory(Define.SAVE_FILE_DIRECTORY_PATH);
 
-        using (StreamWriter file = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "saveData.data")))
+        using (StreamWriter file = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.SAVE_FILE_NAME)))
             file.Write(text);
     }
 
     public void LoadStage()
     {
-        var filePath = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "saveData.data");
+        var filePath = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.SAVE_FILE_NAME);
 
         if (!File.Exists(filePath))
             return;
@@ -73,14 +71,14 @@ public class ScoreManager : Singleton<ScoreManager>
         if (!Directory.Exists(Define.SAVE_FILE_DIRECTORY_PATH))
             Directory.CreateDirectory(Define.SAVE_FILE_DIRECTORY_PATH);
 
-        using (StreamWriter file = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "scoreData.data")))
+        using (StreamWriter file = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.SCORE_FILE_NAME)))
             file.Write(builder.ToString().Replace(System.Environment.NewLine, "\r\n"));
     }
 
     public void LoadHighScore(int mode = 0)
     {
         gameMode = mode;
-        var filePath = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "scoreData.data");
+        var filePath = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.SCORE_FILE_NAME);
 
         if (!File.Exists(filePath))
             return;

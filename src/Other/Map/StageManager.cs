@@ -135,10 +135,10 @@ public class StageManager : MonoBehaviour
 
     private void InitializeStage(MapData data)
     {
-        GameObject tmp = GameObject.FindGameObjectWithTag("Stage");
+        GameObject oldStage = GameObject.FindGameObjectWithTag("Stage");
 
-        if (tmp != null)
-            Destroy(tmp);
+        if (oldStage != null)
+            Destroy(oldStage);
 
         if (CurrentMapInstance != null)
             Destroy(CurrentMapInstance);
@@ -154,8 +154,7 @@ public class StageManager : MonoBehaviour
 
         #region 배경
         directionalLight.color = data.lightData.sunColor;
-        var direction = new Vector3(data.lightData.sunDirection.x, data.lightData.sunDirection.y, data.lightData.sunDirection.z);
-        directionalLight.transform.rotation = Quaternion.FromToRotation(Vector3.forward, direction);
+        directionalLight.transform.rotation = Quaternion.FromToRotation(Vector3.forward, data.lightData.sunDirection);
 
         scenarioEventChannelSO?.Load(data.scenarioID, data.isScenarioReplay);
 
@@ -196,9 +195,7 @@ public class StageManager : MonoBehaviour
         }
         #endregion
 
-        int bgmID = data.bgmID;
-        float volume = data.bgmVolume;
-        Singleton<AudioManager>.Instance.PlayBGM(bgmID, volume);
+        Singleton<AudioManager>.Instance.PlayBGM(data.bgmID, data.bgmVolume);
 
         // Block 관련
         Block(data.name);

@@ -26,14 +26,14 @@ public class MapMaker : MonoBehaviour
 
     public GameObject SpawnMap(MapData mapData, bool isHardMode)
     {
-        var tmp = GameObject.Find(mapData.name);
-        if (tmp != null)
+        var map = GameObject.Find(mapData.name);
+        if (map != null)
         {
-            DestroyImmediate(tmp);
+            DestroyImmediate(map);
         }
-        tmp = Instantiate(mapData.mapModel.model);
-        CreateMapPrefab(mapData, tmp.transform, isHardMode);
-        return tmp;
+        map = Instantiate(mapData.mapModel.model);
+        CreateMapPrefab(mapData, map.transform, isHardMode);
+        return map;
     }
 
     private void CreateMapPrefab(MapData data, Transform mapTransform, bool isHardMode = false)
