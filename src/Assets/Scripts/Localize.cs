@@ -27,27 +27,27 @@ public class Localize : MonoBehaviour
 		//localize text position mod
 		switch (configData.language)
 		{
-			case 0:
+			case (int)ConfigData.Language.Kor:
 				transform.localPosition += m_Position_Kor;
 				break;
 
-			case 1:
+			case (int)ConfigData.Language.En:
 				transform.localPosition += m_Position_En;
 				break;
 
-			case 2:
+			case (int)ConfigData.Language.Jp:
 				transform.localPosition += m_Position_Jp;
 				break;
 
-			case 3:
+			case (int)ConfigData.Language.Fr:
 				transform.localPosition += m_Position_Fr;
 				break;
 
-			case 4:
+			case (int)ConfigData.Language.Zh_cht:
 				transform.localPosition += m_Position_Zh_cht;
 				break;
 
-			case 5:
+			case (int)ConfigData.Language.Zh_chs:
 				transform.localPosition += m_Position_Zh_chs;
 				break;
 
@@ -61,42 +61,42 @@ public class Localize : MonoBehaviour
 		{
 			switch (configData.language)
 			{
-				case 0:
+				case (int)ConfigData.Language.Kor:
 					if (m_Image_Kor != null)
 					{
 						image.sprite = m_Image_Kor;
 					}
 					break;
 
-				case 1:
+				case (int)ConfigData.Language.En:
 					if (m_Image_En != null)
 					{
 						image.sprite = m_Image_En;
 					}
 					break;
 
-				case 2:
+				case (int)ConfigData.Language.Jp:
 					if (m_Image_Jp != null)
 					{
 						image.sprite = m_Image_Jp;
 					}
 					break;
 
-				case 3:
+				case (int)ConfigData.Language.Fr:
 					if (m_Image_Fr != null)
 					{
 						image.sprite = m_Image_Fr;
 					}
 					break;
 
-				case 4:
+				case (int)ConfigData.Language.Zh_cht:
 					if (m_Image_Zh_cht != null)
 					{
 						image.sprite = m_Image_Zh_cht;
 					}
 					break;
 
-				case 5:
+				case (int)ConfigData.Language.Zh_chs:
 					if (m_Image_Zh_chs != null)
 					{
 						image.sprite = m_Image_Zh_chs;

@@ -393,7 +393,7 @@ public class ScenarioManager : MonoBehaviour
                     if (commandBlocks[2] == "ending_roll.png")
                     {
                         //エンディングロール文の言語判定。
-                        if (configData.language == 2)
+                        if (configData.language == (int)ConfigData.Language.Jp)
                         {
                             commandBlocks[2] = "ending_roll_jp.png";
                         }
@@ -405,7 +405,7 @@ public class ScenarioManager : MonoBehaviour
 
                     if (commandBlocks[2] == "ending_roll_EX.png")
                     {
-                        if (configData.language == 2)
+                        if (configData.language == (int)ConfigData.Language.Jp)
                         {
                             commandBlocks[2] = "ending_roll_EX_jp.png";
                         }
@@ -420,8 +420,7 @@ public class ScenarioManager : MonoBehaviour
                         commandBlocks[2] = "result_bossrush.png";
                     }
 
-                    string[] imgFilePath = commandBlocks[2].Split('.');
-                    string spriteName = imgFilePath[0];
+                    string spriteName = commandBlocks[2].Split('.')[0];
 
 
                     //シナリオの途中でKB/Stick切り替え時に表示する画像。
@@ -448,8 +447,8 @@ public class ScenarioManager : MonoBehaviour
                     break;
                 case "play_scnvoice":
                     //拡張子なしのファイル名
-                    string imgspriteName = Path.GetFileNameWithoutExtension(commandBlocks[1]);
-                    var voiceclip = Resources.Load<AudioClip>("ScenarioVoices/" + imgspriteName);
+                    string fileName = Path.GetFileNameWithoutExtension(commandBlocks[1]);
+                    var voiceclip = Resources.Load<AudioClip>("ScenarioVoices/" + fileName);
                     voices.Add(voiceclip);
                     break;
                 case "end":
@@ -549,7 +548,7 @@ public class ScenarioManager : MonoBehaviour
                     if (commandBlocks[2] == "ending_roll.png")
                     {
                         //エンディングロール文の言語判定。
-                        if (configData.language == 2)
+                        if (configData.language == (int)ConfigData.Language.Jp)
                         {
                             commandBlocks[2] = "ending_roll_jp.png";
                         }
@@ -561,7 +560,7 @@ public class ScenarioManager : MonoBehaviour
 
                     if (commandBlocks[2] == "ending_roll_EX.png")
                     {
-                        if (configData.language == 2)
+                        if (configData.language == (int)ConfigData.Language.Jp)
                         {
                             commandBlocks[2] = "ending_roll_EX_jp.png";
                         }
@@ -579,8 +578,7 @@ public class ScenarioManager : MonoBehaviour
                     pos += Vector3.right * 26.6f;
                     scenarioImage.SetPos(pos);
 
-                    string[] imgFilePath = commandBlocks[2].Split('.');
-                    string spriteName = imgFilePath[0];
+                    string spriteName = commandBlocks[2].Split('.')[0];
                     if (orderIndex == 30)
                     {
                         if (configManager.IsGamePad)
@@ -712,10 +710,10 @@ public class ScenarioManager : MonoBehaviour
                 case "play_scnvoice":
                     //拡張子なしのファイル名
                     string fileName = Path.GetFileNameWithoutExtension(commandBlocks[1]);
-                    AudioClip voicetest = voices.Where(voice => voice.name == fileName).FirstOrDefault();
+                    AudioClip voiceClip = voices.Where(voice => voice.name == fileName).FirstOrDefault();
                     int voiceChannelId = int.Parse(commandBlocks[2]);
 
-                    Singleton<AudioManager>.Instance.PlayVoice(voicetest);
+                    Singleton<AudioManager>.Instance.PlayVoice(voiceClip);
                     break;
 
                 //ステージオブジェクトのモーション指定
@@ -758,12 +756,12 @@ public class ScenarioManager : MonoBehaviour
                         m_ScriptText.PrintText("");
                         break;
                     }
-                    ScenarioImage scenarioImage1 = GetScenarioImage(o_id);
-                    MacroSO macro1 = macros
+                    ScenarioImage macroScenarioImage = GetScenarioImage(o_id);
+                    MacroSO selectedMacro = macros
                         .Where(e => e.name == commandBlocks[2])
                         .FirstOrDefault();
 
-                    scenarioImage1.Initialzie(macro1, -1, int.Parse(commandBlocks[3]));
+                    macroScenarioImage.Initialzie(selectedMacro, -1, int.Parse(commandBlocks[3]));
 
                     break;
 
@@ -971,17 +969,17 @@ public class ScenarioManager : MonoBehaviour
     /// <summary>
     /// '\r\n'区切りで命令群を読み込む。'//'の後は改行までの間をコメントとして扱う。
     /// </summary>
-    IEnumerator<string> GetCommandLines(TextAsset textAssets)
+    IEnumerator<string> GetCommandLines(TextAsset scenarioData)
     {
         //再生されているシナリオ内にスキップ命令が記載されていないシナリオは
         //スキップ不可能になったと判定し、暗幕を消去する
-        if (!textAssets.text.Contains("skip_enable"))
+        if (!scenarioData.text.Contains("skip_enable"))
         {
             curtain.color = Color.clear;
         }
 
         //前後の余計な改行、文字、文字列を消去して有効な命令だけを抽出する。
-        return textAssets.text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)
+        return scenarioData.text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)
             .Select((line) => line.Trim())
             .Select((line) => RemoveComment(line))
             .Select((line) => line.Replace("\t", ""))
