@@ -89,7 +89,7 @@ public class MappingWindow : MonoBehaviour
 				coroutine = null;
 			}
 
-			coroutine = StartCoroutine(StartRebindingOfGamepad(rebindData[index]));
+			coroutine = StartCoroutine(StartRebinding(rebindData[index]));
 			AudioManager.Instance.PlaySoundEffect(decideSound);
 		}
 
@@ -138,7 +138,7 @@ public class MappingWindow : MonoBehaviour
 		keys[index].Select();
 	}
 
-	IEnumerator StartRebindingOfGamepad(RebindData data)
+	IEnumerator StartRebinding(RebindData data)
 	{
         description.text = $"Press a button for '{data.actionName}'";
         description.gameObject.SetActive(true);

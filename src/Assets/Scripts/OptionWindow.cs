@@ -166,11 +166,7 @@ public class OptionWindow : WindowUI
     }
 	
 	public void ChangeLanguage(int language) {
-        int currentLanguage = 0;
-		
-		currentLanguage = language;
-		
-        configData.language = currentLanguage;
+        configData.language = language;
     }
 
     public void ChangePlayerStock(int stock)
@@ -236,7 +232,7 @@ public class OptionWindow : WindowUI
     {
         inGameActionMap.RemoveAllBindingOverrides();
 
-        string path = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "rebind.data");
+        string path = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.REBIND_FILE_NAME);
         if (File.Exists(path))
         {
             File.Delete(path);
@@ -245,7 +241,7 @@ public class OptionWindow : WindowUI
 
     public void LoadRebindData()
     {
-        string path = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "rebind.data");
+        string path = Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.REBIND_FILE_NAME);
         if (!File.Exists(path))
         {
             return;
@@ -276,7 +272,7 @@ public class OptionWindow : WindowUI
             Directory.CreateDirectory(Define.SAVE_FILE_DIRECTORY_PATH);
         }
         
-        using (StreamWriter sw = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, "rebind.data")))
+        using (StreamWriter sw = new StreamWriter(Path.Combine(Define.SAVE_FILE_DIRECTORY_PATH, Define.REBIND_FILE_NAME)))
         {
             sw.Write(saveData);
         }

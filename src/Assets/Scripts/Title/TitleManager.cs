@@ -147,9 +147,7 @@ public class TitleManager : MonoBehaviour
 
         colIndex = 0;
 
-        int stage = Singleton<ScoreManager>.Instance.GetStage();
-
-        rowIndex = stage > 0 ? 0 : 0;
+        rowIndex = 0;
         activatedButtons[rowIndex].Select();
     }
 

@@ -483,12 +483,12 @@ public class WeaponSelectionManager : MonoBehaviour
 
     IEnumerator ShowStageSpotImage()
     {
-        float originalImageSize = 1.0f;
+        float pulseDuration = 1.0f;
         while (true)
         {
-            StartCoroutine(ChangeScale(stageSpotImage.rectTransform, Vector3.zero, Vector3.one, originalImageSize));
-            StartCoroutine(ChangeColor(stageSpotImage, Color.white, new Color(1, 1, 1, 0), originalImageSize));
-            yield return new WaitForSeconds(originalImageSize);
+            StartCoroutine(ChangeScale(stageSpotImage.rectTransform, Vector3.zero, Vector3.one, pulseDuration));
+            StartCoroutine(ChangeColor(stageSpotImage, Color.white, new Color(1, 1, 1, 0), pulseDuration));
+            yield return new WaitForSeconds(pulseDuration);
         }
     }
 

@@ -159,7 +159,7 @@ public class InGameInterface : MonoBehaviour
                     {
                         life = (LIFE_AMOUNT_OF_CHANGE_PER_TICK > (value - life)) ? value : life + LIFE_AMOUNT_OF_CHANGE_PER_TICK;
                     }
-                    HPBar.fillAmount = life / 100f;
+                    HPBar.fillAmount = life / (float)Define.LIFE_MAX;
                     break;
                 }
             case Type.RedLife:
@@ -176,7 +176,7 @@ public class InGameInterface : MonoBehaviour
                     {
                         redLife++;
                     }
-                    HPRedBar.fillAmount = redLife / 100f;
+                    HPRedBar.fillAmount = redLife / (float)Define.LIFE_MAX;
                     break;
                 }
             case Type.SubGauge:
@@ -193,7 +193,7 @@ public class InGameInterface : MonoBehaviour
                     {
                         subGauge = (SUBGAUGE_AMOUNT_OF_CHANGE_PER_TICK > (value - subGauge)) ? value : subGauge + SUBGAUGE_AMOUNT_OF_CHANGE_PER_TICK;
                     }
-                    subGaugeBar.fillAmount = subGauge / 1000f;
+                    subGaugeBar.fillAmount = subGauge / (float)Define.SUB_GAUGE_MAX;
                     break;
                 }
             case Type.SubWeaponFrame:
@@ -284,19 +284,19 @@ public class InGameInterface : MonoBehaviour
             case Type.Life:
                 {
                     life = value;
-                    HPBar.fillAmount = life / 100f;
+                    HPBar.fillAmount = life / (float)Define.LIFE_MAX;
                     break;
                 }
             case Type.RedLife:
                 {
                     redLife = value;
-                    HPRedBar.fillAmount = redLife / 100f;
+                    HPRedBar.fillAmount = redLife / (float)Define.LIFE_MAX;
                     break;
                 }
             case Type.SubGauge:
                 {
                     subGauge = value;
-                    subGaugeBar.fillAmount = subGauge / 1000f;
+                    subGaugeBar.fillAmount = subGauge / (float)Define.SUB_GAUGE_MAX;
                     break;
                 }
             case Type.Soul:
