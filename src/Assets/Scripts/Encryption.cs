@@ -24,10 +24,9 @@ public class Encryption
         myRijndael.IV = dst;
         ICryptoTransform encryptor = myRijndael.CreateEncryptor();
 
-        byte[] cryptData = Encoding.UTF8.GetBytes(text);
-        byte[] cryptData2 = encryptor.TransformFinalBlock(cryptData, 0, cryptData.Length);
+        byte[] plainData = Encoding.UTF8.GetBytes(text);
 
-        return Convert.ToBase64String(cryptData2);
+        return Convert.ToBase64String(encryptor.TransformFinalBlock(plainData, 0, plainData.Length));
     }
 
     public static string Decrypt(string text, string key)
@@ -38,20 +37,18 @@ public class Encryption
         myRijndael.KeySize = 128;
         myRijndael.BlockSize = 128;
 
-        byte[] src = Convert.FromBase64String(text);
-        byte[] key2 = Encoding.UTF8.GetBytes(key);
+        byte[] cryptData = Convert.FromBase64String(text);
+        byte[] src = Encoding.UTF8.GetBytes(key);
         byte[] dst = new byte[16];
-        int srcLen = key2.Length;
+        int srcLen = src.Length;
         if (srcLen > dst.Length)
             srcLen = dst.Length;
-        Array.Copy(key2, dst, srcLen);
+        Array.Copy(src, dst, srcLen);
 
         myRijndael.Key = dst;
         myRijndael.IV = dst;
         ICryptoTransform decryptor = myRijndael.CreateDecryptor();
 
-        byte[] tmp = decryptor.TransformFinalBlock(src, 0, src.Length);
-
-        return Encoding.UTF8.GetString(tmp);
+        return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(cryptData, 0, cryptData.Length));
     }
 }
