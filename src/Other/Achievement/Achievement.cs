@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// 実績の進行度。番号は AchivementName の順。目標に届くと AchievementManager で解除する。
-/// achievement.data に Init 形式で保存し、読み込むと届いている実績を解除し直す
+/// achievement.data に INI 形式で保存し、読み込むと届いている実績を解除し直す
 /// </summary>
 [CreateAssetMenu(menuName = "Scriptable Objects/Achievement")]
 public class Achievement : ScriptableObject

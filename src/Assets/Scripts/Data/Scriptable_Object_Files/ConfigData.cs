@@ -1,7 +1,7 @@
 using System.IO;
 using UnityEngine;
 
-/// <summary>オプション設定。config.data に Init 形式で保存する</summary>
+/// <summary>オプション設定。config.data に INI 形式で保存する</summary>
 [CreateAssetMenu(menuName = "Scriptable Objects/Config Data")]
 public class ConfigData : ScriptableObject
 {
